@@ -1,0 +1,217 @@
+// The host example: plays the Unity player's part. It builds the start scene, starts the game
+// server stand-in, runs frames and passes on the player's commands, one a line.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+	public class Session
+	{
+		public GameServer.Server Server;
+
+		// The start scene: AppGame with its roots, a main camera and an event system.
+		public Session(string saveFolder)
+		{
+			Host.Reset();
+			Application.persistentDataPath = saveFolder;
+			Directory.CreateDirectory(saveFolder);
+			string[] address = File.ReadAllText(Path.Combine(Host.ResourcesPath, "ServerAddress.txt")).Trim().Split(':');
+			Server = GameServer.Server.Start(int.Parse(address[1]));
+			GameObject camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			GameObject eventSystem = new GameObject("EventSystem");
+			eventSystem.AddComponent<EventSystem>();
+			UnityEngine.Object.DontDestroyOnLoad(camera);
+			UnityEngine.Object.DontDestroyOnLoad(eventSystem);
+			GameObject app = new GameObject("AppGame");
+			new GameObject("_ObjectRoot").transform.parent = app.transform;
+			GameObject ui = new GameObject("GameUIRoot");
+			ui.transform.parent = app.transform;
+			GameObject uiCamera = new GameObject("UICamera");
+			uiCamera.transform.parent = ui.transform;
+			uiCamera.AddComponent<Camera>();
+			new GameObject("FormRoot").transform.parent = uiCamera.transform;
+			app.AddComponent<AppGame>();
+			Host.Frame();
+		}
+
+		public void Stop()
+		{
+			Server.Stop();
+			Host.Reset();
+		}
+
+		// Runs one command line and returns what it shows.
+		public string Exec(string line)
+		{
+			string[] args = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (args.Length == 0)
+			{
+				return "";
+			}
+			switch (args[0])
+			{
+				case "show":
+					return Show();
+				case "tree":
+					return Tree(args.Length > 1 ? Find(args[1]) : null);
+				case "click":
+					return Click(Find(args[1]), args.Skip(2).ToArray());
+				case "hold":
+					return Hold(Find(args[1]), float.Parse(args[2]));
+				case "tap":
+					Host.Tap(Find(args[1]));
+					Host.Frame();
+					Host.Frame();
+					return "";
+				case "touch":
+					Touches(args.Skip(1).Select(float.Parse).ToArray());
+					return "";
+				case "drag":
+					Touches(args.Skip(1).Select(float.Parse).ToArray());
+					return "";
+				case "key":
+					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[1]));
+					Host.Frame();
+					return "";
+				case "wait":
+					Host.Run(float.Parse(args[1]));
+					return "";
+				default:
+					return "commands: show, tree [path], click <path> [method [args]], hold <path> <seconds>, tap <name>, touch x y [x2 y2], drag x1 y1 x2 y2, key <F1>, wait <seconds>, quit";
+			}
+		}
+
+		// An object by name or by the end of its path, active ones first.
+		public GameObject Find(string path)
+		{
+			GameObject[] all = Host.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject).ToArray();
+			GameObject found = all.Where(g => PathOf(g).EndsWith("/" + path) || PathOf(g) == path).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+			if (found == null)
+			{
+				throw new ArgumentException("no object " + path);
+			}
+			return found;
+		}
+
+		static string PathOf(GameObject go)
+		{
+			return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+		}
+
+		// The open forms and the texts on them.
+		string Show()
+		{
+			StringBuilder text = new StringBuilder();
+			foreach (ELSANO.Form form in Host.Roots().SelectMany(r => r.GetComponentsInChildren<ELSANO.Form>()))
+			{
+				text.AppendLine("[" + form.name + "]");
+				foreach (Text label in form.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+				{
+					text.AppendLine("  " + label.name + ": " + label.text);
+				}
+			}
+			return text.ToString();
+		}
+
+		string Tree(GameObject root)
+		{
+			StringBuilder text = new StringBuilder();
+			foreach (GameObject go in root != null ? new[] { root } : Host.Roots())
+			{
+				Tree(go.transform, 0, text);
+			}
+			return text.ToString();
+		}
+
+		void Tree(Transform t, int depth, StringBuilder text)
+		{
+			text.AppendLine(new string(' ', depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (off)"));
+			foreach (Transform child in t)
+			{
+				Tree(child, depth + 1, text);
+			}
+		}
+
+		// A button's onClick, or the public method a prefab button would call on a component of
+		// the object or its parents.
+		string Click(GameObject go, string[] args)
+		{
+			if (args.Length == 0)
+			{
+				go.GetComponent<Button>().onClick.Invoke();
+			}
+			else
+			{
+				foreach (Component c in go.GetComponentsInParent<Component>(true))
+				{
+					MethodInfo method = c.GetType().GetMethods().FirstOrDefault(m => m.Name == args[0] && m.GetParameters().Length == args.Length - 1);
+					if (method != null)
+					{
+						object[] values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i + 1], p.ParameterType)).ToArray();
+						method.Invoke(c, values);
+						break;
+					}
+				}
+			}
+			Host.Frame();
+			return "";
+		}
+
+		// Presses on an object's pointer listener, keeps it down, lets go.
+		string Hold(GameObject go, float seconds)
+		{
+			EventTrigger trigger = go.GetComponent<EventTrigger>();
+			PointerEventData data = new PointerEventData(EventSystem.current);
+			trigger.OnPointerDown(data);
+			Host.Run(seconds);
+			trigger.OnPointerUp(data);
+			Host.Frame();
+			return "";
+		}
+
+		// One finger (x y), two fingers (x y x2 y2) or a drag (x1 y1 x2 y2 with "drag").
+		void Touches(float[] p)
+		{
+			Input.SetTouches(new Touch { position = new Vector2(p[0], p[1]), phase = TouchPhase.Began });
+			Host.Frame();
+			if (p.Length >= 4)
+			{
+				Input.SetTouches(new Touch { position = new Vector2(p[2], p[3]), phase = TouchPhase.Moved });
+				Host.Frame();
+			}
+			Input.SetTouches(new Touch { position = new Vector2(p[p.Length - 2], p[p.Length - 1]), phase = TouchPhase.Ended });
+			Host.Frame();
+			Input.ClearTouches();
+			Host.Frame();
+		}
+	}
+
+	public static class Program
+	{
+		public static void Main(string[] args)
+		{
+			Session session = new Session(args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "save"));
+			string line;
+			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+			{
+				try
+				{
+					Console.Write(session.Exec(line));
+				}
+				catch (Exception ex)
+				{
+					Console.WriteLine("! " + (ex.InnerException ?? ex).Message);
+				}
+			}
+			session.Stop();
+		}
+	}
+}
