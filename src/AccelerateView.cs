@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using ELSANO;
+using LitJson;
 
 /// <summary>
 /// Speed-up dialog for one pig. Holding the love button spends love points repeatedly; watching an

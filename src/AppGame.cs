@@ -12,6 +12,16 @@ using ELSANO;
 public class AppGame : MonoBehaviour//单件模式
 {
     public delegate void SeeAddCallBack();
+    /// <summary>
+    /// Ad ids (rows of the adattribute table) passed to SeeAdd by BBMachine.
+    /// </summary>
+    public enum PointType
+    {
+        unlock_niba_cost = 15,
+        upgrade_niba_cost = 16,
+        repair_down_100_per = 32,
+        chat_after_click_btn_watch_ad = 42
+    }
     public static Dictionary<string, CSVHelper.CsvLoader.CsvCreateFunc> m_dic_csv = new Dictionary<string, CSVHelper.CsvLoader.CsvCreateFunc>();
     [HideInInspector]
     public float m_CameraScale = 1.5f;
@@ -315,7 +325,7 @@ public class AppGame : MonoBehaviour//单件模式
                                     if (s.Length == 2)
                                     {
                                         List<ELSANO.UIItemData> lst = new List<ELSANO.UIItemData>();
-                                        lst.Add(ELSANO.VisitorPic.mTemplateList[int.Parse(s[1])]);
+                                        lst.Add(VisitorPic.mTemplateList[int.Parse(s[1])]);
                                         (ELSANO.MainUILayer.Instance.PushForm("VisitorSellPigView") as VisitorSellPigView).ShowInfo(lst);
                                         transform.gameObject.SetActive(false);
                                     }

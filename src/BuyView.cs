@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Collections;
 using DG.Tweening;
 using System;
-using ELSANO.Data;
 using UnityEngine.Events;
 using System.Security.Cryptography;
 using Object = UnityEngine.Object;

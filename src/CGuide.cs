@@ -4,6 +4,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.UI;
+using ELSANO;
 using static UnityEngine.UI.GridLayoutGroup;
 
 public class CGuide
@@ -114,7 +115,7 @@ public class CGuide
                     else if (item.Value.conditiontype == CGuide.Type.AddFood)
                     {
                         Room r = RoomManager.Instance.GetRoom(0);
-                        Item item1 = RoomManager.Instance.GetBagItem(ShopItemType.Food);
+                        BagItem item1 = RoomManager.Instance.GetBagItem(ShopItemType.Food);
                         if (r.m_lstPig.Count > 0 && !r.m_haveFood && item1 != null && ShowGuide(item.Value))
                         {
                             return;

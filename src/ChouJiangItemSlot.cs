@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using ELSANO;
 using DG.Tweening;
 using System;
-using ELSANO.Data;
 using UnityEngine.Events;
 using System.Security.Cryptography;
 using Object = UnityEngine.Object;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ELSANO;
-using ELSANO.tool;
 
 /// <summary>
 /// Daily prize wheel: at most 5 spins per calendar day, at least 5 minutes apart, each spin

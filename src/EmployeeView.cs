@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ELSANO;
-using ELSANO.tool;
 
 /// <summary>
 /// Staff list form built from every EmployeeAttri template each time it opens.

@@ -108,7 +108,7 @@ public class GuideView : MonoBehaviour
                         // The finished id is added even when m_bFinish was already set, so the
                         // list can receive the same id more than once.
                         RoomManager.Instance.m_CGuide.m_lstFinish.Add(m_attr.id);
-                        MPEventManager.Instance.AddNewEvent(ELSANO.MPETypes.Save);
+                        MPEventManager.Instance.AddNewEvent(MPETypes.Save);
                         gameObject.SetActive(false);
                     }
                     else if (obj != null && obj.name.Contains("ordergold"))
@@ -126,7 +126,7 @@ public class GuideView : MonoBehaviour
                             AppGame.Instance.SendCount("gt_guide", data.ToJson());
                         }
                         RoomManager.Instance.m_CGuide.m_lstFinish.Add(m_attr.id);
-                        MPEventManager.Instance.AddNewEvent(ELSANO.MPETypes.Save);
+                        MPEventManager.Instance.AddNewEvent(MPETypes.Save);
                         gameObject.SetActive(false);
                     }
 
@@ -201,7 +201,7 @@ public class GuideView : MonoBehaviour
         }
         else if (guide.btnName == "VisitorBuyPigView|btnlookAd")
         {
-            VisitorBuyPigView.Instance.OnClickShowVeldeBex();
+            VisitorBuyPigView.Instance.OnClickShowAd();
         }
 
         gameObject.SetActive(false);

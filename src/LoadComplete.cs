@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using ELSANO;
 
 public class LoadComplete : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using ELSANO;
 
 //加载场景的参数
 public class LoadSceneContext

@@ -42,7 +42,7 @@ public class LoadingView : Form
     {
 
     }
-    void OnDestory()
+    void OnDestroy()
     {
   
     }

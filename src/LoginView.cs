@@ -29,7 +29,7 @@ public class LoginView : Form
     {
 
     }
-    void OnDestory()
+    void OnDestroy()
     {
   
     }

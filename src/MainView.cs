@@ -1,5 +1,4 @@
 using System;
-using MongoDB.Bson.IO;
 using System.Collections.Generic;
 using ELSANO;
 using System.Collections;
@@ -519,7 +518,7 @@ public class MainView : Form
             RiChengView riChengView = MainUILayer.Instance.PushForm("RichengView") as RiChengView;
             // A pen-upgrade task is completed here if the first pen already meets the level it
             // needs, which is needNum[0] + 1.
-            if (quest.m_pQuestPrototype.subType == (int)spawnType.PigMachine && room.m_roomLv >= quest.m_pQuestPrototype.needNum[0] + 1)
+            if (quest.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.PigRoom && room.m_roomLv >= quest.m_pQuestPrototype.needNum[0] + 1)
             {
                 quest.Finished();
             }

@@ -43,7 +43,7 @@ public class OpenDoorView : MonoBehaviour
         List<UIItemData> g = new List<UIItemData>();
         foreach (var pig in lstShowPig)
         {
-            g.Add(new SIcon(pig));
+            g.Add(new SIcon(pig, 0));
         }
         m_grid.DataProvider = g;
         // The grid's parent is hidden when no pig qualifies.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using ELSANO;
-using DOTweenEx;
 using DG.Tweening;
 
 /// <summary>
@@ -52,7 +51,7 @@ public class QuestItemslot : UIItemSlot
         }
         // Pig-catching quests ignore the stored count and show how many pig types can be bought
         // out of all pig templates.
-        if (log.m_pQuestPrototype.subType == (int)QUEST_TYPE_SUB.CATCHPIG) {
+        if (log.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.PigUnlock) {
             nnowNum = RoomManager.Instance.GetAllCanBuyPigType ().Count;
             nneedNum = PigAttribute.mTemplateList.Count;
         }
@@ -160,7 +159,7 @@ public class QuestItemslot : UIItemSlot
 
                 // Compound quests hand the player the pigs they need, all placed in the room that
                 // holds the fewest pigs.
-                if (log.m_pQuestPrototype.subType == (int)QUEST_TYPE_SUB.COMPOUND) {
+                if (log.m_pQuestPrototype.sendNum > 0) {
                     Room target = RoomManager.Instance.GetMinPigCountRoom ();
                     for (int i = 0; i < log.m_pQuestPrototype.sendNum; i++) {
                         target.CreatePig (log.m_pQuestPrototype.sendType, true);
@@ -303,10 +302,10 @@ public class Questview : Form
 
         int n1 = (int)(Ette1.m_questState);
         int n2 = (int)(Ette2.m_questState);
-        if (Ette1.m_pQuestPrototype.subType == (int)QUEST_TYPE_SUB.MAXCOIN) {
+        if (Ette1.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.Money) {
             n1 += 100;
         }
-        if (Ette2.m_pQuestPrototype.subType == (int)QUEST_TYPE_SUB.MAXCOIN) {
+        if (Ette2.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.Money) {
             n2 += 100;
         }
         if (n1 < n2)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ELSANO;
-using DOTweenEx;
 
 /// <summary>
 /// Popup that revives or removes a sick pig. The caller must set the static m_pig before it opens.

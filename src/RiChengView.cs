@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ELSANO;
 using DG.Tweening;
-using DOTweenEx;
 
 /// <summary>
 /// Popup for the current m_isRiCheng-style quest, with a button that claims it and moves to the
@@ -62,13 +61,13 @@ public class RiChengView : Form
         if (nnowNum > nneedNum) {
             nnowNum = nneedNum;
         }
-        if (log.m_pQuestPrototype.subType == (int)QUEST_TYPE_SUB.CATCHPIG) {
+        if (log.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.PigUnlock) {
             nnowNum = RoomManager.Instance.GetAllCanBuyPigType ().Count;
             nneedNum = PigAttribute.mTemplateList.Count;
         }
         // Room-unlock quests measure room 0's level against needNum plus one, e.g. needNum 2 shows
         // "lv/3".
-        if (log.m_pQuestPrototype.subType == (int)QUEST_TYPE_SUB.UNLOCKROOM) {
+        if (log.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.UnlockRoom) {
             nnowNum = RoomManager.Instance.GetRoom (0).m_roomLv;
             nneedNum = log.m_pQuestPrototype.needNum [0] + 1;
         }

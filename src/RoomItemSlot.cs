@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using ELSANO;
 using System;
 using DG.Tweening;
-using DOTweenEx;
 
 /// <summary>
 /// One room card: shows lock state, level, pig counts, machines and the tax timer.

@@ -46,7 +46,7 @@ public class ShopItemslot : UIItemSlot
             return;
         }
 
-        (MainUILayer.Instance.PushForm("BuyView") as BuyView).Invoke(ExeFun, m_ShopItem.price, m_ShopItem.name, m_ShopItem.icon, true, ShopItemType.Food_Cat, des.text,ShopView.maxNum, (num) =>
+        (MainUILayer.Instance.PushForm("BuyView") as BuyView).Invoke(ExeFun, m_ShopItem.price, m_ShopItem.name, m_ShopItem.icon, true, 4, des.text,ShopView.maxNum, (num) =>
          {
              int needMoney = m_ShopItem.price*num;
              if (RoomManager.Instance.Money < needMoney)

@@ -62,7 +62,7 @@ public class TrainingBuyItemSlot : UIItemSlot
         if (m_state == TraniState.Buy)
         {
             BuyView buyview = MainUILayer.Instance.PushForm("BuyView") as BuyView;
-            ShopItemType type = ShopItemType.Training_Run;
+            int type = 8;
             buyview.Invoke(ExeFun, m_item.needMoney, m_item.name, m_item.icon,
               false, type, des.text, ShopView.maxNum, (num) =>
               {

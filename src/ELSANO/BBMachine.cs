@@ -569,7 +569,7 @@ namespace ELSANO
         /// Upgrades require item 15 in the room manager's unlocked list. They are refused at
         /// template id 5 and ignored while an unlock is already in progress.
         /// </summary>
-        public void OnClickUplv(bool bad)
+        public void OnClickUplv(bool bad = false)
         {
             if (!RoomManager.Instance.m_lstunlockPig.Contains(15))
             {

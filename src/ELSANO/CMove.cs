@@ -102,7 +102,7 @@ namespace ELSANO
             // below.
             UpdateShader();
 
-            if (MapInstance.Instance.m_state == MapInstance.state.none || MapInstance.Instance.m_state == MapInstance.state.finish || MapInstance.Instance.m_state == MapInstance.state.fail)
+            if (MapInstance.Instance.m_state == MapInstance.state.wait || MapInstance.Instance.m_state == MapInstance.state.finish || MapInstance.Instance.m_state == MapInstance.state.fail)
                 return;
 
             // Distance per frame is deltaTime × speed, e.g. 0.02 × 0.8 = 0.016 units.
@@ -199,7 +199,7 @@ namespace ELSANO
 
             if(daoju != null)
             {
-                if (daoju.m_type == CDaoJu.DaoJuType.jiasu)
+                if (daoju.m_type == CDaoJu.DaoJuType.addspeed)
                 {
                     // Speed changes stack on the current value: two of these from 0.8 give 3.2,
                     // and a halving then gives 1.6.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using FrostEngine;
 using System.Collections;
 using DG.Tweening;
 

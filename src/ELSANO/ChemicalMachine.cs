@@ -638,7 +638,7 @@ public class ChemicalMachine : MonoBehaviour {
 	/// <summary>
 	/// Does nothing while an upgrade timer is running; level 5 is the highest.
 	/// </summary>
-	public void OnClickUplv(bool bad){
+	public void OnClickUplv(bool bad = false){
 		if (m_beginUnLock) {
 			return;
 		}

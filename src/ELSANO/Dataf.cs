@@ -1,7 +1,6 @@
 using System.IO;
 using DG.Tweening;
 using LitJson;
-using Lean.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -11,7 +11,7 @@ namespace ELSANO
 		/// <summary>
 		/// Passing true rebuilds at once; otherwise the rebuild waits for the next Update.
 		/// </summary>
-		public virtual void Dirty(bool isRightNow)
+		public virtual void Dirty(bool isRightNow = false)
 		{
 			mDirty = true;
 

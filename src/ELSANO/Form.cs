@@ -134,7 +134,7 @@ namespace ELSANO
 		/// Pops only if the top of the main stack is this type; anything else leaves the stack
 		/// alone and logs a warning.
 		/// </summary>
-		public static bool SafeClose(FormType formType)
+		public static bool SafeClose(FormType formType, bool b = false)
 		{
 			if (MainUILayer.Instance.StackComLayer.Count == 0)
 				return false;

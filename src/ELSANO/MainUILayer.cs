@@ -11,7 +11,7 @@ namespace ELSANO
 			mInstance = this;
 		}
 
-		void Destory()
+		void OnDestroy()
 		{
 			mInstance = null;
 		}

@@ -1128,7 +1128,7 @@ namespace ELSANO
                                 jsonData["method"] = "复活猪";
                                 jsonData["coin_left"] = RoomManager.Instance.Money;
 
-                                AppGame.Instance.SendCount(JieQuType.gt_cost_coins.ToString(), jsonData.ToJson());
+                                AppGame.Instance.SendCount("gt_cost_coins", jsonData.ToJson());
                             }
                         }, 42, "");
                     }, "UI_tubiao_zhujiemian_daliangjinbi",false, "", "金币不足，是否需要广告补足");
@@ -1161,7 +1161,7 @@ namespace ELSANO
             jsonData1["method"] = "猪复活";
             jsonData1["coin_left"] = RoomManager.Instance.Money;
 
-            AppGame.Instance.SendCount(JieQuType.gt_cost_coins.ToString(), jsonData1.ToJson());
+            AppGame.Instance.SendCount("gt_cost_coins", jsonData1.ToJson());
             return true;
         }
       

@@ -65,7 +65,7 @@ namespace ELSANO
             Visitor[] visitor = GetComponentsInChildren<Visitor>();
             for(int i=0;i<visitor.Length;i++)
             {
-                if (visitor[i].m_type == EVisitorType.YW_CASTLE_HANIRE)
+                if (visitor[i].m_type == Visitor.VisitorType.Person)
                     visitor[i].gameObject.SetActive(false);
             }
         }

@@ -84,7 +84,7 @@ namespace ELSANO
 
         public void Init()
         {
-            m_lstRicheng.AddRange(ELSANO.QuestPrototype.mTemplateListRichang.Values.ToList());
+            m_lstRicheng.AddRange(QuestPrototype.mTemplateListRichang.Values.ToList());
             m_lstRicheng.Sort(compare);
         }
 

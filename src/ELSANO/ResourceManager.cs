@@ -715,7 +715,7 @@ namespace ELSANO
         }
 
         SpriteAtlas m_spriteAtlas = null;
-        public Sprite GetIcon(string name)
+        public Sprite GetIcon(string name, SpriteAtlas atlas = null)
         {
             // The atlas is loaded once, on first use. A missing sprite is logged and returned as
             // null.

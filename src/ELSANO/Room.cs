@@ -1225,7 +1225,7 @@ namespace ELSANO
             for (int i = 0; i < m_lstPig.Count; i++)
             {
                 Pig pig = m_lstPig[i];
-                if (pig.m_state == Pig.State.Free)
+                if (pig.m_state == Pig.State.None)
                 {
                     pig.CheckState();
                 }
@@ -1247,7 +1247,7 @@ namespace ELSANO
             for (int i = 0; i < m_lstPig.Count; i++)
             {
                 Pig pig = m_lstPig[i];
-                if (pig.m_state == Pig.State.Free)
+                if (pig.m_state == Pig.State.None)
                 {
                     pig.CheckState();
                 }

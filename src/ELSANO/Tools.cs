@@ -1,8 +1,4 @@
-using ExcelData;
 using LitJson;
-using MongoDB.Bson;
-using MongoDB.Driver;
-using MongoDB.Driver.Core.Operations;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;

@@ -7,12 +7,6 @@ using Random = UnityEngine.Random;
 
 namespace ELSANO
 {
-    public enum TrainingType
-    {
-        Swim,
-        Run
-    }
-
     public class Training : MonoBehaviour
     {
         public bool bLock;
@@ -573,7 +567,7 @@ namespace ELSANO
                                 }
                                 
                                 
-                                QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.RunSwimNum,1);
+                                QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.RunSwimNum,0,1);
                                 
                                 
                                 pig.Idle(false);
@@ -671,7 +665,7 @@ namespace ELSANO
                                 m_CallNum--;
                                 
 
-                                QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.RunSwimNum,1);
+                                QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.RunSwimNum,0,1);
                                 
                                 
                                 

@@ -1,5 +1,3 @@
-using dnAction;
-using dnUtilities;
 using LitJson;
 using System;
 using System.Collections.Generic;

@@ -219,7 +219,7 @@ namespace ELSANO
             {
                 MessageBox1 mb1 = MainUILayer.Instance.PushForm("MessageBox6") as MessageBox1;
                 mb1.Show("休息室", m_money.ToString(), "双倍领取",
-                    delegate(Room room)
+                    delegate()
                     {
                         AppGame.Instance.SeeAdd(delegate()
                         {
@@ -235,7 +235,7 @@ namespace ELSANO
                             m_money = 0;
                         }, (int) (VideoPos.GetXiaoFeiXiang), "收到游客小费");
                     }, " 领 取",
-                    delegate(Room room)
+                    delegate()
                     {
                         RoomManager.Instance.ModifyMoney(m_money, true, true);
                         JsonData jd = new JsonData();
@@ -264,7 +264,7 @@ namespace ELSANO
                             dt1,
                             title + "升 级",
                             m_attri.model,
-                            delegate(ref DateTime dt)
+                            delegate()
                             {
                                 
                                 AppGame.Instance.SeeAdd(delegate()
@@ -357,7 +357,7 @@ namespace ELSANO
             {
                 HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", money));
                 MessageBox mb1 = MainUILayer.Instance.PushForm("MessageBox4") as MessageBox;
-                mb1.Show("广告获取", "", "", "广告", delegate(Room room1)
+                mb1.Show("广告获取", "", "", "广告", delegate()
                 {
                     AppGame.Instance.SeeAdd(delegate()
                     {

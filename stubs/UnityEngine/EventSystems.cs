@@ -1,0 +1,126 @@
+// Stand-in for UnityEngine.EventSystems (UIBehaviour, EventSystem, event data, handler interfaces, EventTrigger); the engine can't run here.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void OnEnable() { }
+
+        protected virtual void Start() { }
+
+        protected virtual void OnDisable() { }
+
+        protected virtual void OnDidApplyAnimationProperties() { }
+
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+    }
+
+    // The scene's event system; it casts no UI rays here, so nothing is ever under the pointer.
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+
+        protected override void OnEnable()
+        {
+            current = this;
+        }
+
+        protected override void OnDisable()
+        {
+            if (current == this)
+                current = null;
+        }
+
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+        }
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left,
+            Right,
+            Middle
+        }
+
+        public Vector2 position;
+        public InputButton button;
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+    }
+
+    public struct RaycastResult
+    {
+    }
+
+    public interface IPointerClickHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public interface IPointerDownHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+
+    public interface IPointerUpHandler
+    {
+        void OnPointerUp(PointerEventData eventData);
+    }
+
+    public interface IPointerEnterHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+
+    public interface IPointerExitHandler
+    {
+        void OnPointerExit(PointerEventData eventData);
+    }
+
+    public interface ISelectHandler
+    {
+        void OnSelect(BaseEventData eventData);
+    }
+
+    public interface IUpdateSelectedHandler
+    {
+        void OnUpdateSelected(BaseEventData eventData);
+    }
+
+    public interface ISubmitHandler
+    {
+        void OnSubmit(BaseEventData eventData);
+    }
+
+    // Receives pointer events from the host; subclasses override the handlers.
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler,
+        IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IUpdateSelectedHandler
+    {
+        public virtual void OnPointerClick(PointerEventData eventData) { }
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+
+        public virtual void OnSelect(BaseEventData eventData) { }
+
+        public virtual void OnUpdateSelected(BaseEventData eventData) { }
+    }
+}
