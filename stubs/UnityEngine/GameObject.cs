@@ -66,14 +66,25 @@ namespace UnityEngine
         {
             foreach (Component c in components)
                 if (c is T) return (T)(object)c;
-            return default(T);
+            return (T)(object)Grow(typeof(T));
         }
 
         public Component GetComponent(Type type)
         {
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c)) return c;
-            return null;
+            return Grow(type);
+        }
+
+        /// <summary>
+        /// A placeholder stands for scene content or art that isn't here: asked for an engine
+        /// component it lacks (the scene's Light, a nav plane's MeshFilter), it gets a blank one.
+        /// </summary>
+        Component Grow(Type type)
+        {
+            if (!placeholder || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)
+                || typeof(Transform).IsAssignableFrom(type) || !Resources.IsEngineType(type)) return null;
+            return Runtime.AddComponent(this, type, true);
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -93,6 +104,7 @@ namespace UnityEngine
         {
             List<T> list = new List<T>();
             CollectInChildren(list, includeInactive);
+            if (list.Count == 0 && Grow(typeof(T)) is T grown) list.Add(grown);
             return list.ToArray();
         }
 

@@ -203,7 +203,16 @@ namespace UnityEngine
             MethodInfo m = FindMethod(c.GetType(), message, arg == null ? null : arg.GetType());
             if (m == null) return;
             try { m.Invoke(c, arg == null ? null : new object[] { arg }); }
-            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
+            catch (TargetInvocationException e) { LogException(e.InnerException); }
+        }
+
+        /// <summary>Logs an exception as an error, without the reflection frames of the message call.</summary>
+        internal static void LogException(Exception e)
+        {
+            List<string> lines = new List<string>();
+            foreach (string line in e.ToString().Split('\n'))
+                if (!line.Contains(" System.Reflection.") && !line.Contains("InvokeStub_")) lines.Add(line.TrimEnd('\r'));
+            Debug.LogError(string.Join("\n", lines));
         }
 
         // ---------------------------------------------------------------- lifecycle
@@ -416,7 +425,7 @@ namespace UnityEngine
                 try { more = top.MoveNext(); }
                 catch (Exception e)
                 {
-                    Debug.LogError(e);
+                    LogException(e);
                     Finish(co);
                     return;
                 }
@@ -486,7 +495,7 @@ namespace UnityEngine
                     continue;
                 }
                 try { m.Invoke(e.owner, null); }
-                catch (TargetInvocationException ex) { Debug.LogError(ex.InnerException); }
+                catch (TargetInvocationException ex) { LogException(ex.InnerException); }
             }
         }
 

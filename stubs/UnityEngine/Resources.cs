@@ -129,7 +129,7 @@ namespace UnityEngine
         // ---------------------------------------------------------------- placeholders
 
         /// <summary>Types a blank placeholder may carry: the stand-in's own and UnityEngine/DOTween-named ones.</summary>
-        static bool IsEngineType(Type t)
+        internal static bool IsEngineType(Type t)
         {
             string ns = t.Namespace ?? "";
             return t.Assembly == typeof(Object).Assembly || ns == "UnityEngine" || ns.StartsWith("UnityEngine.") || ns.StartsWith("DG.");

@@ -163,7 +163,7 @@ namespace UnityEngine
     {
         public int sortingOrder;
 
-        Material[] m_Materials;
+        [NonSerialized] Material[] m_Materials;   // a clone makes its own on first use
 
         // One material per renderer, made on first use.
         Material[] Materials => m_Materials ??= new[] { new Material() };
@@ -196,7 +196,7 @@ namespace UnityEngine
         // The mesh's local bounds; prefab files set it, e.g. "bounds": {"center": [0,0,0], "size": [16,1,20]}.
         public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
 
-        Mesh m_Mesh;
+        [NonSerialized] Mesh m_Mesh;
 
         public Mesh mesh
         {

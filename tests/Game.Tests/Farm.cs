@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one process-wide world, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The game started through the host example, as a player starts it: the start scene, the
+	/// server stand-in, and commands typed as in stubs/Player. The log is kept for the asserts.
+	/// </summary>
+	public sealed class Farm : IDisposable
+	{
+		public readonly Session Session;
+		public readonly StringWriter Log = new StringWriter();
+		// The game takes its save path once a process, so every farm here saves in one folder.
+		static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "farm-" + Guid.NewGuid().ToString("N"));
+
+		/// <param name="keepSave">Start again on the last farm's save instead of a new game.</param>
+		public Farm(bool login = true, bool keepSave = false, TimeSpan clockOffset = default(TimeSpan))
+		{
+			if (!keepSave && File.Exists(Path.Combine(SaveFolder, "gamedata.sav")))
+			{
+				File.Delete(Path.Combine(SaveFolder, "gamedata.sav"));
+			}
+			Host.Log = Log;
+			UnityEngine.Random.InitState(7);
+			Session = new Session(SaveFolder);
+			Session.Server.ClockOffset = clockOffset;
+			if (login)
+			{
+				Do("click LoginView OnClickLogin");
+				Do("wait 20");
+			}
+		}
+
+		public string Do(string line)
+		{
+			return Session.Exec(line);
+		}
+
+		public void Dispose()
+		{
+			Session.Stop();
+		}
+	}
+}
