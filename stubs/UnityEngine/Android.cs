@@ -16,8 +16,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// SendCount prints "[analytics] event json"; PlayAd prints "[ad] PlayAd args" and, as the
-        /// phone would once the ad is watched, calls SeeAdCallBack on the object "AppGame" next frame.
+        /// SendCount prints "[analytics] event json"; PlayAd prints "[ad] PlayAd args" and, for an ad
+        /// (second argument "0"), as the phone would once the ad is watched, calls SeeAdCallBack on
+        /// the object "AppGame" next frame.
         /// </summary>
         public void Call(string methodName, params object[] args)
         {
@@ -29,7 +30,7 @@ namespace UnityEngine
             else if (methodName == "PlayAd")
             {
                 Host.Log.WriteLine("[ad] PlayAd " + text);
-                Runtime.OnNextFrame(() =>
+                if (args.Length > 1 && "0".Equals(args[1])) Runtime.OnNextFrame(() =>
                 {
                     foreach (Component c in GameObject.Find("AppGame").components.ToArray())
                         if (!c.destroyed) Runtime.Send(c, "SeeAdCallBack");
@@ -40,7 +41,7 @@ namespace UnityEngine
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
-            if (methodName == "getPackageName" && typeof(ReturnType) == typeof(string)) return (ReturnType)(object)"com.velredor.yzc";
+            if (methodName == "getPackageName" && typeof(ReturnType) == typeof(string)) return (ReturnType)(object)m_name.Substring(0, m_name.LastIndexOf('.', m_name.LastIndexOf('.') - 1));
             Call(methodName, args);
             return default(ReturnType);
         }

@@ -88,11 +88,18 @@ namespace DG.Tweening
         }
     }
 
-    // A tween set up on an object in the editor; nothing is animated here.
+    // A tween set up on an object in the editor; nothing is animated here, but its onComplete
+    // event (wired in the prefab file) fires duration seconds after each restart.
     public class DOTweenAnimation : MonoBehaviour
     {
+        public float duration = 1f;
+        public UnityEngine.Events.UnityEvent onComplete = new UnityEngine.Events.UnityEvent();
+
         public DOTweenAnimation() { }
 
-        public void DORestart(bool fromHere = false) { }
+        public void DORestart(bool fromHere = false)
+        {
+            new Tweener(this, duration).OnComplete(onComplete.Invoke);
+        }
     }
 }
