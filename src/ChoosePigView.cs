@@ -156,7 +156,7 @@ public class ChoosePigView : Form
 
         // Both currencies are taken before the selection is checked, so if no slot is selected
         // they are spent without a game loading.
-        RoomManager.Instance.m_visitingGroup.LoveNum -= m_needLoveNum;
+        RoomManager.Instance.m_visitingGroup.LoveNum = -m_needLoveNum;
         JsonData data = new JsonData();
         data["coin_type"] = "爱心值";
         data["coin_num"] = -m_needLoveNum;

@@ -46,11 +46,11 @@ public class CurePigView : Form
             // saved before OnClickClose clears it.
             if (m_pig.m_state == Pig.State.Dead)
             {
-                OnClickClose();
                 ReliveView.m_pig = m_pig;
+                OnClickClose();
                 MainUILayer.Instance.PushForm("ReliveView");
             }
-            if (m_pig.m_state == Pig.State.Health)
+            else if (m_pig.m_state == Pig.State.Health)
             {
                 string s = string.Format("猪猪长大<color=#FFFFFF>{0}</color>\n", m_pig.GetShengyuTime());
                 des.text = s + m_pig.m_attr.des;

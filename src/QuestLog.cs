@@ -212,7 +212,8 @@ public class QuestLog : UIItemData
     /// <summary>
     /// Pays the reward once: rewardType 8 (ChouJiangAttr.RewardType.love) in love, anything else
     /// in coins, twice over when bDouble. An achievement also gives one point of title
-    /// experience (RoomManager.m_expNum, read by TitleAttri.GetTitle). bShow pops the hint.
+    /// experience (RoomManager.m_expNum, read by TitleAttri.GetTitle), and a quest with an
+    /// unlockPigId unlocks that breed. bShow pops the hint.
     /// </summary>
     public void GetReward(bool bDouble, bool bShow)
     {
@@ -254,6 +255,11 @@ public class QuestLog : UIItemData
             {
                 QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.TitleLv, 0, title.id);
             }
+        }
+        // questprototype.unlockPigId: the breed this quest unlocks (红皮猪, 荣昌猪, 藏猪 have no shard price).
+        if (m_pQuestPrototype.unlockPigId > 0 && !RoomManager.Instance.m_lstunlockPig.Contains(m_pQuestPrototype.unlockPigId))
+        {
+            RoomManager.Instance.m_lstunlockPig.Add(m_pQuestPrototype.unlockPigId);
         }
 
         MPEventManager.Instance.AddNewEvent(MPETypes.Form_Quest);

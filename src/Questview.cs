@@ -87,11 +87,11 @@ public class QuestItemslot : UIItemSlot
             btnText.text = "接取";
             btnIcon.gameObject.SetActive (true);
         } else if (questState == QuestLog.QuestState.UnFinish) {
+            btnIconGrey.gameObject.SetActive (true);
             btnIconGrey.GetComponentInChildren<Text> ().text = "未完成";
-            btnIconGrey.gameObject.SetActive (true);
         } else if (questState == QuestLog.QuestState.Accept) {
-            btnIconGrey.GetComponentInChildren<Text> ().text = "进行中";
             btnIconGrey.gameObject.SetActive (true);
+            btnIconGrey.GetComponentInChildren<Text> ().text = "进行中";
         }
     }
 
@@ -243,6 +243,7 @@ public class Questview : Form
     /// </summary>
     protected override void Update ()
     {
+        base.Update ();
         m_redPoint [1].SetActive (false);
         m_redPoint [2].SetActive (false);
 

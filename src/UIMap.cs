@@ -185,9 +185,10 @@ public class MapView : Form
 
     protected override void OnOpen()
     {
-        // Data lists are cleared on open; whatever fills them must run after OnOpen and before the
-        // grids read them in OnReset.
+        // One map entry per room, rebuilt on each open before the grids read it in OnReset.
         m_lstData.Clear();
+        for (int i = 0; i < RoomManager.Instance.m_lstRoom.Count; i++)
+            m_lstData.Add(new MapId(i));
     }
 
     protected override void OnReset()
@@ -333,6 +334,7 @@ public class BaoMiHuaView : ELSANO.Form
 
             HintUILayer.Instance.PopMsgBox("获取1000金币", false, false);
             ELSANO.RoomManager.Instance.m_BaoMiHuaNum++;
+            ELSANO.RoomManager.Instance.m_lastBaoMiHuaTime = AppGame.Instance.GetCurrentTime();
             MPEventManager.Instance.AddNewEvent(MPETypes.Save);
             OnClickClose();
         }, 37, "");

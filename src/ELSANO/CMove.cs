@@ -106,7 +106,7 @@ namespace ELSANO
                 return;
 
             // Distance per frame is deltaTime × speed, e.g. 0.02 × 0.8 = 0.016 units.
-            pos1 =Time.deltaTime * speed * m_gbPlayer.transform.forward;
+            pos1 =Time.deltaTime * speed * Vector3.forward;
             this.transform.Translate(pos1);
 
             // On map type 1 the player keeps moving but ignores taps.

@@ -594,11 +594,10 @@ public class ChemicalMachine : MonoBehaviour {
 				m_room.m_chemicalMachine.SellHuaFei();
 				StartCoroutine(MainView.Instance.OnClickJinBiForHuafei(screenPos,money));
 			}), (ExeFun)delegate (Room room1) {
-				// The ad callback sets the multiplier to 2 but calls neither SellHuaFei nor
-				// anything that clears m_num.
 				AppGame.Instance.SeeAdd(()=>{
 					DeleteHuaFei();
 					m_sellHuafeiByAd = 2;
+					m_room.m_chemicalMachine.SellHuaFei();
 					StartCoroutine(MainView.Instance.OnClickJinBiForHuafei(screenPos,money));
 				}, 39);		
 			}, room, des,"获得");

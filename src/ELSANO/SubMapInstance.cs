@@ -43,6 +43,7 @@ namespace ELSANO
                     && collider != null)
                 {
                     GameObject.Destroy(collider);
+                    collider = null;
                 }
 
                 // Pickups that have no box get a new one.

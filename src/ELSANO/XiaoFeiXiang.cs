@@ -286,7 +286,7 @@ namespace ELSANO
                                     if (RoomManager.Instance.m_visitingGroup.LoveNum > 0)
                                     {
                                         m_beginUnLockTime = m_beginUnLockTime.AddSeconds(-30);
-                                        RoomManager.Instance.m_visitingGroup.LoveNum -= 1;
+                                        RoomManager.Instance.m_visitingGroup.LoveNum = -1;
                                         JsonData jd = new JsonData();
                                         jd["coin_type"] = "爱心值";
                                         jd["coin_num"] = -1;

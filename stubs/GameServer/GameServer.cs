@@ -68,6 +68,9 @@ namespace GameServer
 			catch (ObjectDisposedException)
 			{
 			}
+			catch (InvalidOperationException)
+			{
+			}
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -16,15 +17,19 @@ namespace Player
 		public GameServer.Server Server;
 
 		// The start scene: AppGame with its roots, a main camera and an event system.
-		public Session(string saveFolder)
+		/// <param name="clockOffset">Added to the server's clock, to start again hours later.</param>
+		public Session(string saveFolder, TimeSpan clockOffset = default(TimeSpan))
 		{
 			Host.Reset();
 			Application.persistentDataPath = saveFolder;
 			Directory.CreateDirectory(saveFolder);
 			string[] address = File.ReadAllText(Path.Combine(Host.ResourcesPath, "ServerAddress.txt")).Trim().Split(':');
 			Server = GameServer.Server.Start(int.Parse(address[1]));
+			Server.ClockOffset = clockOffset;
+			// The world scene's camera, at the camera home that Test names.
 			GameObject camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
+			camera.transform.position = new Vector3(22f, 37f, 26f);
 			camera.AddComponent<Camera>();
 			GameObject eventSystem = new GameObject("EventSystem");
 			eventSystem.AddComponent<EventSystem>();
@@ -51,7 +56,8 @@ namespace Player
 		// Runs one command line and returns what it shows.
 		public string Exec(string line)
 		{
-			string[] args = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			// Words, or "quoted words" for names with spaces such as "Button (1)".
+			string[] args = Regex.Matches(line, "\"([^\"]*)\"|\\S+").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
 			if (args.Length == 0)
 			{
 				return "";
@@ -59,7 +65,7 @@ namespace Player
 			switch (args[0])
 			{
 				case "show":
-					return Show();
+					return Show() + Camera();
 				case "tree":
 					return Tree(args.Length > 1 ? Find(args[1]) : null);
 				case "click":
@@ -68,8 +74,7 @@ namespace Player
 					return Hold(Find(args[1]), float.Parse(args[2]));
 				case "tap":
 					Host.Tap(Find(args[1]));
-					Host.Frame();
-					Host.Frame();
+					Host.Run(3 * Host.Step);
 					return "";
 				case "touch":
 					Touches(args.Skip(1).Select(float.Parse).ToArray());
@@ -77,6 +82,9 @@ namespace Player
 				case "drag":
 					Touches(args.Skip(1).Select(float.Parse).ToArray());
 					return "";
+				case "pinch":
+					Pinch(args.Skip(1).Select(float.Parse).ToArray());
+					return Camera();
 				case "key":
 					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[1]));
 					Host.Frame();
@@ -85,15 +93,25 @@ namespace Player
 					Host.Run(float.Parse(args[1]));
 					return "";
 				default:
-					return "commands: show, tree [path], click <path> [method [args]], hold <path> <seconds>, tap <name>, touch x y [x2 y2], drag x1 y1 x2 y2, key <F1>, wait <seconds>, quit";
+					return "commands: show, tree [path], click <path> [method [args]], hold <path> <seconds>, tap <name>, touch x y, drag x1 y1 x2 y2, pinch x1 y1 x2 y2 x1' y1' x2' y2', key <F1>, wait <seconds>, quit\n";
 			}
 		}
 
-		// An object by name or by the end of its path, active ones first.
+		// An object by name or by the end of its path, active ones first, or an active one whose
+		// name starts so; else the missing scene's
+		// object at that path (a blank placeholder, as the game itself would find it).
 		public GameObject Find(string path)
 		{
 			GameObject[] all = Host.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject).ToArray();
 			GameObject found = all.Where(g => PathOf(g).EndsWith("/" + path) || PathOf(g) == path).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+			// Names the game makes up as it goes (dung "zhubb" + a time) by their start.
+			found = found ?? all.FirstOrDefault(g => g.activeInHierarchy && g.name.StartsWith(path));
+			if (found == null && path.Contains("/"))
+			{
+				string[] parts = path.TrimStart('/').Split('/', 2);
+				Transform t = GameObject.Find(parts[0]).transform;
+				found = (parts.Length > 1 ? t.Find(parts[1]) : t).gameObject;
+			}
 			if (found == null)
 			{
 				throw new ArgumentException("no object " + path);
@@ -104,6 +122,12 @@ namespace Player
 		static string PathOf(GameObject go)
 		{
 			return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+		}
+
+		string Camera()
+		{
+			UnityEngine.Camera main = UnityEngine.Camera.main;
+			return main == null ? "" : "camera " + main.transform.position + " fov " + main.fieldOfView + "\n";
 		}
 
 		// The open forms and the texts on them.
@@ -192,13 +216,27 @@ namespace Player
 			Input.ClearTouches();
 			Host.Frame();
 		}
+
+		// Two fingers from (x1 y1, x2 y2) to (x1' y1', x2' y2').
+		void Pinch(float[] p)
+		{
+			Input.SetTouches(new Touch { position = new Vector2(p[0], p[1]), phase = TouchPhase.Began }, new Touch { position = new Vector2(p[2], p[3]), phase = TouchPhase.Began });
+			Host.Frame();
+			Input.SetTouches(new Touch { position = new Vector2(p[4], p[5]), phase = TouchPhase.Moved }, new Touch { position = new Vector2(p[6], p[7]), phase = TouchPhase.Moved });
+			Host.Frame();
+			Input.SetTouches(new Touch { position = new Vector2(p[4], p[5]), phase = TouchPhase.Ended }, new Touch { position = new Vector2(p[6], p[7]), phase = TouchPhase.Ended });
+			Host.Frame();
+			Input.ClearTouches();
+			Host.Frame();
+		}
 	}
 
 	public static class Program
 	{
 		public static void Main(string[] args)
 		{
-			Session session = new Session(args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "save"));
+			Session session = new Session(args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "save"),
+				TimeSpan.FromHours(args.Length > 1 ? double.Parse(args[1]) : 0));
 			string line;
 			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 			{

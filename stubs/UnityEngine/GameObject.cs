@@ -11,6 +11,7 @@ namespace UnityEngine
         internal bool m_active = true;
         internal bool isAsset;       // a prefab/bundle asset: never in the scene, never gets messages
         internal bool placeholder;   // a blank stand-in for missing scene objects or art
+        internal bool fieldBlank;    // a blank for an unset prefab field: Find makes no children under it
         internal bool dontDestroy;   // survives scene loads
         internal bool live;          // in the scene: gets messages, found by Find
         public int layer;

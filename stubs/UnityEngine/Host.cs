@@ -627,6 +627,7 @@ namespace UnityEngine
             go.layer = src.layer;
             go.tag = src.tag;
             go.placeholder = src.placeholder;
+            go.fieldBlank = src.fieldBlank;
             Transform t = go.m_transform;
             t.localPosition = st.localPosition;
             t.localRotation = st.localRotation;

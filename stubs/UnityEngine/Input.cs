@@ -46,7 +46,15 @@ namespace UnityEngine
         // ---- host side
 
         /// <summary>The touches the game sees from now until changed.</summary>
-        public static void SetTouches(params Touch[] touches) { s_touches = touches ?? new Touch[0]; }
+        public static void SetTouches(params Touch[] touches)
+        {
+            s_touches = touches ?? new Touch[0];
+            // The first touch also drives mouse button 0 and mousePosition, as Unity's
+            // simulateMouseWithTouches (on by default) does.
+            if (s_touches.Length == 0) return;
+            mousePosition = s_touches[0].position;
+            s_wanted[0] = s_touches[0].phase != TouchPhase.Ended && s_touches[0].phase != TouchPhase.Canceled;
+        }
         public static void ClearTouches() { s_touches = new Touch[0]; }
 
         /// <summary>GetKeyDown(key) is true during the next frame only.</summary>
@@ -69,7 +77,11 @@ namespace UnityEngine
                 SetTouches(new Touch(TouchPhase.Ended, pos));
                 s_wanted[0] = false;
             });
-            s_steps.Enqueue(ClearTouches);
+            s_steps.Enqueue(() =>
+            {
+                ClearTouches();
+                Runtime.tapped = null;
+            });
         }
 
         internal static void BeginFrame()

@@ -189,6 +189,7 @@ namespace UnityEngine
                 bool rect = parent is RectTransform || ft == typeof(RectTransform) || ft.Namespace == "UnityEngine.UI";
                 GameObject g = new GameObject(name, true, rect);
                 g.placeholder = true;
+                g.fieldBlank = true;
                 g.m_transform.m_parent = parent;
                 parent.children.Add(g.m_transform);
                 if (ft == typeof(GameObject)) return g;

@@ -119,8 +119,8 @@ namespace UnityEngine
         public void Translate(Vector3 translation) { position = position + rotation * translation; }
 
         /// <summary>
-        /// Child by name or "a/b" path, inactive children included. A placeholder answers a
-        /// missing child with a new blank placeholder child of that name.
+        /// Child by name or "a/b" path, inactive children included. A placeholder (not a blank
+        /// for an unset prefab field) answers a missing child with a new blank placeholder child.
         /// </summary>
         public Transform Find(string path)
         {
@@ -132,7 +132,7 @@ namespace UnityEngine
                     if (c.m_gameObject.name == part) { next = c; break; }
                 if ((object)next == null)
                 {
-                    if (!cur.m_gameObject.placeholder) return null;
+                    if (!cur.m_gameObject.placeholder || cur.m_gameObject.fieldBlank) return null;
                     next = Runtime.Placeholder(part, cur).m_transform;
                 }
                 cur = next;

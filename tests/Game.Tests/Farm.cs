@@ -27,10 +27,12 @@ namespace Game.Tests
 			{
 				File.Delete(Path.Combine(SaveFolder, "gamedata.sav"));
 			}
+			// QuestMgr is a static singleton the game makes once a process; each farm here is a
+			// new process for it.
+			ELSANO.QuestMgr.Instance = new ELSANO.QuestMgr();
 			Host.Log = Log;
 			UnityEngine.Random.InitState(7);
-			Session = new Session(SaveFolder);
-			Session.Server.ClockOffset = clockOffset;
+			Session = new Session(SaveFolder, clockOffset);
 			if (login)
 			{
 				Do("click LoginView OnClickLogin");

@@ -1,0 +1,100 @@
+using System;
+using ELSANO;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class GuideTests
+	{
+		// A farm on which the guide steps up to `done` were finished before (their save).
+		static Farm FinishedUpTo(int done)
+		{
+			Farm farm = new Farm(login: false);
+			foreach (GuideAttr guide in GuideAttr.mTemplateList.Values)
+			{
+				guide.m_bFinish = guide.id <= done;
+			}
+			farm.Do("click LoginView OnClickLogin");
+			farm.Do("wait 20");
+			return farm;
+		}
+
+		[Fact]
+		public void FirstStepShowsOnTheFarmAndItsButtonFinishesIt()
+		{
+			using (Farm farm = new Farm())
+			{
+				Assert.True(RoomManager.Instance.m_CGuide.m_bShowGuid);
+				farm.Do("wait 3");
+				Assert.Contains("m_txt: 欢迎来到猪猪农场！先去看看1号猪舍吧", farm.Do("show"));
+				farm.Do("click MainView/Guide");
+				Assert.True(GuideAttr.mTemplateList[1].m_bFinish);
+				Assert.Contains(1, RoomManager.Instance.m_CGuide.m_lstFinish);
+				Assert.Contains("[analytics] gt_guide {\"guide_id\":1", farm.Log.ToString());
+				farm.Do("wait 3");
+				string shown = farm.Do("show");
+				Assert.Contains("[RoomView]", shown);
+				Assert.Contains("m_txt: 点击解锁，建好你的第一个猪舍", shown);
+
+				farm.Do("click RoomView OnClickUpLvRoom");
+				farm.Do("click RoomView/m_btnUproom");
+				Assert.True(GuideAttr.mTemplateList[2].m_bFinish);
+				Assert.Equal(1, RoomManager.Instance.GetRoom(0).m_roomLv);
+			}
+		}
+
+		[Fact]
+		public void PigStepIsFinishedOnlyByTappingThePig()
+		{
+			using (Farm farm = FinishedUpTo(5))
+			{
+				RoomManager.Instance.GetRoom(0).BeginUpLevel();
+				RoomManager.Instance.GetRoom(0).CreatePig(2);
+				farm.Do("wait 1");
+				Assert.Contains("m_txt: 点击小猪，看看它的状态", farm.Do("show"));
+				farm.Do("tap fangzi");
+				farm.Do("click RoomView OnClickClose");
+				Assert.False(GuideAttr.mTemplateList[9].m_bFinish);
+				farm.Do("tap pig");
+				Assert.True(GuideAttr.mTemplateList[9].m_bFinish);
+				Assert.Contains("[AccelerateView]", farm.Do("show"));
+			}
+		}
+
+		[Fact]
+		public void OrderCoinStepIsFinishedByCollectingTheTruck()
+		{
+			using (Farm farm = FinishedUpTo(20))
+			{
+				Room room = RoomManager.Instance.GetRoom(0);
+				room.BeginUpLevel();
+				room.CreatePig(2);
+				room.AddFood(1);
+				farm.Do("wait 200");
+				farm.Do("click MainView OnClickSellPig1");
+				farm.Do("click GameOrderView/m_gridOrderNeed/1001 OnClickFinish");
+				farm.Do("click GameOrderView OnClickSend");
+				farm.Do("wait 12");
+				Assert.Contains("m_txt: 订单送到了，点击金币领取收入", farm.Do("show"));
+				int money = RoomManager.Instance.Money;
+				farm.Do("tap ordergold");
+				Assert.True(GuideAttr.mTemplateList[61].m_bFinish);
+				Assert.False(RoomManager.Instance.m_CGuide.m_bShowGuid);
+				Assert.Equal(money + 900, RoomManager.Instance.Money);
+			}
+		}
+
+		[Fact]
+		public void KeyF3ShowsTheFirstGuideAgain()
+		{
+			using (Farm farm = FinishedUpTo(100))
+			{
+				Assert.False(RoomManager.Instance.m_CGuide.m_bShowGuid);
+				farm.Do("key F3");
+				farm.Do("wait 3");
+				Assert.True(RoomManager.Instance.m_CGuide.m_bShowGuid);
+				Assert.Contains("m_txt: 欢迎来到猪猪农场！先去看看1号猪舍吧", farm.Do("show"));
+			}
+		}
+	}
+}
