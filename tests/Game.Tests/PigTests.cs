@@ -89,13 +89,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				OpenRoom(farm);
-				farm.Do("click btnbuy0 OnClickBuy");
-				farm.Do("click RoomView OnClickClose");
-				Pig pig = RoomManager.Instance.GetRoom(0).m_lstPig[0];
-				farm.Do("key F6");
-				farm.Do("wait 1");
-				farm.Do("tap ill");
+				Pig pig = IllPigTapped(farm);
 				Assert.Contains("m_name: 感冒", farm.Do("show"));
 				int money = RoomManager.Instance.Money;
 				farm.Do("click CurePigView OnClickCureBuyMoney");
@@ -111,13 +105,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				OpenRoom(farm);
-				farm.Do("click btnbuy0 OnClickBuy");
-				farm.Do("click RoomView OnClickClose");
-				Pig pig = RoomManager.Instance.GetRoom(0).m_lstPig[0];
-				farm.Do("key F6");
-				farm.Do("wait 1");
-				farm.Do("tap ill");
+				Pig pig = IllPigTapped(farm);
 				RoomManager.Instance.ModifyMoney(50 - RoomManager.Instance.Money);
 				farm.Do("click CurePigView OnClickCureBuyMoney");
 				Assert.Contains("tipsLabel: 金币不够", farm.Do("show"));
@@ -188,13 +176,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				OpenRoom(farm);
-				farm.Do("click btnbuy0 OnClickBuy");
-				farm.Do("click RoomView OnClickClose");
-				Pig pig = RoomManager.Instance.GetRoom(0).m_lstPig[0];
-				farm.Do("key F6");
-				farm.Do("wait 1");
-				farm.Do("tap ill");
+				Pig pig = IllPigTapped(farm);
 				// A day passes for this pig: it was born and fell ill a day earlier.
 				pig.m_lastReliveTime = pig.m_lastReliveTime.AddDays(-1);
 				pig.m_lstDiseaseTime[0].beginTime = pig.m_lstDiseaseTime[0].beginTime.AddDays(-1);
@@ -207,6 +189,19 @@ namespace Game.Tests
 		}
 
 		// Waits until the quiz marker is on a pig and taps it; returns the right answer's index.
+		// A pig bought in pen 1, made ill with F6, tapped: the cure panel is open.
+		static Pig IllPigTapped(Farm farm)
+		{
+			OpenRoom(farm);
+			farm.Do("click btnbuy0 OnClickBuy");
+			farm.Do("click RoomView OnClickClose");
+			Pig pig = RoomManager.Instance.GetRoom(0).m_lstPig[0];
+			farm.Do("key F6");
+			farm.Do("wait 1");
+			farm.Do("tap ill");
+			return pig;
+		}
+
 		static int TapQuiz(Farm farm, Pig pig)
 		{
 			for (int i = 0; i < 150 && pig.transform.Find("QuestAnswer") == null; i++)
