@@ -62,6 +62,46 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SpeedUpStepAfterThePigTapGrowsThePigAtOnce()
+		{
+			using (Farm farm = FinishedUpTo(5))
+			{
+				Room room = RoomManager.Instance.GetRoom(0);
+				room.BeginUpLevel();
+				room.CreatePig(2);
+				farm.Do("wait 1");
+				farm.Do("tap pig");
+				farm.Do("wait 1");
+				Assert.Contains("m_txt: 点击免费加速，长白猪马上就长大了", farm.Do("show"));
+				farm.Do("click \"AccelerateView/Button (1)\"");
+				farm.Do("wait 1");
+				Assert.True(GuideAttr.mTemplateList[10].m_bFinish);
+				Assert.True(room.m_lstPig[0].CanSell());
+			}
+		}
+
+		[Fact]
+		public void DungStepIsFinishedOnlyByTappingTheDung()
+		{
+			using (Farm farm = FinishedUpTo(12))
+			{
+				Room room = RoomManager.Instance.GetRoom(0);
+				room.BeginUpLevel();
+				room.CreatePig(2);
+				room.AddFood(1);
+				farm.Do("wait 120");
+				Assert.Contains("m_txt: 猪猪拉便便了，点击便便清理干净", farm.Do("show"));
+				int dung = room.m_lstgbBB.Count;
+				farm.Do("tap pig");
+				farm.Do("click AccelerateView OnClickClose");
+				Assert.False(GuideAttr.mTemplateList[20].m_bFinish);
+				farm.Do("tap zhubb");
+				Assert.True(GuideAttr.mTemplateList[20].m_bFinish);
+				Assert.Equal(dung - 1, room.m_lstgbBB.Count);
+			}
+		}
+
+		[Fact]
 		public void OrderCoinStepIsFinishedByCollectingTheTruck()
 		{
 			using (Farm farm = FinishedUpTo(20))
