@@ -1,5 +1,6 @@
 using System;
 using ELSANO;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -115,6 +116,121 @@ namespace Game.Tests
 				farm.Do("wait 0.2");
 				Assert.True(room.m_chemicalMachine.NUM < made);
 				Assert.True(RoomManager.Instance.Money >= money + made * 40);
+			}
+		}
+
+		// The pen's walkable area is scene content (blank here), so pigs idle at its centre; they
+		// are walked to a machine as their wandering would take them.
+		static void WalkTo(Pig pig, GameObject point)
+		{
+			pig.Idle(false);
+			pig.Walk(point.transform.position, true);
+		}
+
+		[Fact]
+		public void TreadmillsAndPoolRiseWithTheRoomAndPigsUseThem()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = FarmWithPigs(farm);
+				Assert.Equal(1, room.m_run[2].m_trainingId);
+				Assert.Equal(6, room.m_swim.m_trainingId);
+				room.AddSellPigNum(1, 2);
+				farm.Do("tap fangzi");
+				farm.Do("click RoomView OnClickUpLvRoom");
+				farm.Do("wait 510");
+				Assert.Equal(2, room.m_roomLv);
+				Assert.Equal(2, room.m_run[2].m_trainingId);
+				Assert.Equal(7, room.m_swim.m_trainingId);
+
+				Pig swimmer = room.m_lstPig[0], runner = room.m_lstPig[1];
+				WalkTo(swimmer, room.gb_youyongchiInPos);
+				WalkTo(runner, room.gb_paobujiJRW[0]);
+				farm.Do("wait 12");
+				Assert.Equal(Pig.ModelState.Swimming, swimmer.m_modelState);
+				Assert.Equal(Pig.ModelState.Run, runner.m_modelState);
+				Assert.Same(room.m_run[0].transform, runner.transform.parent);
+				farm.Do("wait 20");
+				// The level 2 pool adds 10 health; the runner is back in the pen.
+				Assert.Equal(10, swimmer.m_trainAddHealth);
+				Assert.NotEqual(Pig.ModelState.Run, runner.m_modelState);
+				Assert.Same(room.transform, runner.transform.parent);
+			}
+		}
+
+		[Fact]
+		public void ABrokenTreadmillShowsItsRepairButtonAndIsRepairedForCoins()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = FarmWithPigs(farm);
+				Training runner = room.m_run[0];
+				// Damage is an hourly dice roll (damageRate 5); the clock is put an hour back
+				// until it comes up.
+				for (int i = 0; i < 500 && !runner.m_bDamage; i++)
+				{
+					runner.m_lastCheckTime = AppGame.Instance.GetCurrentTime().AddHours(-2);
+					farm.Do("wait 0.1");
+				}
+				Assert.True(runner.m_btnRepairRun.gameObject.activeSelf);
+
+				// Too little money: the ad offer instead, still broken.
+				RoomManager.Instance.ModifyMoney(50 - RoomManager.Instance.Money, true, true);
+				farm.Do("click m_btnRepairChemical(Clone)");
+				Assert.Contains("m_name: 维 修", farm.Do("show"));
+				farm.Do("click UnLockView OnClickFun1");
+				Assert.Contains("[MessageBox4]", farm.Do("show"));
+				Assert.True(runner.m_bDamage);
+				farm.Do("click MessageBox4 OnClickClose");
+
+				RoomManager.Instance.ModifyMoney(1000, true, true);
+				farm.Do("click m_btnRepairChemical(Clone)");
+				farm.Do("click UnLockView OnClickFun1");
+				Assert.False(runner.m_bDamage);
+				Assert.False(runner.m_btnRepairRun.gameObject.activeSelf);
+				Assert.Equal(950, RoomManager.Instance.Money);
+			}
+		}
+
+		[Fact]
+		public void TwoPigsEatAtATimeAndOnlyWhileTheRoomHasFood()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = RoomManager.Instance.GetRoom(0);
+				farm.Do("tap fangzi");
+				farm.Do("click RoomView OnClickUpLvRoom");
+				farm.Do("wait 1");
+				for (int i = 0; i < 3; i++)
+				{
+					farm.Do("click btnbuy0 OnClickBuy");
+				}
+				farm.Do("click RoomView OnClickClose");
+				foreach (Pig pig in room.m_lstPig)
+				{
+					pig.SetPos(room.gb_shiChao.transform.position);
+				}
+				farm.Do("wait 1");
+				Assert.Equal(0, room.m_SiChao.m_inNum);
+
+				room.AddFood(1);
+				farm.Do("wait 1");
+				Assert.Equal(2, room.m_SiChao.m_inNum);
+				Assert.Equal(2, room.m_lstPig.FindAll(p => p.m_modelState == Pig.ModelState.Eat).Count);
+			}
+		}
+
+		[Fact]
+		public void ATroughSlotTakesOnlyTheFoodAlreadyInIt()
+		{
+			using (Farm farm = new Farm())
+			{
+				FarmWithPigs(farm);
+				farm.Do("tap fangzi");
+				farm.Do("click gridFood/1001 OnClickItem");
+				farm.Do("click ShopView/gbShop/grid/1002 OnClickBuy");
+				Assert.Contains("tipsLabel: 当前食槽只能添加普通饲料", farm.Do("show"));
+				Assert.DoesNotContain("[BuyView]", farm.Do("show"));
 			}
 		}
 	}
