@@ -72,12 +72,6 @@ public class CGameOrder
             m_director.Stop();
         }
         m_gbGold = UnityHelper.Find(gb, "ordergold", true);
-        if (m_gbGold == null)
-        {
-            Transform t = gb.transform.Find("ordergold");
-            if (t != null)
-                m_gbGold = t.gameObject;
-        }
         if (m_gbGold != null)
         {
             m_gbGold.SetActive(false);
