@@ -16,7 +16,7 @@ namespace Player
 	{
 		public GameServer.Server Server;
 
-		// The start scene: AppGame with its roots, a main camera and an event system.
+		/// <summary>The start scene: AppGame with its roots, a main camera and an event system.</summary>
 		/// <param name="clockOffset">Added to the server's clock, to start again hours later.</param>
 		public Session(string saveFolder, TimeSpan clockOffset = default(TimeSpan))
 		{
