@@ -115,6 +115,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheTaxAidePaysADueTaxOnlyWithMoreCoinsThanTheTax()
+		{
+			using (Farm farm = new Farm())
+			{
+				OpenStaffList(farm);
+				// Pen 2 unlocked (the map's path is RoomTests') and its tax due: 1 h + taxTimeDiff 2 h.
+				Room room = RoomManager.Instance.GetRoom(1);
+				room.Init(1);
+				room.m_lastTaxTime = AppGame.Instance.GetCurrentTime().AddHours(-3);
+				farm.Do("click grid/1004 OnClickBuy");
+				RoomManager.Instance.m_money = 50;
+				farm.Do("wait 3");
+				Assert.Contains("金币不足，无法缴纳税金", farm.Do("show"));
+				Assert.Equal(0, room.m_allTax);
+				RoomManager.Instance.m_money = 1000;
+				farm.Do("wait 3");
+				Assert.Equal(100, room.m_allTax);
+				Assert.Equal(1, RoomManager.Instance.m_Employee[3].m_num[0]);
+			}
+		}
+
+		[Fact]
 		public void OfflineTheFeederReplaysTheFeeding()
 		{
 			using (Farm farm = new Farm())
