@@ -98,6 +98,10 @@ public class ChemicalMachine : MonoBehaviour {
 	/// </summary>
 	public void UnLock(bool bAd = false){
 		int needMoney = m_attri.needMoney;
+		if (bAd) {
+			// The ad route costs 80%, as RunSeeAdUnLock checks.
+			needMoney = (int)(needMoney * 0.8);
+		}
 		m_beginUnLockTime = AppGame.Instance.GetCurrentTime();
 		m_beginUnLock = true;
 		m_bDamage = false;

@@ -64,6 +64,15 @@ namespace Game.Tests
 				Assert.Equal(money - 1600, RoomManager.Instance.Money);
 				Assert.True(room.m_bbMachine.m_beginUnLock);
 				Assert.DoesNotContain("[UnLockView]", farm.Do("show"));
+
+				// The fertiliser machine's dialog, once the collector stands, the same: 3000 less 20%.
+				farm.Do("wait 65");
+				money = RoomManager.Instance.Money;
+				farm.Do("tap room_0/ChemicalParent/ChemicalMachine");
+				farm.Do("click UnLockView OnClickFun2");
+				farm.Do("wait 0.2");
+				Assert.Equal(money - 2400, RoomManager.Instance.Money);
+				Assert.True(room.m_chemicalMachine.m_beginUnLock);
 			}
 		}
 
