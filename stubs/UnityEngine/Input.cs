@@ -60,9 +60,6 @@ namespace UnityEngine
         /// <summary>GetKeyDown(key) is true during the next frame only.</summary>
         public static void PressKey(KeyCode key) { s_pendingKeys.Add(key); }
 
-        /// <summary>Held from the next frame until released (Down/Up report the change for one frame).</summary>
-        public static void SetMouseButton(int button, bool down) { s_wanted[button] = down; }
-
         /// <summary>A tap at pos: touch Began (mouse down) next frame, Ended (mouse up) the frame after, then no touch.</summary>
         internal static void QueueTap(Vector2 pos)
         {

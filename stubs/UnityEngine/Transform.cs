@@ -143,13 +143,6 @@ namespace UnityEngine
         public Transform GetChild(int index) { return children[index]; }
         public int childCount { get { return children.Count; } }
 
-        public void SetAsLastSibling()
-        {
-            if ((object)m_parent == null) return;
-            m_parent.children.Remove(this);
-            m_parent.children.Add(this);
-        }
-
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         internal static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
