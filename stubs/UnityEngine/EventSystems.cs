@@ -70,57 +70,16 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerDownHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerEnterHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
-    public interface ISelectHandler
-    {
-        void OnSelect(BaseEventData eventData);
-    }
-
-    public interface IUpdateSelectedHandler
-    {
-        void OnUpdateSelected(BaseEventData eventData);
-    }
-
     public interface ISubmitHandler
     {
         void OnSubmit(BaseEventData eventData);
     }
 
     // Receives pointer events from the host; subclasses override the handlers.
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler,
-        IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IUpdateSelectedHandler
+    public class EventTrigger : MonoBehaviour
     {
-        public virtual void OnPointerClick(PointerEventData eventData) { }
-
         public virtual void OnPointerDown(PointerEventData eventData) { }
 
         public virtual void OnPointerUp(PointerEventData eventData) { }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-
-        public virtual void OnPointerExit(PointerEventData eventData) { }
-
-        public virtual void OnSelect(BaseEventData eventData) { }
-
-        public virtual void OnUpdateSelected(BaseEventData eventData) { }
     }
 }
