@@ -40,6 +40,16 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Pen 1 built from its room form (room 0 unlocks at once), back on the main view.</summary>
+		public ELSANO.Room BuildFirstPen()
+		{
+			Do("tap fangzi");
+			Do("click RoomView OnClickUpLvRoom");
+			Do("wait 1");
+			Do("click RoomView OnClickClose");
+			return ELSANO.RoomManager.Instance.GetRoom(0);
+		}
+
 		public string Do(string line)
 		{
 			return Session.Exec(line);

@@ -11,10 +11,8 @@ namespace Game.Tests
 		// (a quest reward).
 		static Room FarmWithPigs(Farm farm)
 		{
-			Room room = RoomManager.Instance.GetRoom(0);
+			Room room = farm.BuildFirstPen();
 			farm.Do("tap fangzi");
-			farm.Do("click RoomView OnClickUpLvRoom");
-			farm.Do("wait 1");
 			farm.Do("click btnbuy0 OnClickBuy");
 			farm.Do("click btnbuy0 OnClickBuy");
 			room.AddFood(1);

@@ -11,12 +11,9 @@ namespace Game.Tests
 		// Builds room 0 (level 1, four places) and opens its catalogue.
 		static Room OpenRoom(Farm farm)
 		{
+			Room room = farm.BuildFirstPen();
 			farm.Do("tap fangzi");
-			farm.Do("click RoomView OnClickUpLvRoom");
-			farm.Do("wait 1");
-			farm.Do("click RoomView OnClickClose");
-			farm.Do("tap fangzi");
-			return RoomManager.Instance.GetRoom(0);
+			return room;
 		}
 
 		[Fact]

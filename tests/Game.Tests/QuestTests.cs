@@ -20,12 +20,6 @@ namespace Game.Tests
 			return farm;
 		}
 
-		static void BuildFirstPen(Farm farm)
-		{
-			RoomManager.Instance.GetRoom(0).BeginUpLevel();
-			farm.Do("wait 1");
-		}
-
 		// One grown pig of the type in pen 1, fed so that it grows.
 		static void GrowPig(Farm farm, int type)
 		{
@@ -45,7 +39,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				BuildFirstPen(farm);
+				farm.BuildFirstPen();
 				farm.Do("click MainView OnClickSellPig1");
 				farm.Do("click GameOrderView OnClickSend");
 				Assert.Contains("还未完成", farm.Do("show"));
@@ -73,7 +67,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				BuildFirstPen(farm);
+				farm.BuildFirstPen();
 				CGameOrder orders = RoomManager.Instance.m_gameOrder;
 				Gameorder second = orders.m_lstdata[1] as Gameorder;
 				GrowPig(farm, second.lstType[0]);
@@ -102,7 +96,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				BuildFirstPen(farm);
+				farm.BuildFirstPen();
 				// Two orders delivered (CGameOrder.FinishOrder counts them so).
 				QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.PigOrder, (int)QuestMgr.QUEST_SUB_TYPE.PigOrder, 2);
 				farm.Do("click MainView OnClickChengjiu");
@@ -165,7 +159,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				BuildFirstPen(farm);
+				farm.BuildFirstPen();
 				farm.Do("click MainView OnClickriCheng");
 				string shown = farm.Do("show");
 				Assert.Contains("txtdes: 领养小猪", shown);
@@ -191,7 +185,7 @@ namespace Game.Tests
 			int days;
 			using (Farm farm = TutorialDone())
 			{
-				BuildFirstPen(farm);
+				farm.BuildFirstPen();
 				RoomManager.Instance.GetRoom(1).BeginUpLevel();
 				RoomManager.Instance.m_lstunlockPig.Add(7);
 				RoomManager.Instance.m_totalOnlineMinite = 200;

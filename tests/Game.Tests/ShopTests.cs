@@ -7,16 +7,6 @@ namespace Game.Tests
 {
 	public class ShopTests
 	{
-		// Pen 1 built from its room form (room 0 unlocks at once), back on the main view.
-		static Room BuildFirstPen(Farm farm)
-		{
-			farm.Do("tap fangzi");
-			farm.Do("click RoomView OnClickUpLvRoom");
-			farm.Do("wait 5");
-			farm.Do("click RoomView OnClickClose");
-			return RoomManager.Instance.GetRoom(0);
-		}
-
 		static int Bags(Room room, int foodId)
 		{
 			return room.GetNowFood().Cast<FoodEx>().Where(f => f.foodId == foodId).Sum(f => f.num);
@@ -27,7 +17,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				Room room = BuildFirstPen(farm);
+				Room room = farm.BuildFirstPen();
 				farm.Do("tap fangzi");
 				int money = RoomManager.Instance.Money;
 				farm.Do("click gridFood/1001 OnClickItem");
@@ -46,7 +36,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				Room room = BuildFirstPen(farm);
+				Room room = farm.BuildFirstPen();
 				farm.Do("click MainView OnClickShop");
 				int money = RoomManager.Instance.Money;
 				farm.Do("click gbShop/grid/1002 OnClickBuy");
@@ -62,7 +52,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				Room room = BuildFirstPen(farm);
+				Room room = farm.BuildFirstPen();
 				RoomManager.Instance.m_money = 20;
 				farm.Do("click MainView OnClickShop");
 				farm.Do("click gbShop/grid/1001 OnClickBuy");
@@ -80,7 +70,7 @@ namespace Game.Tests
 		{
 			using (Farm farm = new Farm())
 			{
-				Room room = BuildFirstPen(farm);
+				Room room = farm.BuildFirstPen();
 				room.CreatePig(1);
 				room.AddFood(2);
 				farm.Do("wait 1");
@@ -102,7 +92,7 @@ namespace Game.Tests
 			{
 				farm.Do("click MainView OnClickChouJiang");
 				Assert.Contains("请先建造猪舍", farm.Do("show"));
-				BuildFirstPen(farm);
+				farm.BuildFirstPen();
 				farm.Do("click MainView OnClickChouJiang");
 				Func<string> state = () => string.Join(",", RoomManager.Instance.Money, RoomManager.Instance.m_visitingGroup.m_loveNum,
 					RoomManager.Instance.m_lastChouJiangWinTime, RoomManager.Instance.m_CJVisitingGroupNum,
