@@ -185,10 +185,12 @@ public class MapView : Form
 
     protected override void OnOpen()
     {
-        // One map entry per room, rebuilt on each open before the grids read it in OnReset.
+        // One map entry per room, rebuilt on each open; base.OnOpen subscribes to Form_Map and
+        // runs OnReset, which hands the list to the grids.
         m_lstData.Clear();
         for (int i = 0; i < RoomManager.Instance.m_lstRoom.Count; i++)
             m_lstData.Add(new MapId(i));
+        base.OnOpen();
     }
 
     protected override void OnReset()

@@ -105,6 +105,10 @@ namespace Game.Tests
 				farm.Do("wait 15");
 				Assert.Equal(1, room.m_roomLv);
 				Assert.True(room.m_RoomInUnLock);
+				// Opened again, the map shows the pen as it is now.
+				farm.Do("click MapView OnClickClose");
+				farm.Do("click MainView OnClickMap");
+				Assert.Contains("txtlv: 1级建筑", farm.Do("show"));
 			}
 		}
 
