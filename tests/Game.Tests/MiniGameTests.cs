@@ -110,17 +110,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SteeringLeftHitsTheWallAndLoses()
+		public void SteeringOffTheTrackHitsTheWallAndLoses()
 		{
 			using (Farm farm = new Farm(clockOffset: TimeSpan.FromHours(1)))
 			{
-				Start(farm, 2);
-				farm.Do("wait 5.5");
+				// Map3, turned left before the end point's row: the track's side wall.
+				Start(farm, 3);
+				farm.Do("wait 8.4");
 				farm.Do("touch 100 900");
 				farm.Do("wait 3");
 				Assert.Contains("lblresultTxt: 失败", farm.Do("show"));
 				Assert.Equal(MapInstance.state.fail, MapInstance.Instance.m_state);
-				Assert.Equal(2, RoomManager.Instance.m_MapInstanceTypeId);
+				Assert.Equal(3, RoomManager.Instance.m_MapInstanceTypeId);
 			}
 		}
 
