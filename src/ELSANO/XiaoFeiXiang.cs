@@ -97,9 +97,13 @@ namespace ELSANO
         /// </summary>
         public void UnLock(bool bAd = false)
         {
-            // Charges 80% of the current level's needMoney, truncated. For example, 999 costs 799.
-            int costMoney = m_attri.needMoney;
-            costMoney = (int) (costMoney * 0.8);
+            // Charges the next level's needMoney, as the dialog shows; the ad route 80% of it,
+            // truncated (999 costs 799), as RunSeeAdUnLock checks.
+            int costMoney = m_nextAtt.needMoney;
+            if (bAd)
+            {
+                costMoney = (int) (costMoney * 0.8);
+            }
             // Upgrade timing uses AppGame's clock, not DateTime.Now.
             m_beginUnLockTime = AppGame.Instance.GetCurrentTime();
             m_beginUnLock = true;

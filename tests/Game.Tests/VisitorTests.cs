@@ -230,9 +230,12 @@ namespace Game.Tests
 				Assert.False(RoomManager.Instance.m_xiaofeixiang.m_beginUnLock);
 				// Five pigs sold since (selling is another job).
 				RoomManager.Instance.GetRoom(0).AddSellPigNum(1, 5);
+				money = RoomManager.Instance.Money;
 				farm.Do("tap xiaofeixiang");
 				farm.Do("click UnLockView OnClickFun1");
 				Assert.True(RoomManager.Instance.m_xiaofeixiang.m_beginUnLock);
+				// The next level's price, as the dialog shows it.
+				Assert.Equal(money - 5000, RoomManager.Instance.Money);
 				int love = RoomManager.Instance.m_visitingGroup.LoveNum;
 				farm.Do("tap xiaofeixiang");
 				farm.Do("click InUplevelView OnClickReduceTimeByLoveNum");
