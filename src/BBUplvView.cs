@@ -111,9 +111,9 @@ public class BBUplvView : Form
         m_room.m_bbMachine.Clean();
         ShowInfo(m_room);
 
-        // The love-point amount is rolled only for the message. Range with int bounds gives 30 to
-        // 59, and nothing here stores it.
+        // Range with int bounds gives 30 to 59 love points; the setter takes the change.
         int lovetime = UnityEngine.Random.Range(30, 60);
+        RoomManager.Instance.m_visitingGroup.LoveNum = lovetime;
         HintUILayer.Instance.PopMsgBox(string.Format("获取{0}爱心值", lovetime));
     }
 

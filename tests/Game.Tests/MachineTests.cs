@@ -42,9 +42,12 @@ namespace Game.Tests
 				Assert.Equal(1, room.m_bbMachine.id);
 				farm.Do("wait 180");
 				Assert.True(room.m_bbMachine.NUM > 0);
+				int love = RoomManager.Instance.m_visitingGroup.LoveNum;
 				farm.Do("tap room_0/BBParent/BBMachine");
 				farm.Do("click BBUplvView OnClickClean");
 				Assert.Equal(0, room.m_bbMachine.NUM);
+				// The love the hint announces is given.
+				Assert.InRange(RoomManager.Instance.m_visitingGroup.LoveNum - love, 30, 59);
 			}
 		}
 
