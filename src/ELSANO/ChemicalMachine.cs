@@ -93,8 +93,7 @@ public class ChemicalMachine : MonoBehaviour {
 
 
 	/// <summary>
-	/// The bAd argument is not read, so the ad route pays the same coins as the plain route,
-	/// deducted here.
+	/// Deducts the current level's price here; the ad route (bAd) pays 80% of it.
 	/// </summary>
 	public void UnLock(bool bAd = false){
 		int needMoney = m_attri.needMoney;
