@@ -17,9 +17,9 @@ public class AppGame : MonoBehaviour//单件模式
     /// </summary>
     public enum PointType
     {
-        unlock_niba_cost = 15,
-        upgrade_niba_cost = 16,
-        repair_down_100_per = 32,
+        unlock_niba_cost = 46,
+        upgrade_niba_cost = 47,
+        repair_down_100_per = 48,
         chat_after_click_btn_watch_ad = 42
     }
     public static Dictionary<string, CSVHelper.CsvLoader.CsvCreateFunc> m_dic_csv = new Dictionary<string, CSVHelper.CsvLoader.CsvCreateFunc>();
