@@ -561,7 +561,7 @@ namespace UnityEngine
                     {
                         GameObject b = c2.m_gameObject;
                         if (c2.destroyed || ReferenceEquals(b, a) || !c2.enabled || !b.activeInHierarchy) continue;
-                        if (!Overlap(c1, c2)) continue;
+                        if (!(c1.isTrigger || c2.isTrigger) || !Overlap(c1, c2)) continue;
                         long key = c1.id < c2.id ? ((long)c1.id << 32) | (uint)c2.id : ((long)c2.id << 32) | (uint)c1.id;
                         if (!now.Add(key) || overlaps.Contains(key)) continue;
                         foreach (Component x in a.components.ToArray()) if (!x.destroyed) Send(x, "OnTriggerEnter", c2);
