@@ -19,7 +19,8 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    // The scene's event system; it casts no UI rays here, so nothing is ever under the pointer.
+    // The scene's event system. Nothing is laid out here, so a UI ray hits only a graphic that
+    // covers the whole screen (a full-screen mask), wherever the pointer is.
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
@@ -38,6 +39,12 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
+            foreach (Component c in Runtime.components.ToArray())
+            {
+                RectTransform rect = c.transform as RectTransform;
+                if (c is UI.Graphic && ((UI.Graphic)c).isActiveAndEnabled && rect != null && rect.sizeDelta.x >= Screen.width && rect.sizeDelta.y >= Screen.height)
+                    raycastResults.Add(new RaycastResult());
+            }
         }
     }
 

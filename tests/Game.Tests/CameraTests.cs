@@ -9,7 +9,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheFirstGuideStepFramesTheFirstPen()
 		{
-			using (Farm farm = new Farm())
+			using (Farm farm = new Farm(tutorial: true))
 			{
 				Assert.Equal(new Vector3(22, 37, 26), Camera.main.transform.position);
 				Assert.Equal(60f, Camera.main.fieldOfView);

@@ -21,11 +21,13 @@ namespace Game.Tests
 		static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "farm-" + Guid.NewGuid().ToString("N"));
 
 		/// <param name="keepSave">Start again on the last farm's save instead of a new game.</param>
-		public Farm(bool login = true, bool keepSave = false, TimeSpan clockOffset = default(TimeSpan))
+		/// <param name="tutorial">Show the tutorial; else its steps count as done (its mask keeps taps from the farm).</param>
+		public Farm(bool login = true, bool keepSave = false, TimeSpan clockOffset = default(TimeSpan), bool tutorial = false)
 		{
-			if (!keepSave && File.Exists(Path.Combine(SaveFolder, "gamedata.sav")))
+			// A new game starts in an empty folder: no save, and no clock the host kept.
+			if (!keepSave && Directory.Exists(SaveFolder))
 			{
-				File.Delete(Path.Combine(SaveFolder, "gamedata.sav"));
+				Directory.Delete(SaveFolder, true);
 			}
 			// QuestMgr is a static singleton the game makes once a process; each farm here is a
 			// new process for it.
@@ -33,6 +35,10 @@ namespace Game.Tests
 			Host.Log = Log;
 			UnityEngine.Random.InitState(7);
 			Session = new Session(SaveFolder, clockOffset);
+			foreach (GuideAttr guide in GuideAttr.mTemplateList.Values)
+			{
+				guide.m_bFinish = !tutorial;
+			}
 			if (login)
 			{
 				Do("click LoginView OnClickLogin");

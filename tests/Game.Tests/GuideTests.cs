@@ -9,7 +9,7 @@ namespace Game.Tests
 		// A farm on which the guide steps up to `done` were finished before (their save).
 		static Farm FinishedUpTo(int done)
 		{
-			Farm farm = new Farm(login: false);
+			Farm farm = new Farm(login: false, tutorial: true);
 			foreach (GuideAttr guide in GuideAttr.mTemplateList.Values)
 			{
 				guide.m_bFinish = guide.id <= done;
@@ -22,7 +22,7 @@ namespace Game.Tests
 		[Fact]
 		public void FirstStepShowsOnTheFarmAndItsButtonFinishesIt()
 		{
-			using (Farm farm = new Farm())
+			using (Farm farm = new Farm(tutorial: true))
 			{
 				Assert.True(RoomManager.Instance.m_CGuide.m_bShowGuid);
 				farm.Do("wait 3");
@@ -52,12 +52,13 @@ namespace Game.Tests
 				RoomManager.Instance.GetRoom(0).CreatePig(2);
 				farm.Do("wait 1");
 				Assert.Contains("m_txt: 点击小猪，看看它的状态", farm.Do("show"));
+				// The guide's mask keeps a tap from the farm: the house opens nothing.
 				farm.Do("tap fangzi");
-				farm.Do("click RoomView OnClickClose");
+				Assert.DoesNotContain("[RoomView]", farm.Do("show"));
 				Assert.False(GuideAttr.mTemplateList[9].m_bFinish);
 				farm.Do("tap pig");
 				Assert.True(GuideAttr.mTemplateList[9].m_bFinish);
-				Assert.Contains("[AccelerateView]", farm.Do("show"));
+				Assert.Equal(2, farm.Do("show").Split("[AccelerateView]").Length);
 			}
 		}
 
@@ -93,11 +94,13 @@ namespace Game.Tests
 				Assert.Contains("m_txt: 猪猪拉便便了，点击便便清理干净", farm.Do("show"));
 				int dung = room.m_lstgbBB.Count;
 				farm.Do("tap pig");
-				farm.Do("click AccelerateView OnClickClose");
+				Assert.DoesNotContain("[AccelerateView]", farm.Do("show"));
 				Assert.False(GuideAttr.mTemplateList[20].m_bFinish);
+				int money = RoomManager.Instance.Money;
 				farm.Do("tap zhubb");
 				Assert.True(GuideAttr.mTemplateList[20].m_bFinish);
 				Assert.Equal(dung - 1, room.m_lstgbBB.Count);
+				Assert.Equal(money + 5, RoomManager.Instance.Money);
 			}
 		}
 

@@ -10,14 +10,7 @@ namespace Game.Tests
 		// A farm whose tutorial is done (a guide on screen holds QuestMgr.UpdateEx back).
 		static Farm TutorialDone(bool keepSave = false, TimeSpan clockOffset = default(TimeSpan))
 		{
-			Farm farm = new Farm(false, keepSave, clockOffset);
-			foreach (GuideAttr guide in GuideAttr.mTemplateList.Values)
-			{
-				guide.m_bFinish = true;
-			}
-			farm.Do("click LoginView OnClickLogin");
-			farm.Do("wait 20");
-			return farm;
+			return new Farm(keepSave: keepSave, clockOffset: clockOffset);
 		}
 
 		// One grown pig of the type in pen 1, fed so that it grows.

@@ -11,16 +11,6 @@ namespace Game.Tests
 		{
 			Farm farm = new Farm();
 			RoomManager.Instance.GetRoom(0).BeginUpLevel();
-			foreach (GuideAttr guide in GuideAttr.mTemplateList.Values)
-			{
-				guide.m_bFinish = true;
-			}
-			RoomManager.Instance.m_CGuide.m_bShowGuid = false;
-			Transform step = MainView.Instance.transform.Find("Guide");
-			if (step != null)
-			{
-				step.gameObject.SetActive(false);
-			}
 			farm.Do("wait 1");
 			return farm;
 		}
