@@ -15,6 +15,8 @@ namespace Player
 	public class Session
 	{
 		public GameServer.Server Server;
+		// Where the host keeps how far it ran the game's clock, so a restart never goes back.
+		readonly string m_clockFile;
 
 		/// <summary>The start scene: AppGame with its roots, a main camera and an event system.</summary>
 		/// <param name="clockOffset">Added to the server's clock, to start again hours later.</param>
@@ -25,7 +27,12 @@ namespace Player
 			Directory.CreateDirectory(saveFolder);
 			string[] address = File.ReadAllText(Path.Combine(Host.ResourcesPath, "ServerAddress.txt")).Trim().Split(':');
 			Server = GameServer.Server.Start(int.Parse(address[1]));
-			Server.ClockOffset = clockOffset;
+			m_clockFile = Path.Combine(saveFolder, "clock.txt");
+			TimeSpan ahead = File.Exists(m_clockFile) ? new DateTime(long.Parse(File.ReadAllText(m_clockFile))) - DateTime.Now : TimeSpan.Zero;
+			Server.ClockOffset = clockOffset + (ahead > TimeSpan.Zero ? ahead : TimeSpan.Zero);
+			// The world scene "Pig01 _new" has no file: the objects the game looks up in it by name.
+			Host.SceneObjects.UnionWith(new[] { "room1", "room2", "room3", "room4", "navPlane1", "navPlane2", "navPlane3", "navPlane4", "gbroomContent",
+				"_Directional light ", "yuangongshusheweizhi", "xiaofeixiang", "changjing_moxing_renwupai", "OrderCar_TimeLine" });
 			// The world scene's camera, at the camera home that Test names.
 			GameObject camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
@@ -49,6 +56,8 @@ namespace Player
 
 		public void Stop()
 		{
+			// The game's clock now, or a little later: the server's clock plus the frames' time.
+			File.WriteAllText(m_clockFile, (DateTime.Now + Server.ClockOffset).AddSeconds(Time.realtimeSinceStartup).Ticks.ToString());
 			Server.Stop();
 			Host.Reset();
 		}

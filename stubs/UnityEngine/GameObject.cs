@@ -140,8 +140,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The first live active object with this name; when none has it, a blank placeholder
-        /// of that name is made in the current scene (the world scene has no file here).
+        /// The first live active object with this name; when none has it and the name is one of the
+        /// missing world scene's (Host.SceneObjects), a blank placeholder of that name is made in
+        /// the current scene; else null.
         /// </summary>
         public static GameObject Find(string name) { return Runtime.Find(name); }
     }

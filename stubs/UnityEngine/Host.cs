@@ -19,6 +19,8 @@ namespace UnityEngine
         public static TextWriter Log { get; set; } = Console.Out;
         /// <summary>Raised once per frame after the Update messages and coroutines.</summary>
         public static event Action Ticked;
+        /// <summary>The missing world scene's objects: GameObject.Find makes a placeholder for these names only.</summary>
+        public static readonly HashSet<string> SceneObjects = new HashSet<string>();
 
         /// <summary>Destroys every object and clears time, caches, input and pending loads.</summary>
         public static void Reset() { Runtime.Reset(); }
@@ -505,7 +507,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects)
                 if (!go.destroyed && go.name == name && go.activeInHierarchy) return go;
-            return Placeholder(name, null);
+            return Host.SceneObjects.Contains(name) ? Placeholder(name, null) : null;
         }
 
         /// <summary>A blank placeholder object (no game components), in the scene unless its parent is an asset.</summary>

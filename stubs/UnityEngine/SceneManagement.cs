@@ -32,7 +32,8 @@ namespace UnityEngine.SceneManagement
         /// true after that (at once), or at the frame progress reaches 0.9 if it was true already:
         /// every root object not marked DontDestroyOnLoad is destroyed and the operation is done.
         /// Activating at once lets the objects found right after (placeholders) be the new scene's.
-        /// No scene has a file here: the new scene's objects are GameObject.Find placeholders.
+        /// No scene has a file here: the new scene's objects (Host.SceneObjects) are GameObject.Find
+        /// placeholders.
         /// </summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
