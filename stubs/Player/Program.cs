@@ -78,11 +78,11 @@ namespace Player
 				case "tree":
 					return Tree(args.Length > 1 ? Find(args[1]) : null);
 				case "click":
-					return Click(Find(args[1]), args.Skip(2).ToArray());
+					return Click(Shown(args[1]), args.Skip(2).ToArray());
 				case "hold":
-					return Hold(Find(args[1]), float.Parse(args[2]));
+					return Hold(Shown(args[1]), float.Parse(args[2]));
 				case "tap":
-					Host.Tap(Find(args[1]));
+					Host.Tap(Shown(args[1]));
 					Host.Run(3 * Host.Step);
 					return "";
 				case "touch":
@@ -118,14 +118,26 @@ namespace Player
 			if (found == null && path.Contains("/"))
 			{
 				string[] parts = path.TrimStart('/').Split('/', 2);
-				Transform t = GameObject.Find(parts[0]).transform;
-				found = (parts.Length > 1 ? t.Find(parts[1]) : t).gameObject;
+				GameObject root = GameObject.Find(parts[0]);
+				Transform t = root == null ? null : parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+				found = t == null ? null : t.gameObject;
 			}
 			if (found == null)
 			{
 				throw new ArgumentException("no object " + path);
 			}
 			return found;
+		}
+
+		// A finger reaches only what is shown.
+		GameObject Shown(string path)
+		{
+			GameObject go = Find(path);
+			if (!go.activeInHierarchy)
+			{
+				throw new ArgumentException("not shown: " + path);
+			}
+			return go;
 		}
 
 		static string PathOf(GameObject go)

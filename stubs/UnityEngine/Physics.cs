@@ -25,7 +25,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>Hits the collider the host tapped (Host.Tap) while it is alive; nothing else.</summary>
+        /// <summary>Hits the collider the host tapped (Host.Tap) while it is alive and active; nothing else.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Hit(ray.origin, -1, out hitInfo); }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -37,7 +37,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             Collider c = Runtime.tapped;
-            if (c == null || c.gameObject == null || (layerMask & (1 << c.gameObject.layer)) == 0) return false;
+            if (c == null || c.gameObject == null || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) return false;
             hitInfo.collider = c;
             hitInfo.point = c.transform.position;
             hitInfo.distance = (hitInfo.point - origin).magnitude;

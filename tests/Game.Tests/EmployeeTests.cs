@@ -38,7 +38,6 @@ namespace Game.Tests
 				farm.Do("tap EmployeeHome");
 				farm.Do("click InUplevelView OnClickReduceTimeByAd");
 				farm.Do("wait 1");
-				farm.Do("click InUplevelView OnClickClose");
 				farm.Do("wait " + (3 * 3600 - 20 * 60));
 				Assert.False(home.bLock);
 				farm.Do("tap EmployeeHome");

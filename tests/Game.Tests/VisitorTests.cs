@@ -176,7 +176,10 @@ namespace Game.Tests
 				for (int i = 0; i < 14 && VisitorBuyPigView.Instance.isActiveAndEnabled; i++)
 				{
 					farm.Do("click VisitorBuyPigView OnClickAddPrice");
-					farm.Do("click VisitorBuyPigView OnClickClose");
+					if (VisitorBuyPigView.Instance.isActiveAndEnabled)
+					{
+						farm.Do("click VisitorBuyPigView OnClickClose");
+					}
 				}
 				Assert.Contains("[MessageBox11]", farm.Do("show"));
 				Assert.DoesNotContain("[VisitorBuyPigView]", farm.Do("show"));
