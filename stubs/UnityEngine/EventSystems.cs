@@ -39,10 +39,11 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            foreach (Component c in Runtime.components.ToArray())
+            foreach (Component c in Runtime.components)
             {
-                RectTransform rect = c.transform as RectTransform;
-                if (c is UI.Graphic && ((UI.Graphic)c).isActiveAndEnabled && rect != null && rect.sizeDelta.x >= Screen.width && rect.sizeDelta.y >= Screen.height)
+                UI.Graphic graphic = c as UI.Graphic;
+                RectTransform rect = graphic == null ? null : graphic.transform as RectTransform;
+                if (rect != null && graphic.isActiveAndEnabled && rect.sizeDelta.x >= Screen.width && rect.sizeDelta.y >= Screen.height)
                     raycastResults.Add(new RaycastResult());
             }
         }

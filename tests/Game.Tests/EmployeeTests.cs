@@ -37,8 +37,7 @@ namespace Game.Tests
 				farm.Do("wait 3");
 				farm.Do("tap EmployeeHome");
 				farm.Do("click InUplevelView OnClickReduceTimeByAd");
-				farm.Do("wait 1");
-				farm.Do("wait " + (3 * 3600 - 20 * 60));
+				farm.Do("wait " + (3 * 3600 - 20 * 60 + 1));
 				Assert.False(home.bLock);
 				farm.Do("tap EmployeeHome");
 				Assert.Contains("[Employeeview]", farm.Do("show"));

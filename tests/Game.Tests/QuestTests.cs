@@ -7,12 +7,6 @@ namespace Game.Tests
 {
 	public class QuestTests
 	{
-		// A farm whose tutorial is done (a guide on screen holds QuestMgr.UpdateEx back).
-		static Farm TutorialDone(bool keepSave = false, TimeSpan clockOffset = default(TimeSpan))
-		{
-			return new Farm(keepSave: keepSave, clockOffset: clockOffset);
-		}
-
 		// One grown pig of the type in pen 1, fed so that it grows.
 		static void GrowPig(Farm farm, int type)
 		{
@@ -176,7 +170,7 @@ namespace Game.Tests
 		public void NewDayRenewsTheDailiesAndOffersATimedQuestThatExpires()
 		{
 			int days;
-			using (Farm farm = TutorialDone())
+			using (Farm farm = new Farm())
 			{
 				farm.BuildFirstPen();
 				RoomManager.Instance.GetRoom(1).BeginUpLevel();
@@ -187,7 +181,7 @@ namespace Game.Tests
 				farm.Do("wait 2");
 				Assert.DoesNotContain("[AcceptQuestView]", farm.Do("show"));
 			}
-			using (Farm farm = TutorialDone(keepSave: true, clockOffset: TimeSpan.FromDays(1)))
+			using (Farm farm = new Farm(keepSave: true, clockOffset: TimeSpan.FromDays(1)))
 			{
 				Assert.Equal(days + 1, RoomManager.Instance.m_logindays);
 				Assert.All(QuestMgr.Instance.m_lstQuest.Where(q => q.m_pQuestPrototype.type == (int)QuestMgr.QUEST_TYPE.RiChang),
