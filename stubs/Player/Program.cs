@@ -186,7 +186,7 @@ namespace Player
 		}
 
 		// A button's onClick, or the public method a prefab button would call on a component of
-		// the object or its parents.
+		// the object or its parents (then the button's onClick, if the object is one).
 		string Click(GameObject go, string[] args)
 		{
 			if (args.Length == 0)
@@ -204,6 +204,12 @@ namespace Player
 						method.Invoke(c, values);
 						break;
 					}
+				}
+				// As in Unity, a button's prefab call runs first, then the listeners the code added.
+				Button button = go.GetComponent<Button>();
+				if (button != null)
+				{
+					button.onClick.Invoke();
 				}
 			}
 			Host.Frame();

@@ -36,8 +36,7 @@ namespace Game.Tests
 				Assert.Contains("[RoomView]", shown);
 				Assert.Contains("m_txt: 点击解锁，建好你的第一个猪舍", shown);
 
-				farm.Do("click RoomView OnClickUpLvRoom");
-				farm.Do("click RoomView/m_btnUproom");
+				farm.Do("click RoomView/m_btnUproom OnClickUpLvRoom");
 				Assert.True(GuideAttr.mTemplateList[2].m_bFinish);
 				Assert.Equal(1, RoomManager.Instance.GetRoom(0).m_roomLv);
 			}
