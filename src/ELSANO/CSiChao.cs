@@ -225,12 +225,14 @@ namespace ELSANO
                 return true;
             }
             
-            if (RoomView.Instance.m_choose >= foodInShiCao.Count)
+            // Before RoomView is first opened, the choice it starts with.
+            int choose = RoomView.Instance == null ? 0 : RoomView.Instance.m_choose;
+            if (choose >= foodInShiCao.Count)
             {
                 return true;
             }
             
-            FoodEx food1 = foodInShiCao[RoomView.Instance.m_choose] as FoodEx;
+            FoodEx food1 = foodInShiCao[choose] as FoodEx;
             if (food1.foodId == item._id)
             {
                 return true;

@@ -29,9 +29,10 @@ namespace Game.Tests
 			{
 				Directory.Delete(SaveFolder, true);
 			}
-			// QuestMgr is a static singleton the game makes once a process; each farm here is a
-			// new process for it.
+			// QuestMgr is a static singleton the game makes once a process, RoomView's is set when
+			// the form is first made; each farm here is a new process for them.
 			ELSANO.QuestMgr.Instance = new ELSANO.QuestMgr();
+			RoomView.Instance = null;
 			Host.Log = Log;
 			UnityEngine.Random.InitState(7);
 			Session = new Session(SaveFolder, clockOffset);

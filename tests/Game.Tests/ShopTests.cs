@@ -32,6 +32,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheMainShopSellsTheTroughsFeedBeforeTheRoomIsOpened()
+		{
+			using (Farm farm = new Farm())
+			{
+				farm.BuildFirstPen();
+				farm.Do("click MainView OnClickShop");
+				farm.Do("click gbShop/grid/1001 OnClickBuy");
+				farm.Do("click BuyView OnClickBuy");
+			}
+			using (Farm farm = new Farm(keepSave: true))
+			{
+				Room room = RoomManager.Instance.GetRoom(0);
+				int money = RoomManager.Instance.Money;
+				farm.Do("click MainView OnClickShop");
+				farm.Do("click gbShop/grid/1001 OnClickBuy");
+				farm.Do("click BuyView OnClickBuy");
+				Assert.Equal(money - 50, RoomManager.Instance.Money);
+				Assert.Equal(2, Bags(room, 1));
+				farm.Do("click gbShop/grid/1002 OnClickBuy");
+				farm.Do("wait 1");
+				Assert.Contains("当前食槽只能添加普通饲料", farm.Do("show"));
+			}
+		}
+
+		[Fact]
 		public void TheAdPurchasePaysEightyPercent()
 		{
 			using (Farm farm = new Farm())
