@@ -97,9 +97,10 @@ namespace ELSANO {
         /// </summary>
         public bool Have(int id,bool bAd=false) {
             this.m_attri = EmployeeAttri.mTemplateList[id];
-            // The love requirement only shows a message and does not stop the hire.
+            // Short of the love requirement the hire stops at the message.
             if (RoomManager.Instance.m_visitingGroup.m_loveNum < this.m_attri.loveNum) {
                 HintUILayer.Instance.PopMsgBox(string.Format("需要{0}爱心值", this.m_attri.loveNum), false);
+                return false;
             }
            
            int num = m_attri.price;
@@ -122,6 +123,7 @@ namespace ELSANO {
                                 bHave = true;
                                 EmployeeUpLv el;
                                 {
+                                    m_lv = 1;
                                     LitJson.JsonData dic = new LitJson.JsonData();
                                     dic["type"] = "员工";
                                     dic["name"] = m_attri.name + m_lv;
