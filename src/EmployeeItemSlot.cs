@@ -154,12 +154,12 @@ public class EmployeeItemSlot : UIItemSlot
 
                        if (Random.Range(0,100) < 30)
                        {
-                           RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                           int cost = RoomManager.Instance.Money;
+                           RoomManager.Instance.ModifyMoney(-cost);
 
                            JsonData mJson = new JsonData();
                            mJson["coin_type"] = "金币";
-                           // Read after the coins are cleared, so this logs the balance left.
-                           mJson["coin_num"] = (-RoomManager.Instance.Money);
+                           mJson["coin_num"] = (-cost);
                            mJson["method"] = "雇佣员工";
                            mJson["coin_left"] = RoomManager.Instance.Money;
 

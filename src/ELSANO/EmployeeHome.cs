@@ -232,11 +232,12 @@ namespace ELSANO {
 
                                 if (Random.Range(0, 100) < 30)
                                 {
-                                    RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money, true, true);
+                                    int cost = RoomManager.Instance.Money;
+                                    RoomManager.Instance.ModifyMoney(-cost, true, true);
                                     {
                                         LitJson.JsonData dic = new LitJson.JsonData();
                                         dic["coin_type"] = "金币";
-                                        dic["coin_num"] = -RoomManager.Instance.Money;
+                                        dic["coin_num"] = -cost;
                                         dic["method"] = "解锁员工宿舍";
                                         dic["coin_left"] = RoomManager.Instance.Money;
                                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());

@@ -372,11 +372,12 @@ namespace ELSANO
                         MPEventManager.Instance.AddNewEvent(MPETypes.Save);
                         if (UnityEngine.Random.Range(0, 100) < 30)
                         {
-                            RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money, true, true);
+                            int cost = RoomManager.Instance.Money;
+                            RoomManager.Instance.ModifyMoney(-cost, true, true);
                             
                             JsonData jd = new JsonData();
                             jd["coin_type"] = "金币";
-                            jd["coin_num"] = -RoomManager.Instance.Money;
+                            jd["coin_num"] = -cost;
                             jd["method"] = "休息室解锁";
                             jd["coin_left"] = RoomManager.Instance.Money;
                             AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
