@@ -263,7 +263,7 @@ namespace ELSANO
                         m_nextAtt = XiaoFeiXiangAttr.mTemplateList[id + 1];
 
                         InUpLvView mb1 = MainUILayer.Instance.PushForm("InUplevelView") as InUpLvView;
-                        DateTime dt1 = m_beginUnLockTime.AddSeconds(m_nextAtt.updateTime);
+                        DateTime dt1 = m_beginUnLockTime.AddSeconds(m_attri.updateTime);
                         mb1.Show(
                             dt1,
                             title + "升 级",
