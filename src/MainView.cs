@@ -271,14 +271,14 @@ public class MainView : Form
         }
 
         // Money counts up toward the real value at about Rate per second. The fraction builds up
-        // in m_addMoney, and once it passes 1 the whole part is added on every frame, so the count
-        // then speeds up.
+        // in m_addMoney, and once it passes 1 the whole part moves into the shown count.
         if (m_currentMoney < RoomManager.Instance.Money)
         {
             m_addMoney += Time.deltaTime * Rate;
             if (m_addMoney > 1)
             {
                 m_currentMoney += (int)m_addMoney;
+                m_addMoney -= (int)m_addMoney;
             }
             // The displayed value is clamped at the real money, and a save is queued only when the
             // count-up reaches it.
