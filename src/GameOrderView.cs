@@ -41,9 +41,9 @@ public class GameOrderView : Form
         if (RoomManager.Instance.m_gameOrder.m_lstdata.Count > 2)
         {
             Gameorder d = RoomManager.Instance.m_gameOrder.m_lstdata[1] as Gameorder;
-            // Checks only orders with no requirement filled yet; a partly filled order is never
-            // replaced here.
-            if (!d.m_lstBfinish.Contains(true))
+            // Checks only orders with no requirement filled yet, fertilizer included; a partly
+            // filled order is never replaced here.
+            if (!d.m_lstBfinish.Contains(true) && !d.m_bHuafeiFinish)
             {
                 // Stays true only if no room holds a sellable pig of the order's first type, which
                 // triggers the refresh below.

@@ -79,6 +79,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnOrderWithOnlyItsFertilizerLoadedIsKeptWhenTheViewOpens()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = farm.BuildFirstPen();
+				CGameOrder orders = RoomManager.Instance.m_gameOrder;
+				farm.Do("click MainView OnClickSellPig1");
+				while ((orders.m_lstdata[1] as Gameorder).needHuafei == 0)
+				{
+					orders.RefreshOrder(1);
+				}
+				Gameorder second = orders.m_lstdata[1] as Gameorder;
+				room.m_chemicalMachine.SetNum(second.needHuafei);
+				farm.Do("wait 1");
+				farm.Do("click GameOrderView/m_gridOrder/1002 OnClickItem");
+				farm.Do("click GameOrderView/m_gridOrderNeed/1002 OnClickFinish");
+				Assert.True(second.m_bHuafeiFinish);
+				farm.Do("click GameOrderView OnClickClose");
+				farm.Do("click MainView OnClickSellPig1");
+				Assert.Same(second, orders.m_lstdata[1]);
+			}
+		}
+
+		[Fact]
 		public void ClaimedAchievementRaisesTheTitleAndUnlocksItsPig()
 		{
 			using (Farm farm = new Farm())
