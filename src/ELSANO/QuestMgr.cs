@@ -611,6 +611,9 @@ namespace ELSANO
 
                 m_setZero = true;
                 m_popFormCount = 0;
+                // Marks the day as done for later launches; an offer still falls due an hour past
+                // midnight.
+                m_lastShowQuestTime = AppGame.Instance.GetCurrentTime().Date;
                 if (RoomManager.Instance.m_lstunlockPig.Contains(7))
                 {
                     // The loop stops at i > 0, so index 0 is never re-initialised; AcceptRichang

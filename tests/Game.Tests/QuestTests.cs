@@ -191,6 +191,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARestartOnTheSameDayCountsNoNewLoginDay()
+		{
+			int days;
+			using (Farm farm = new Farm())
+			{
+				// The quests were last looked at yesterday: today's first pass counts a login day.
+				QuestMgr.Instance.m_lastShowQuestTime = AppGame.Instance.GetCurrentTime().AddDays(-1);
+				days = RoomManager.Instance.m_logindays;
+				farm.Do("wait 2");
+				Assert.Equal(days + 1, RoomManager.Instance.m_logindays);
+			}
+			using (Farm farm = new Farm(keepSave: true))
+			{
+				Assert.Equal(days + 1, RoomManager.Instance.m_logindays);
+			}
+		}
+
+		[Fact]
 		public void NewDayRenewsTheDailiesAndOffersATimedQuestThatExpires()
 		{
 			int days;
