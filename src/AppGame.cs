@@ -436,7 +436,8 @@ public class AppGame : MonoBehaviour//单件模式
     }
     /// <summary>
     /// Coin sprite flies to the coin counter in 0.5 s while the "+num" label rises one unit over
-    /// 0.8 s; both are hidden after 0.8 s and tracked in m_lstjb so ClearJinBi can hide them early.
+    /// 0.8 s; both are destroyed after 0.8 s and tracked in m_lstjb till then so ClearJinBi can hide
+    /// them early.
     /// </summary>
     public IEnumerator OnClickJinBi(Vector3 pos, int num)
     {
@@ -458,8 +459,10 @@ public class AppGame : MonoBehaviour//单件模式
         go.transform.DOMove(MainView.Instance.m_jingbiOldPos.transform.position, 0.5f);
         yield return new WaitForSeconds(0.8f);
 
-        go.SetActive(false);
-        gotxt.gameObject.SetActive(false);
+        m_lstjb.Remove(go);
+        m_lstjb.Remove(gotxt);
+        Destroy(go);
+        Destroy(gotxt);
     }
     /// <summary>
     /// Heart version of the coin effect, delayed 0.1 s; its objects are not added to m_lstjb, so
@@ -483,8 +486,8 @@ public class AppGame : MonoBehaviour//单件模式
         go.transform.DOMove(MainView.Instance.m_LoveNumOldPos.transform.position, 0.5f);
         yield return new WaitForSeconds(0.8f);
 
-        go.SetActive(false);
-        gotxt.gameObject.SetActive(false);
+        Destroy(go);
+        Destroy(gotxt);
     }
     void OnGUI()
     {

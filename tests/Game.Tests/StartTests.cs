@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using ELSANO;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -77,6 +79,24 @@ namespace Game.Tests
 				Assert.NotEmpty(RoomManager.Instance.GetRoom(0).m_lstFood);
 				Assert.Contains("[analytics] gt_get_item", farm.Log.ToString());
 				Assert.Contains(farm.Session.Server.AdReports, r => r.EndsWith("shop "));
+			}
+		}
+
+		[Fact]
+		public void ADroppedCoinsFlyingCoinIsGoneOnceItLands()
+		{
+			using (Farm farm = new Farm())
+			{
+				farm.BuildFirstPen();
+				for (int i = 0; i < 300 && !Host.Roots().Any(r => r.name == "DropOutJinBi"); i++)
+				{
+					farm.Do("wait 1");
+				}
+				int shown = MainView.Instance.m_gbContent.transform.childCount;
+				farm.Do("tap DropOutJinBi");
+				farm.Do("wait 1");
+				Assert.Equal(shown, MainView.Instance.m_gbContent.transform.childCount);
+				Assert.Empty(AppGame.Instance.m_lstjb);
 			}
 		}
 	}
