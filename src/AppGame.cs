@@ -83,7 +83,7 @@ public class AppGame : MonoBehaviour//单件模式
         InitCSV();
         InitGameRoot();
         InitManager();
-        m_systemTime = DateTime.Now;
+        m_systemTime = DateTime.Now.AddSeconds(-Time.realtimeSinceStartup);
         // MPEventManager.Instance is only usable after InitManager has added the component above.
         MPEventManager.Instance.onMPEvent += OnMPEventHandler;
         // The test flag only survives until here; it is reset so a later Awake starts from map
