@@ -184,9 +184,9 @@ internal class LoadEffectFinishedProcessor : LoadFinishedProcessor
 
         go.transform.localPosition = Vector3.zero;
         go.transform.localRotation = Quaternion.identity;
-        go.transform.localScale = new Vector3(1, 1, 1);
 
         float scale = sfxScale;
+        go.transform.localScale = new Vector3(scale, scale, scale);
 
         // Marked as loaded before Play so the proxy plays with the instance now attached.
         efffectProxy.IsHasLoadEffect = true;
