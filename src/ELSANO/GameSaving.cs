@@ -262,6 +262,7 @@ namespace ELSANO
 				if( !File.Exists( m_path ) )
 				{
 					Debug.LogError(m_path);
+					m_loadFinish = true;
 					return;
 				}
 				Debug.Log ("m_path  Load 2" + m_path);

@@ -10,13 +10,17 @@ namespace Game.Tests
 	public class StartTests
 	{
 		[Fact]
-		public void BootLoadsTheTablesAndShowsTheLogin()
+		public void BootLoadsTheTablesAndShowsTheLoginAndAFirstLaunchFinishesLoading()
 		{
 			using (Farm farm = new Farm(login: false))
 			{
 				Assert.Contains("[LoginView]", farm.Do("show"));
 				Assert.Equal(38, PigAttribute.mTemplateList.Count);
 				Assert.True(Visitorpricetalk.mTemplateList.Count > 0, "the last table in the file is loaded too");
+				GameSaving.Instance.m_loadFinish = false;
+				farm.Do("click LoginView OnClickLogin");
+				farm.Do("wait 20");
+				Assert.True(GameSaving.Instance.m_loadFinish, "no save file yet, and loading is done");
 			}
 		}
 
