@@ -73,7 +73,12 @@ namespace ELSANO
 
         void OnDestroy()
         {
-     
+            // Only the singleton clears it; a later duplicate leaves it to the first instance.
+            if (mInstance != this)
+            {
+                return;
+            }
+
             ms_loadStatus = 0;
             mInstance = null;
         }
