@@ -203,8 +203,8 @@ namespace ELSANO
             _customParams.parentGameObject = parentGO;
             _customParams._callBack = _callBack;
 
-            // Here prefabPath serves as both the bundle path and the asset name.
-            LoadObjectBundle(prefabPath, prefabPath, _customParams);
+            // The bundle path's file name is the asset name, as in LoadObjectBundle(path, params).
+            LoadObjectBundle(prefabPath, System.IO.Path.GetFileNameWithoutExtension(prefabPath), _customParams);
         }
 
         public void LoadObjectBundle(string prefabPath, LoadFinishedProcessor _customParams)
