@@ -404,10 +404,13 @@ namespace ELSANO
             if (!_resource_lock_.try_lock(prefabPath))
             {
                 // Another coroutine is loading this bundle. Wait for it, then reuse whatever it
-                // cached. If that load failed, the bundle is null and LoadAssetObject returns
-                // without calling back.
+                // cached. If that load failed, the bundle is null and this request fails too.
                 yield return StartCoroutine(_resource_lock_.try_lock_croutine(prefabPath));
                 loadedBundle = GetLoadedBundle(prefabPath);
+                if (loadedBundle == null && _customParams != null)
+                {
+                    _customParams.OnLoadAssetFinishedFailed(null);
+                }
                 yield return StartCoroutine(LoadAssetObject(loadedBundle, prefabPath, fileName, _customParams));
                 _resource_lock_.unlock(prefabPath);
                 yield break;
