@@ -537,12 +537,12 @@ namespace ELSANO
             while (!sceneContext.acrRequest.isDone)
             {
                 Debug.Log("LoadSceneItem..."+ sceneContext.acrRequest.progress*100);
+                // Held back, the request stops at 0.9 and is never done until activation is allowed.
+                if (sceneContext.acrRequest.progress == 0.9f)
+                {
+                    sceneContext.acrRequest.allowSceneActivation = true;
+                }
                 yield return null;
-            }
-
-            if (sceneContext.acrRequest.progress == 0.9f)
-            {
-                sceneContext.acrRequest.allowSceneActivation = true;
             }
 
             Debug.Log("LoadSceneItem..."+ sceneContext.acrRequest.progress*100);
