@@ -83,7 +83,7 @@ public class AppGame : MonoBehaviour//单件模式
         InitCSV();
         InitGameRoot();
         InitManager();
-        m_systemTime = DateTime.Now;
+        m_systemTime = DateTime.Now.AddSeconds(-Time.realtimeSinceStartup);
         // MPEventManager.Instance is only usable after InitManager has added the component above.
         MPEventManager.Instance.onMPEvent += OnMPEventHandler;
         // The test flag only survives until here; it is reset so a later Awake starts from map
@@ -436,7 +436,8 @@ public class AppGame : MonoBehaviour//单件模式
     }
     /// <summary>
     /// Coin sprite flies to the coin counter in 0.5 s while the "+num" label rises one unit over
-    /// 0.8 s; both are hidden after 0.8 s and tracked in m_lstjb so ClearJinBi can hide them early.
+    /// 0.8 s; both are destroyed after 0.8 s and tracked in m_lstjb till then so ClearJinBi can hide
+    /// them early.
     /// </summary>
     public IEnumerator OnClickJinBi(Vector3 pos, int num)
     {
@@ -458,8 +459,10 @@ public class AppGame : MonoBehaviour//单件模式
         go.transform.DOMove(MainView.Instance.m_jingbiOldPos.transform.position, 0.5f);
         yield return new WaitForSeconds(0.8f);
 
-        go.SetActive(false);
-        gotxt.gameObject.SetActive(false);
+        m_lstjb.Remove(go);
+        m_lstjb.Remove(gotxt);
+        Destroy(go);
+        Destroy(gotxt);
     }
     /// <summary>
     /// Heart version of the coin effect, delayed 0.1 s; its objects are not added to m_lstjb, so
@@ -483,8 +486,8 @@ public class AppGame : MonoBehaviour//单件模式
         go.transform.DOMove(MainView.Instance.m_LoveNumOldPos.transform.position, 0.5f);
         yield return new WaitForSeconds(0.8f);
 
-        go.SetActive(false);
-        gotxt.gameObject.SetActive(false);
+        Destroy(go);
+        Destroy(gotxt);
     }
     void OnGUI()
     {

@@ -73,7 +73,12 @@ namespace ELSANO
 
         void OnDestroy()
         {
-     
+            // Only the singleton clears it; a later duplicate leaves it to the first instance.
+            if (mInstance != this)
+            {
+                return;
+            }
+
             ms_loadStatus = 0;
             mInstance = null;
         }
@@ -198,8 +203,8 @@ namespace ELSANO
             _customParams.parentGameObject = parentGO;
             _customParams._callBack = _callBack;
 
-            // Here prefabPath serves as both the bundle path and the asset name.
-            LoadObjectBundle(prefabPath, prefabPath, _customParams);
+            // The bundle path's file name is the asset name, as in LoadObjectBundle(path, params).
+            LoadObjectBundle(prefabPath, System.IO.Path.GetFileNameWithoutExtension(prefabPath), _customParams);
         }
 
         public void LoadObjectBundle(string prefabPath, LoadFinishedProcessor _customParams)
@@ -399,10 +404,13 @@ namespace ELSANO
             if (!_resource_lock_.try_lock(prefabPath))
             {
                 // Another coroutine is loading this bundle. Wait for it, then reuse whatever it
-                // cached. If that load failed, the bundle is null and LoadAssetObject returns
-                // without calling back.
+                // cached. If that load failed, the bundle is null and this request fails too.
                 yield return StartCoroutine(_resource_lock_.try_lock_croutine(prefabPath));
                 loadedBundle = GetLoadedBundle(prefabPath);
+                if (loadedBundle == null && _customParams != null)
+                {
+                    _customParams.OnLoadAssetFinishedFailed(null);
+                }
                 yield return StartCoroutine(LoadAssetObject(loadedBundle, prefabPath, fileName, _customParams));
                 _resource_lock_.unlock(prefabPath);
                 yield break;
@@ -529,12 +537,12 @@ namespace ELSANO
             while (!sceneContext.acrRequest.isDone)
             {
                 Debug.Log("LoadSceneItem..."+ sceneContext.acrRequest.progress*100);
+                // Held back, the request stops at 0.9 and is never done until activation is allowed.
+                if (sceneContext.acrRequest.progress == 0.9f)
+                {
+                    sceneContext.acrRequest.allowSceneActivation = true;
+                }
                 yield return null;
-            }
-
-            if (sceneContext.acrRequest.progress == 0.9f)
-            {
-                sceneContext.acrRequest.allowSceneActivation = true;
             }
 
             Debug.Log("LoadSceneItem..."+ sceneContext.acrRequest.progress*100);

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using ELSANO;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -8,13 +10,17 @@ namespace Game.Tests
 	public class StartTests
 	{
 		[Fact]
-		public void BootLoadsTheTablesAndShowsTheLogin()
+		public void BootLoadsTheTablesAndShowsTheLoginAndAFirstLaunchFinishesLoading()
 		{
 			using (Farm farm = new Farm(login: false))
 			{
 				Assert.Contains("[LoginView]", farm.Do("show"));
 				Assert.Equal(38, PigAttribute.mTemplateList.Count);
 				Assert.True(Visitorpricetalk.mTemplateList.Count > 0, "the last table in the file is loaded too");
+				GameSaving.Instance.m_loadFinish = false;
+				farm.Do("click LoginView OnClickLogin");
+				farm.Do("wait 20");
+				Assert.True(GameSaving.Instance.m_loadFinish, "no save file yet, and loading is done");
 			}
 		}
 
@@ -77,6 +83,24 @@ namespace Game.Tests
 				Assert.NotEmpty(RoomManager.Instance.GetRoom(0).m_lstFood);
 				Assert.Contains("[analytics] gt_get_item", farm.Log.ToString());
 				Assert.Contains(farm.Session.Server.AdReports, r => r.EndsWith("shop "));
+			}
+		}
+
+		[Fact]
+		public void ADroppedCoinsFlyingCoinIsGoneOnceItLands()
+		{
+			using (Farm farm = new Farm())
+			{
+				farm.BuildFirstPen();
+				for (int i = 0; i < 300 && !Host.Roots().Any(r => r.name == "DropOutJinBi"); i++)
+				{
+					farm.Do("wait 1");
+				}
+				int shown = MainView.Instance.m_gbContent.transform.childCount;
+				farm.Do("tap DropOutJinBi");
+				farm.Do("wait 1");
+				Assert.Equal(shown, MainView.Instance.m_gbContent.transform.childCount);
+				Assert.Empty(AppGame.Instance.m_lstjb);
 			}
 		}
 	}
