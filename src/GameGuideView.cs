@@ -10,11 +10,13 @@ public class GameGuideView : ELSANO.Form
     }
 
     /// <summary>
-    /// Records the open time so that taps within the first second are ignored by Update.
+    /// Records the open time so that taps within the first second are ignored by Update, and
+    /// forgets the last opening's correct press.
     /// </summary>
     protected override void OnOpen()
     {
         m_boPen = true;
+        bRight = false;
         dt = AppGame.Instance.GetCurrentTime();
         base.OnOpen();
     }

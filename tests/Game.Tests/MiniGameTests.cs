@@ -72,7 +72,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheTutorialStopsForTheGuideUntilTheRightHalfIsTouched()
+		public void TheTutorialStopsForTheGuideUntilTheRightHalfIsTouchedOnEachRun()
 		{
 			using (Farm farm = new Farm())
 			{
@@ -88,6 +88,13 @@ namespace Game.Tests
 				Assert.Contains("lblresultTxt: 成功", farm.Do("show"));
 				Assert.Equal(money + 20, RoomManager.Instance.Money);
 				Assert.Equal(2, RoomManager.Instance.m_MapInstanceTypeId);
+				// The tutorial map again: its guide waits for a new touch.
+				RoomManager.Instance.m_MapInstanceTypeId = 1;
+				farm.Do("click ResultView Again");
+				farm.Do("click ChoosePigView OnClickLogin");
+				farm.Do("wait 9");
+				Assert.Contains("[GuideView]", farm.Do("show"));
+				Assert.Equal(MapInstance.state.wait, MapInstance.Instance.m_state);
 			}
 		}
 
