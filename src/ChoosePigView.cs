@@ -88,12 +88,16 @@ public class ChoosePigView : Form
         }
 
         // Costs apply only for map types above 2 and grow with each run. For example, after 3 runs
-        // it costs 400 coins and 80 love points. Otherwise the values last set on this view
-        // remain.
+        // it costs 400 coins and 80 love points. Otherwise the run is free.
         if (RoomManager.Instance.m_MapInstanceTypeId > 2)
         {
             m_needMoney = 100 + RoomManager.Instance.m_pigGameRunNum * 100;
             m_needLoveNum = 50 + RoomManager.Instance.m_pigGameRunNum * 10;
+        }
+        else
+        {
+            m_needMoney = 0;
+            m_needLoveNum = 0;
         }
 
         txtLoveNum.text = m_needLoveNum.ToString();
@@ -154,8 +158,13 @@ public class ChoosePigView : Form
             return;
         }
 
-        // Both currencies are taken before the selection is checked, so if no slot is selected
-        // they are spent without a game loading.
+        // With no slot selected no game loads, so nothing is taken.
+        if (grid.SelectItem == null)
+        {
+            OnClickClose();
+            return;
+        }
+
         RoomManager.Instance.m_visitingGroup.LoveNum = -m_needLoveNum;
         JsonData data = new JsonData();
         data["coin_type"] = "爱心值";
