@@ -259,9 +259,8 @@ public class MainView : Form
         if (!RoomManager.Instance.m_init) return;
 
         var nextgametime = AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastPlayGameTime;
-        // The cooldown text appears only for map types above 2. OnClickXiaoYouxi blocks at 2 and
-        // above, so type 2 is blocked without any countdown being shown.
-        if (nextgametime.TotalMinutes < 10 && RoomManager.Instance.m_MapInstanceTypeId >2)
+        // The cooldown text appears from map type 2, where OnClickXiaoYouxi blocks.
+        if (nextgametime.TotalMinutes < 10 && RoomManager.Instance.m_MapInstanceTypeId >= 2)
         {
             m_nextPlayGameTime.text = "小猪休息中  " + (RoomManager.Instance.m_lastPlayGameTime.AddMinutes(10) - AppGame.Instance.GetCurrentTime()).ToString("hh\\:mm\\:ss");
         }
