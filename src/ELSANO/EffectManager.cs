@@ -195,7 +195,7 @@ namespace ELSANO
                 return;
             EffectProxy eProxy = CreateEffectProxy( effectName);
             eProxy.follow = follow;
-            eProxy.ftime = -1;
+            eProxy.ftime = time;
 
             if (follow)
             {
