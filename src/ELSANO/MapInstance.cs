@@ -86,7 +86,8 @@ namespace ELSANO
             preCamera.transform.localPosition = new Vector3(0, dis, playerHeight * 2);
             preCamera.transform.forward = new Vector3(0, playerHeight * 0.5f, 0) - preCamera.transform.localPosition;
 
-            m_CameraIndex = 0;
+            if (m_CameraIndex < 0)
+                m_CameraIndex = 0;
             preCamera.GetComponent<Camera>().fieldOfView = cameraPos[m_CameraIndex, 0];
             preCamera.transform.localPosition = new Vector3(cameraPos[m_CameraIndex, 1], cameraPos[m_CameraIndex, 2], cameraPos[m_CameraIndex, 3]);
             Vector3 rotation = new Vector3(cameraPos[m_CameraIndex, 4], cameraPos[m_CameraIndex, 5], cameraPos[m_CameraIndex, 6]);
