@@ -223,7 +223,8 @@ namespace Game.Tests
 				farm.Do("wait 2");
 				Assert.DoesNotContain("[AcceptQuestView]", farm.Do("show"));
 			}
-			using (Farm farm = new Farm(keepSave: true, clockOffset: TimeSpan.FromDays(1)))
+			// Noon the next day: the day's first offer falls due an hour past midnight.
+			using (Farm farm = new Farm(keepSave: true, clockOffset: DateTime.Today.AddDays(1).AddHours(12) - DateTime.Now))
 			{
 				Assert.Equal(days + 1, RoomManager.Instance.m_logindays);
 				Assert.All(QuestMgr.Instance.m_lstQuest.Where(q => q.m_pQuestPrototype.type == (int)QuestMgr.QUEST_TYPE.RiChang),
