@@ -369,7 +369,15 @@ public class Test : MonoBehaviour
                 Speed = offSet / Time.deltaTime;
                 var dis = new Vector3(-offSet.x * rate, 0, -offSet.y * rate);
 
+                // The finger has moved the camera for this frame; its speed is kept for the glide
+                // after release.
                 SetCamePos(dis);
+                return;
+            }
+            // A finger held still has no speed to glide on.
+            if (Input.GetTouch(0).phase == TouchPhase.Stationary)
+            {
+                Speed = Vector3.zero;
             }
             // On release only the speed is taken, and Move below applies the glide.
             if (Input.GetTouch(0).phase == TouchPhase.Ended)

@@ -42,6 +42,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFingerPansAsFarAsItMovesAndNotWhileItRests()
+		{
+			using (Farm farm = VisitorTests.PastTheTutorial())
+			{
+				Transform cam = Camera.main.transform;
+				Input.SetTouches(new Touch(TouchPhase.Began, new Vector2(100, 100)));
+				farm.Do("wait 0.1");
+				Vector3 start = cam.position;
+				Input.SetTouches(new Touch(TouchPhase.Moved, new Vector2(150, 100)));
+				farm.Do("wait 0.1");
+				Assert.Equal(start.x - 50 * Test.Instance.rate, cam.position.x, 3);
+
+				Vector3 moved = cam.position;
+				Input.SetTouches(new Touch(TouchPhase.Stationary, new Vector2(150, 100)));
+				farm.Do("wait 1");
+				Assert.Equal(moved, cam.position);
+			}
+		}
+
+		[Fact]
 		public void PinchZoomsWithinItsRange()
 		{
 			using (Farm farm = VisitorTests.PastTheTutorial())
