@@ -54,7 +54,7 @@ public class CameraController1 : MonoBehaviour {
             //目标位置
             m_TargetPosition = follow.position + Vector3.up * distanceUp - follow.forward * distanceAway;
             //移动相机位置
-            Camera.main.transform.position = Vector3.Lerp(transform.position, m_TargetPosition, Time.deltaTime * smooth);
+            Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, m_TargetPosition, Time.deltaTime * smooth);
 
             Camera.main.transform.LookAt(follow);
             return;
@@ -77,7 +77,6 @@ public class CameraController1 : MonoBehaviour {
 
       
       
-        HandleMouseInput();
         HandleMouseInput();
 
     }
@@ -113,8 +112,8 @@ public class CameraController1 : MonoBehaviour {
             if (nowPos.z < -175.0f || nowPos.z > -139.0f)
                 return;
             m_camera.transform.localPosition = nowPos;
-
-
+            // The drag has moved the camera for this frame; Speed is kept for the release.
+            return;
         }
         if (Input.GetMouseButtonUp(0)) {
             if (Tools.IsPointerOverUIObject(Input.mousePosition)) {
@@ -161,6 +160,10 @@ public class CameraController1 : MonoBehaviour {
                 if (nowPos.z < -175.0f || nowPos.z > -139.0f)
                     return;
                 m_camera.transform.localPosition = nowPos;
+                return;
+            }
+            else if (Input.GetTouch(0).phase == TouchPhase.Stationary) {
+                Speed = Vector3.zero;
             }
             else if (Input.GetTouch(0).phase == TouchPhase.Ended) {
                 Vector3 mousePos = Input.GetTouch(0).position;
