@@ -418,10 +418,10 @@ namespace ELSANO
         {
             get
             {
-                // The look point sits 2 units above m_CameraFollowPos, not above the followed
-                // transform.
+                // The look point sits 2 units above the followed transform, or above
+                // m_CameraFollowPos when no transform is followed.
                 float m_offsetTopY = 2;
-                return m_CameraFollowPos + Vector3.up * m_offsetTopY;
+                return (m_CameraFollowTrans != null ? m_CameraFollowTrans.position : m_CameraFollowPos) + Vector3.up * m_offsetTopY;
             }
         }
 
