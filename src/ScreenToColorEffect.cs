@@ -80,18 +80,22 @@ public class ScreenToColorEffect : MonoBehaviour {
             nowlerpTime = 0.0f ;
             enabled = true;
             grayScaleAmout = 0.0f;
+            _callBack = callBack;
             fadeToColor = false;
             return true;
         }
         return false;
     }
     void Update() {
+        nowlerpTime += Time.deltaTime;
         // Progress ratio clamped to 0..1, e.g. 1 of 2 seconds gives 0.5.
         grayScaleAmout = Mathf.Clamp01(nowlerpTime / Lerptime);
-        // Fires one second after the fade completes and again every frame after that while the
-        // component stays enabled.
-        if (nowlerpTime > Lerptime + 1.0f && _callBack != null) {
-            _callBack();
+        // Fires once: one second after the fade to colour completes, or as the fade back
+        // completes.
+        if ((nowlerpTime > Lerptime + 1.0f || (!fadeToColor && grayScaleAmout >= 1f)) && _callBack != null) {
+            CallBack callBack = _callBack;
+            _callBack = null;
+            callBack();
         }
         // Only the fade back disables the component; a fade to colour stays on, holding the
         // colour.
