@@ -29,7 +29,7 @@ namespace ELSANO
             base.Awake();
                if (m_tween == null)
             {
-                m_tween = new DOTweenAnimation();
+                m_tween = gameObject.AddComponent<DOTweenAnimation>();
             }
             // The start position is taken once, so every ShowBox can put the tweened object back
             // before replaying.
@@ -51,11 +51,11 @@ namespace ELSANO
             // Order 10000 draws the box above canvases with a lower sorting order.
             m_basePanel.sortingOrder = 10000;
 
-            // Empty text hides the label. A later call with text sets it but does not show it
-            // again.
+            // Empty text hides the label; a later call with text shows it again.
             if (!string.IsNullOrEmpty(tips))
             {
                 tipsLabel.text = tips;
+                tipsLabel.gameObject.SetActive(true);
             }
             else
             {
@@ -94,6 +94,7 @@ namespace ELSANO
             if (!string.IsNullOrEmpty(tips))
             {
                 tipsLabel.text = tips;
+                tipsLabel.gameObject.SetActive(true);
             }
             else
             {
