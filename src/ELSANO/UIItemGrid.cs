@@ -286,8 +286,8 @@ namespace ELSANO
                 else if (gridLayout != null)
                 {
                     // Rounds up to full lines, e.g. 7 cells with constraintCount 3 gives 3 lines.
-                    // It uses iTotal, which counts inactive cells too, not targetCount.
-                    iTotal = iTotal % gridLayout.constraintCount == 0 ? iTotal / gridLayout.constraintCount : iTotal / gridLayout.constraintCount + 1;
+                    // Only the shown cells count, not the deactivated ones.
+                    iTotal = targetCount % gridLayout.constraintCount == 0 ? targetCount / gridLayout.constraintCount : targetCount / gridLayout.constraintCount + 1;
                     if (gridLayout.constraint == GridLayoutGroup.Constraint.FixedColumnCount)
                     {
                         contentTrans.sizeDelta = new Vector2(0, gridLayout.padding.top + gridLayout.padding.bottom + (gridLayout.spacing.y + gridLayout.cellSize.y) * iTotal);
@@ -728,8 +728,8 @@ namespace ELSANO
             for (int i = 0; i < nMaxShowCount; i++)
             {
                 // Finds the segment holding the position, e.g. 0.45 with 5 columns lands in
-                // segment 2.
-                if (fPos >= (float)(i) / (float)(nMaxShowCount) && fPos < (1f + i) / (float)(nMaxShowCount))
+                // segment 2; the last segment also holds the end, 1.
+                if (fPos >= (float)(i) / (float)(nMaxShowCount) && (fPos < (1f + i) / (float)(nMaxShowCount) || i == nMaxShowCount - 1))
                 {
                     curMaxShowedIndex = i + maxViewCount;
                     float itemWidth = 0;
@@ -807,8 +807,8 @@ namespace ELSANO
             for (int i = 0; i < nMaxShowCount; i++)
             {
                 // Vertical position is 1 at the top, so it is flipped to count segments from the
-                // top.
-                if ((1f - fPos) >= (float)(i) / (float)(nMaxShowCount) && (1f - fPos) < (1f + i) / (float)(nMaxShowCount))
+                // top; the last segment also holds the bottom.
+                if ((1f - fPos) >= (float)(i) / (float)(nMaxShowCount) && ((1f - fPos) < (1f + i) / (float)(nMaxShowCount) || i == nMaxShowCount - 1))
                 {
                     curMaxShowedIndex = i + maxViewCount;
                     float itemHeight = 0;
