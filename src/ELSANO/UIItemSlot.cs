@@ -116,8 +116,7 @@ namespace ELSANO
 
         public void UpdataData()
         {
-            // Unlike OnReset, a negative nIndex is not rejected here.
-            if (mItemGrid != null && mItemGrid.DataProvider != null && nIndex < mItemGrid.DataProvider.Count)
+            if (nIndex > -1 && mItemGrid != null && mItemGrid.DataProvider != null && nIndex < mItemGrid.DataProvider.Count)
             {
                 nItemData = mItemGrid.DataProvider[nIndex];
             }
