@@ -113,6 +113,11 @@ public class GuideView : MonoBehaviour
                     }
                     else if (obj != null && obj.name.Contains("ordergold"))
                     {
+                        // Order coin taps only complete step 61.
+                        if (m_attr.id != 61)
+                        {
+                            return;
+                        }
                         m_bChoose = true;
                         RoomManager.Instance.m_gameOrder.FinishOrder(obj.gameObject);
                         RoomManager.Instance.m_CGuide.m_bShowGuid = false;
@@ -204,6 +209,12 @@ public class GuideView : MonoBehaviour
             VisitorBuyPigView.Instance.OnClickShowAd();
         }
 
+        // The listener stays on btn: once the step has ended, a click does only the button's own
+        // work above.
+        if (!gameObject.activeSelf)
+        {
+            return;
+        }
         gameObject.SetActive(false);
         // The raycaster is destroyed before the canvas, because Unity will not remove a Canvas
         // while a GraphicRaycaster on the same object still needs it.

@@ -43,6 +43,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFinishedStepsButtonDoesNotFinishItAgain()
+		{
+			using (Farm farm = new Farm(login: false, tutorial: true))
+			{
+				foreach (GuideAttr guide in GuideAttr.mTemplateList.Values)
+				{
+					guide.m_bFinish = guide.id != 2;
+				}
+				farm.Do("click LoginView OnClickLogin");
+				farm.Do("wait 20");
+				farm.Do("tap fangzi");
+				farm.Do("wait 3");
+				Assert.Contains("m_txt: 点击解锁，建好你的第一个猪舍", farm.Do("show"));
+				farm.Do("click RoomView/m_btnUproom OnClickUpLvRoom");
+				farm.Do("wait 1");
+				farm.Do("click RoomView/m_btnUproom OnClickUpLvRoom");
+				Assert.Equal(new[] { 2 }, RoomManager.Instance.m_CGuide.m_lstFinish);
+			}
+		}
+
+		[Fact]
 		public void PigStepIsFinishedOnlyByTappingThePig()
 		{
 			using (Farm farm = FinishedUpTo(5))
