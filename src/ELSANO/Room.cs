@@ -386,7 +386,11 @@ namespace ELSANO
 
             // Bounds are built from each nav mesh's local position and local scale, so they are in
             // the nav root's space. The first mesh alone sets the smaller area and the object
-            // GetRandomPos centres on.
+            // GetRandomPos centres on. gbNav is shared by all rooms, so this pen's own plane is
+            // looked up again, and the bounds start afresh on each call.
+            gbNav = GameObject.Find(string.Format("navPlane{0}", m_id + 1));
+            m_bounds = new Bounds();
+            m_bounds1 = new Bounds();
             MeshFilter[] navmeshs = gbNav.GetComponentsInChildren<MeshFilter>();
             for (int i = 0; i < navmeshs.Length; i++)
             {
@@ -570,7 +574,7 @@ namespace ELSANO
             if (m_roomUpTime != null)
             {
                 m_roomUpTime.gameObject.SetActive(false);
-                Destroy(m_roomUpTime);
+                Destroy(m_roomUpTime.gameObject);
                 m_roomUpTime = null;
             }
             {
@@ -869,7 +873,8 @@ namespace ELSANO
                 }
                 else
                 {
-                    if (m_roomLv == 0)
+                    // A pen shown with ShowModel(false) has no label to place.
+                    if (m_roomLv == 0 && m_roomUpTime != null)
                     {
                         // The countdown is started only while the label is hidden, so it is not
                         // restarted every frame.
@@ -898,7 +903,7 @@ namespace ELSANO
             }
             else
             {
-                if (m_roomUpTime.isActiveAndEnabled == true)
+                if (m_roomUpTime != null && m_roomUpTime.isActiveAndEnabled == true)
                 {
                     m_roomUpTime.gameObject.SetActive(false);
                 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ELSANO;
 using UnityEngine;
 using Xunit;
@@ -153,6 +154,23 @@ namespace Game.Tests
 				Assert.InRange(pig.GetGrowUpTime(), 55, 65);
 				farm.Do("click RoomView OnClickJiaShuByAd");
 				Assert.Contains("tipsLabel: 拔苗助长也需要注意火候哦！过会儿再来吧", farm.Do("show"));
+			}
+		}
+
+		[Fact]
+		public void PigsSpawnOnTheirPensOwnPlaneAndAHiddenPenStillUpdates()
+		{
+			using (Farm farm = new Farm())
+			{
+				// Pen 1's plane in the scene is twice the others' size: 4 units across.
+				GameObject plane = GameObject.Find("navPlane1");
+				plane.transform.localScale = new Vector3(2, 1, 2);
+				Room room = farm.BuildFirstPen();
+				Assert.Contains(Enumerable.Range(0, 20), i => Math.Abs(room.GetRandomPos(1f).x - plane.transform.position.x) > 1);
+
+				room.ShowModel(false);
+				farm.Do("wait 1");
+				Assert.DoesNotContain("NullReferenceException", farm.Log.ToString());
 			}
 		}
 	}
