@@ -411,11 +411,9 @@ namespace ELSANO
             m_lengthbb = m_bounds1.size;
             m_xLenthbb = m_lengthbb.x * gb_nav1.transform.lossyScale.x;
             m_zLenthbb = m_lengthbb.z * gb_nav1.transform.lossyScale.z;
-            // These three timers use local DateTime.Now, while the rest of the class uses
-            // AppGame's clock.
-            m_lastTaxTime = DateTime.Now;
-            m_lastAddGrowUpTime = DateTime.Now;
-            m_nextGenBBDateTime = DateTime.Now;
+            m_lastTaxTime = AppGame.Instance.GetCurrentTime();
+            m_lastAddGrowUpTime = AppGame.Instance.GetCurrentTime();
+            m_nextGenBBDateTime = AppGame.Instance.GetCurrentTime();
             m_init = true;
         }
 

@@ -158,6 +158,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnUpgradedPenKeepsItsTaxTimeOnTheGamesClock()
+		{
+			// The game's clock (the server's) runs five hours ahead of the phone's.
+			using (Farm farm = new Farm(clockOffset: TimeSpan.FromHours(5)))
+			{
+				Room room = RoomManager.Instance.GetRoom(1);
+				RoomManager.Instance.GetRoom(0).AddSellPigNum(1, 3);
+				room.BeginRoomInUnLock();
+				farm.Do("wait 125");
+				room.AddSellPigNum(1, 2);
+				room.BeginUpLevel();
+				farm.Do("wait 630");
+				Assert.Equal(2, room.m_roomLv);
+				Assert.True(room.CanWork());
+			}
+		}
+
+		[Fact]
 		public void PigsSpawnOnTheirPensOwnPlaneAndAHiddenPenStillUpdates()
 		{
 			using (Farm farm = new Farm())
