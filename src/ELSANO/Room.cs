@@ -2216,11 +2216,12 @@ namespace ELSANO
                          MPEventManager.Instance.AddNewEvent(MPETypes.Save);
                          if (UnityEngine.Random.Range(0, 100) < 30)
                          {
-                             RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                             int cost = RoomManager.Instance.Money;
+                             RoomManager.Instance.ModifyMoney(-cost);
                              {
                                  JsonData jd = new JsonData();
                                  jd["coin_type"] = "金币";
-                                 jd["coin_num"] = -RoomManager.Instance.Money;
+                                 jd["coin_num"] = -cost;
                                  jd["method"] = "缴税";
                                  jd["coin_left"] = RoomManager.Instance.Money;
                                  AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
