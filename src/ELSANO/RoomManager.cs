@@ -912,14 +912,13 @@ namespace ELSANO
             int nNum = num;
             foreach (var r in Instance.m_lstRoom)
             {
-                // When a room holds less than is still needed, its stock is changed by the
-                // shortfall, and the remainder is then reduced by the room's stock after that
-                // change.
+                // When a room holds less than is still needed, it is emptied, and the rest is taken
+                // from the next rooms.
                 if (nNum > r.m_chemicalMachine.NUM)
                 {
-                    r.m_chemicalMachine.SetNum(-(nNum - r.m_chemicalMachine.NUM));
-                    r.m_chemicalMachine.DeleteHuaFei();
                     nNum -= r.m_chemicalMachine.NUM;
+                    r.m_chemicalMachine.SetNum(-r.m_chemicalMachine.NUM);
+                    r.m_chemicalMachine.DeleteHuaFei();
                 }
                 else
                 {

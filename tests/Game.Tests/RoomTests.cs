@@ -191,5 +191,20 @@ namespace Game.Tests
 				Assert.DoesNotContain("NullReferenceException", farm.Log.ToString());
 			}
 		}
+
+		[Fact]
+		public void AnOrdersFertiliserEmptiesTheRoomsInTurn()
+		{
+			using (Farm farm = new Farm())
+			{
+				farm.BuildFirstPen();
+				(RoomManager.Instance.m_gameOrder.m_lstdata[0] as Gameorder).needHuafei = 6;
+				RoomManager.Instance.GetRoom(0).m_chemicalMachine.SetNum(3);
+				RoomManager.Instance.GetRoom(1).m_chemicalMachine.SetNum(5);
+				farm.Do("click MainView OnClickSellPig1");
+				farm.Do("click GameOrderView/m_gridOrderNeed/1002 OnClickFinish");
+				Assert.Equal(new[] { 0, 2, 0, 0 }, RoomManager.Instance.m_lstRoom.Select(r => r.m_chemicalMachine.NUM).ToArray());
+			}
+		}
 	}
 }
