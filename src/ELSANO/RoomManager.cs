@@ -627,10 +627,11 @@ namespace ELSANO
                 var item = m_bag[i] as BagItem;
                 if (item._type == type && item._id == id)
                 {
-                    // A partial removal does not queue a save, unlike the other branches.
                     if (item._num > num)
                     {
                         item._num -= num;
+                        if (buser)
+                            MPEventManager.Instance.AddNewEvent(MPETypes.Save);
                         return true;
                     }
                     else if (item._num == num)
@@ -650,12 +651,11 @@ namespace ELSANO
         #endregion
 
         /// <summary>
-        /// The upper bound is 9 while only MaxRoomNum rooms exist; ShowRoom ignores the id and
-        /// shows every room.
+        /// Stops at the last room; ShowRoom ignores the id and shows every room.
         /// </summary>
         public void ShowNextRoom()
         {
-            if (m_currentShowRoom < 9)
+            if (m_currentShowRoom < m_lstRoom.Count - 1)
             {
                 m_currentShowRoom++;
             }
