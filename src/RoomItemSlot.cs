@@ -104,10 +104,10 @@ public class RoomItemSlot : UIItemSlot
 
     public void OnClickTax ()
     {
-        // A tax click within an hour of the last payment only shows a countdown, and that
-        // countdown uses taxTimeDiff without the extra hour.
+        // A tax click within an hour of the last payment only shows a countdown to the end of
+        // that hour.
         if ((AppGame.Instance.GetCurrentTime () - r.m_lastTaxTime).TotalHours < 1) {
-            float hourDiff = r.Attr.taxTimeDiff / 3600f;
+            float hourDiff = 1f;
 
             System.DateTime nextTime = r.m_lastTaxTime.AddHours (hourDiff);
             string sss = "下次纳税时间:" + (nextTime - AppGame.Instance.GetCurrentTime ()).ToString (@"dd\.hh\:mm\:ss");

@@ -126,7 +126,8 @@ namespace Game.Tests
 				farm.Do("click RoomView OnClickLock");
 				farm.Do("wait 1");
 				farm.Do("click m_gridRoom/1002 OnClickTax");
-				Assert.Contains("tipsLabel: 下次纳税时间:", farm.Do("show"));
+				// The countdown runs to the end of the hour since the unlock paid.
+				Assert.Contains("tipsLabel: 下次纳税时间:00.00:59:", farm.Do("show"));
 				Assert.Equal(0, room.m_allTax);
 
 				farm.Do("wait 3600");
