@@ -52,6 +52,8 @@ public class InUpLvView : Form
     {
         AudioManager.Instance.PlaySound("button");
         isUp = false;
+        // Stops an earlier hold loop, so two loops never spend love points at the same time.
+        StopAllCoroutines();
         StartCoroutine(grow(go));
     }
 

@@ -207,5 +207,22 @@ namespace Game.Tests
 				Assert.Equal(new[] { 0, 2, 0, 0 }, RoomManager.Instance.m_lstRoom.Select(r => r.m_chemicalMachine.NUM).ToArray());
 			}
 		}
+
+		[Fact]
+		public void ALovePressReleasedAndPressedAgainRunsOneLoop()
+		{
+			using (Farm farm = new Farm())
+			{
+				RoomManager.Instance.GetRoom(0).AddSellPigNum(1, 3);
+				RoomManager.Instance.GetRoom(1).BeginRoomInUnLock();
+				farm.Do("click MainView OnClickMap");
+				farm.Do("click grid/1002 OnClickGo");
+				int love = RoomManager.Instance.m_visitingGroup.LoveNum;
+				farm.Do("hold InUplevelView/m_btnuselovenum 0.1");
+				farm.Do("hold InUplevelView/m_btnuselovenum 0.3");
+				// One love at each press; the first loop ended with its release.
+				Assert.Equal(love - 2, RoomManager.Instance.m_visitingGroup.LoveNum);
+			}
+		}
 	}
 }
