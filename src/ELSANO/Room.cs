@@ -386,7 +386,11 @@ namespace ELSANO
 
             // Bounds are built from each nav mesh's local position and local scale, so they are in
             // the nav root's space. The first mesh alone sets the smaller area and the object
-            // GetRandomPos centres on.
+            // GetRandomPos centres on. gbNav is shared by all rooms, so this pen's own plane is
+            // looked up again, and the bounds start afresh on each call.
+            gbNav = GameObject.Find(string.Format("navPlane{0}", m_id + 1));
+            m_bounds = new Bounds();
+            m_bounds1 = new Bounds();
             MeshFilter[] navmeshs = gbNav.GetComponentsInChildren<MeshFilter>();
             for (int i = 0; i < navmeshs.Length; i++)
             {
@@ -407,11 +411,9 @@ namespace ELSANO
             m_lengthbb = m_bounds1.size;
             m_xLenthbb = m_lengthbb.x * gb_nav1.transform.lossyScale.x;
             m_zLenthbb = m_lengthbb.z * gb_nav1.transform.lossyScale.z;
-            // These three timers use local DateTime.Now, while the rest of the class uses
-            // AppGame's clock.
-            m_lastTaxTime = DateTime.Now;
-            m_lastAddGrowUpTime = DateTime.Now;
-            m_nextGenBBDateTime = DateTime.Now;
+            m_lastTaxTime = AppGame.Instance.GetCurrentTime();
+            m_lastAddGrowUpTime = AppGame.Instance.GetCurrentTime();
+            m_nextGenBBDateTime = AppGame.Instance.GetCurrentTime();
             m_init = true;
         }
 
@@ -570,7 +572,7 @@ namespace ELSANO
             if (m_roomUpTime != null)
             {
                 m_roomUpTime.gameObject.SetActive(false);
-                Destroy(m_roomUpTime);
+                Destroy(m_roomUpTime.gameObject);
                 m_roomUpTime = null;
             }
             {
@@ -869,7 +871,8 @@ namespace ELSANO
                 }
                 else
                 {
-                    if (m_roomLv == 0)
+                    // A pen shown with ShowModel(false) has no label to place.
+                    if (m_roomLv == 0 && m_roomUpTime != null)
                     {
                         // The countdown is started only while the label is hidden, so it is not
                         // restarted every frame.
@@ -898,7 +901,7 @@ namespace ELSANO
             }
             else
             {
-                if (m_roomUpTime.isActiveAndEnabled == true)
+                if (m_roomUpTime != null && m_roomUpTime.isActiveAndEnabled == true)
                 {
                     m_roomUpTime.gameObject.SetActive(false);
                 }
@@ -2213,11 +2216,12 @@ namespace ELSANO
                          MPEventManager.Instance.AddNewEvent(MPETypes.Save);
                          if (UnityEngine.Random.Range(0, 100) < 30)
                          {
-                             RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                             int cost = RoomManager.Instance.Money;
+                             RoomManager.Instance.ModifyMoney(-cost);
                              {
                                  JsonData jd = new JsonData();
                                  jd["coin_type"] = "金币";
-                                 jd["coin_num"] = -RoomManager.Instance.Money;
+                                 jd["coin_num"] = -cost;
                                  jd["method"] = "缴税";
                                  jd["coin_left"] = RoomManager.Instance.Money;
                                  AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());

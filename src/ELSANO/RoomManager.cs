@@ -627,10 +627,11 @@ namespace ELSANO
                 var item = m_bag[i] as BagItem;
                 if (item._type == type && item._id == id)
                 {
-                    // A partial removal does not queue a save, unlike the other branches.
                     if (item._num > num)
                     {
                         item._num -= num;
+                        if (buser)
+                            MPEventManager.Instance.AddNewEvent(MPETypes.Save);
                         return true;
                     }
                     else if (item._num == num)
@@ -650,12 +651,11 @@ namespace ELSANO
         #endregion
 
         /// <summary>
-        /// The upper bound is 9 while only MaxRoomNum rooms exist; ShowRoom ignores the id and
-        /// shows every room.
+        /// Stops at the last room; ShowRoom ignores the id and shows every room.
         /// </summary>
         public void ShowNextRoom()
         {
-            if (m_currentShowRoom < 9)
+            if (m_currentShowRoom < m_lstRoom.Count - 1)
             {
                 m_currentShowRoom++;
             }
@@ -912,14 +912,13 @@ namespace ELSANO
             int nNum = num;
             foreach (var r in Instance.m_lstRoom)
             {
-                // When a room holds less than is still needed, its stock is changed by the
-                // shortfall, and the remainder is then reduced by the room's stock after that
-                // change.
+                // When a room holds less than is still needed, it is emptied, and the rest is taken
+                // from the next rooms.
                 if (nNum > r.m_chemicalMachine.NUM)
                 {
-                    r.m_chemicalMachine.SetNum(-(nNum - r.m_chemicalMachine.NUM));
-                    r.m_chemicalMachine.DeleteHuaFei();
                     nNum -= r.m_chemicalMachine.NUM;
+                    r.m_chemicalMachine.SetNum(-r.m_chemicalMachine.NUM);
+                    r.m_chemicalMachine.DeleteHuaFei();
                 }
                 else
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ELSANO;
 using UnityEngine;
 using Xunit;
@@ -125,7 +126,8 @@ namespace Game.Tests
 				farm.Do("click RoomView OnClickLock");
 				farm.Do("wait 1");
 				farm.Do("click m_gridRoom/1002 OnClickTax");
-				Assert.Contains("tipsLabel: 下次纳税时间:", farm.Do("show"));
+				// The countdown runs to the end of the hour since the unlock paid.
+				Assert.Contains("tipsLabel: 下次纳税时间:00.00:59:", farm.Do("show"));
 				Assert.Equal(0, room.m_allTax);
 
 				farm.Do("wait 3600");
@@ -153,6 +155,73 @@ namespace Game.Tests
 				Assert.InRange(pig.GetGrowUpTime(), 55, 65);
 				farm.Do("click RoomView OnClickJiaShuByAd");
 				Assert.Contains("tipsLabel: 拔苗助长也需要注意火候哦！过会儿再来吧", farm.Do("show"));
+			}
+		}
+
+		[Fact]
+		public void AnUpgradedPenKeepsItsTaxTimeOnTheGamesClock()
+		{
+			// The game's clock (the server's) runs five hours ahead of the phone's.
+			using (Farm farm = new Farm(clockOffset: TimeSpan.FromHours(5)))
+			{
+				Room room = RoomManager.Instance.GetRoom(1);
+				RoomManager.Instance.GetRoom(0).AddSellPigNum(1, 3);
+				room.BeginRoomInUnLock();
+				farm.Do("wait 125");
+				room.AddSellPigNum(1, 2);
+				room.BeginUpLevel();
+				farm.Do("wait 630");
+				Assert.Equal(2, room.m_roomLv);
+				Assert.True(room.CanWork());
+			}
+		}
+
+		[Fact]
+		public void PigsSpawnOnTheirPensOwnPlaneAndAHiddenPenStillUpdates()
+		{
+			using (Farm farm = new Farm())
+			{
+				// Pen 1's plane in the scene is twice the others' size: 4 units across.
+				GameObject plane = GameObject.Find("navPlane1");
+				plane.transform.localScale = new Vector3(2, 1, 2);
+				Room room = farm.BuildFirstPen();
+				Assert.Contains(Enumerable.Range(0, 20), i => Math.Abs(room.GetRandomPos(1f).x - plane.transform.position.x) > 1);
+
+				room.ShowModel(false);
+				farm.Do("wait 1");
+				Assert.DoesNotContain("NullReferenceException", farm.Log.ToString());
+			}
+		}
+
+		[Fact]
+		public void AnOrdersFertiliserEmptiesTheRoomsInTurn()
+		{
+			using (Farm farm = new Farm())
+			{
+				farm.BuildFirstPen();
+				(RoomManager.Instance.m_gameOrder.m_lstdata[0] as Gameorder).needHuafei = 6;
+				RoomManager.Instance.GetRoom(0).m_chemicalMachine.SetNum(3);
+				RoomManager.Instance.GetRoom(1).m_chemicalMachine.SetNum(5);
+				farm.Do("click MainView OnClickSellPig1");
+				farm.Do("click GameOrderView/m_gridOrderNeed/1002 OnClickFinish");
+				Assert.Equal(new[] { 0, 2, 0, 0 }, RoomManager.Instance.m_lstRoom.Select(r => r.m_chemicalMachine.NUM).ToArray());
+			}
+		}
+
+		[Fact]
+		public void ALovePressReleasedAndPressedAgainRunsOneLoop()
+		{
+			using (Farm farm = new Farm())
+			{
+				RoomManager.Instance.GetRoom(0).AddSellPigNum(1, 3);
+				RoomManager.Instance.GetRoom(1).BeginRoomInUnLock();
+				farm.Do("click MainView OnClickMap");
+				farm.Do("click grid/1002 OnClickGo");
+				int love = RoomManager.Instance.m_visitingGroup.LoveNum;
+				farm.Do("hold InUplevelView/m_btnuselovenum 0.1");
+				farm.Do("hold InUplevelView/m_btnuselovenum 0.3");
+				// One love at each press; the first loop ended with its release.
+				Assert.Equal(love - 2, RoomManager.Instance.m_visitingGroup.LoveNum);
 			}
 		}
 	}
