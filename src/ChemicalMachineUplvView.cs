@@ -54,6 +54,7 @@ public class ChemicalMachineUplvView : Form
             info += "<color=#FAFF00><size=26>下一等级:</size></color>" + (m_room.m_chemicalMachine.m_attri.id + 1) + "\n";
             info += nextAttr.des + "\n";
             uplv.gameObject.SetActive(true);
+            txtneedMoney.transform.parent.gameObject.SetActive(true);
 
             if (m_room.m_chemicalMachine.m_beginUnLock)
             {

@@ -129,6 +129,33 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void TheCollectorViewShowsTheUpgradeCostAfterAMaxedCollector()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = FarmWithPigs(farm);
+				RoomManager.Instance.m_lstunlockPig.Add(15);
+				room.AddSellPigNum(1, 3);
+				RoomManager.Instance.GetRoom(1).BeginRoomInUnLock();
+				farm.Do("wait 125");
+				foreach (string collector in new[] { "room_0/BBParent/BBMachine", "room_1/BBParent/BBMachine" })
+				{
+					farm.Do("tap " + collector);
+					farm.Do("click UnLockView OnClickFun1");
+				}
+				farm.Do("wait 65");
+				// Pen 1's collector at the top level, as four upgrades leave it.
+				room.m_bbMachine.id = 5;
+				room.m_bbMachine.m_attri = BianBianMaAttri.mTemplateList[5];
+				farm.Do("tap room_0/BBParent/BBMachine");
+				Assert.DoesNotContain("txtneedMoney", farm.Do("show"));
+				farm.Do("click BBUplvView OnClickClose");
+				farm.Do("tap room_1/BBParent/BBMachine");
+				Assert.Contains("txtneedMoney: 4000", farm.Do("show"));
+			}
+		}
+
 		// The pen's walkable area is scene content (blank here), so pigs idle at its centre; they
 		// are walked to a machine as their wandering would take them.
 		static void WalkTo(Pig pig, GameObject point)
