@@ -624,9 +624,10 @@ public class ChemicalMachine : MonoBehaviour {
 			other += string.Format ("需要{0}金币\n", money);
 		}
 		view.Show ("维 修", m_attri.model, "维 修", "免费维修", money, delegate(Room room1) {
-			Repair (true);
-			m_btnRepairChemical.gameObject.SetActive (false);
-			HintUILayer.Instance.PopMsgBox (string.Format ("化肥处理器修好了，猪猪们一致同意你是勤劳的好主人！"));
+			if (Repair (true)) {
+				m_btnRepairChemical.gameObject.SetActive (false);
+				HintUILayer.Instance.PopMsgBox (string.Format ("化肥处理器修好了，猪猪们一致同意你是勤劳的好主人！"));
+			}
 		}, delegate(Room room1) {
 			AppGame.Instance.SeeAdd(() => {
 				if (Repair (false)) {

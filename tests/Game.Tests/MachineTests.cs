@@ -156,6 +156,38 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void ABrokenFertiliserMachineShortOfCoinsKeepsItsRepairButton()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = FarmWithPigs(farm);
+				RoomManager.Instance.m_lstunlockPig.Add(15);
+				farm.Do("tap room_0/BBParent/BBMachine");
+				farm.Do("click UnLockView OnClickFun1");
+				farm.Do("wait 65");
+				farm.Do("tap room_0/ChemicalParent/ChemicalMachine");
+				farm.Do("click UnLockView OnClickFun1");
+				farm.Do("wait 65");
+				ChemicalMachine machine = room.m_chemicalMachine;
+				// Damage is an hourly dice roll (damageRate 5) while a pig is healthy (not yet grown).
+				room.CreatePig(1);
+				for (int i = 0; i < 500 && !machine.m_bDamage; i++)
+				{
+					machine.m_lastCheckTime = AppGame.Instance.GetCurrentTime().AddHours(-2);
+					farm.Do("wait 0.1");
+				}
+				RoomManager.Instance.ModifyMoney(50 - RoomManager.Instance.Money, true, true);
+				farm.Do("tap room_0/ChemicalParent/ChemicalMachine");
+				farm.Do("click UnLockView OnClickFun1");
+				farm.Do("wait 1");
+				Assert.Contains("[MessageBox4]", farm.Do("show"));
+				Assert.DoesNotContain("修好了", farm.Do("show"));
+				Assert.True(machine.m_bDamage);
+				Assert.True(machine.m_btnRepairChemical.gameObject.activeSelf);
+			}
+		}
+
 		// The pen's walkable area is scene content (blank here), so pigs idle at its centre; they
 		// are walked to a machine as their wandering would take them.
 		static void WalkTo(Pig pig, GameObject point)
