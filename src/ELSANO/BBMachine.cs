@@ -404,12 +404,13 @@ namespace ELSANO
 
                             if (UnityEngine.Random.Range(0, 100) < 30)
                             {
-                                RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                                int cost = RoomManager.Instance.Money;
+                                RoomManager.Instance.ModifyMoney(-cost);
 
                                 JsonData jd = new LitJson.JsonData();
 
                                 jd["coin_type"] = "金币";
-                                jd["coin_num"] = -RoomManager.Instance.Money;
+                                jd["coin_num"] = -cost;
                                 jd["method"] = "维修bb";
                                 jd["coin_left"] = RoomManager.Instance.Money;
                                 AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
@@ -662,12 +663,13 @@ namespace ELSANO
 
                             if (UnityEngine.Random.Range(0, 100) < 30)
                             {
-                                RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                                int cost = RoomManager.Instance.Money;
+                                RoomManager.Instance.ModifyMoney(-cost);
 
                                 JsonData jd = new LitJson.JsonData();
 
                                 jd["coin_type"] = "金币";
-                                jd["coin_num"] = -RoomManager.Instance.Money;
+                                jd["coin_num"] = -cost;
                                 jd["method"] = "解锁bb";
                                 jd["coin_left"] = RoomManager.Instance.Money;
                                 AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());

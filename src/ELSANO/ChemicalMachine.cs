@@ -350,12 +350,11 @@ public class ChemicalMachine : MonoBehaviour {
                             int dice = UnityEngine.Random.Range(0, 100);
                             if (dice < 30)
                             {
-                                RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                                int cost = RoomManager.Instance.Money;
+                                RoomManager.Instance.ModifyMoney(-cost);
                                 LitJson.JsonData jd = new LitJson.JsonData();
                                 jd["coin_type"] = "金币";
-                                // This is read after the balance is already zeroed, so it reports
-                                // 0 rather than the amount taken.
-                                jd["coin_num"] = -RoomManager.Instance.Money;
+                                jd["coin_num"] = -cost;
                                 jd["method"] = "解锁化肥";
                                 jd["coin_left"] = RoomManager.Instance.Money;
                                 AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
@@ -542,10 +541,11 @@ public class ChemicalMachine : MonoBehaviour {
                         int dice = UnityEngine.Random.Range(0, 100);
                         if (dice < 30)
                         {
-                            RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                            int cost = RoomManager.Instance.Money;
+                            RoomManager.Instance.ModifyMoney(-cost);
                             LitJson.JsonData jd = new LitJson.JsonData();
                             jd["coin_type"] = "金币";
-                            jd["coin_num"] = -RoomManager.Instance.Money;
+                            jd["coin_num"] = -cost;
                             jd["method"] = "解锁化肥机";
                             jd["coin_left"] = RoomManager.Instance.Money;
                             AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());

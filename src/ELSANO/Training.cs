@@ -259,10 +259,11 @@ namespace ELSANO
                                         //30%几率花光钱
                                         if (Random.Range(0, 100) < 30)
                                         {
-                                            RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money, true, true);
+                                            int cost = RoomManager.Instance.Money;
+                                            RoomManager.Instance.ModifyMoney(-cost, true, true);
                                             LitJson.JsonData _data = new LitJson.JsonData();
                                             _data["coin_type"] = ("金币");
-                                            _data["coin_num"] = (-RoomManager.Instance.Money);
+                                            _data["coin_num"] = (-cost);
                                             _data["method"] = ("维修跑步机");
                                             _data["coin_left"] = (RoomManager.Instance.Money);
                                             AppGame.Instance.SendCount("gt_cost_coins", _data.ToJson());
