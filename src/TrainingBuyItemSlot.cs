@@ -78,9 +78,12 @@ public class TrainingBuyItemSlot : UIItemSlot
         }
         else if (m_state == TraniState.Replace)
         {
-            // Swapping puts the current gear back into the bag before equipping this one. The item
-            // being swapped in is not removed from the bag here.
-            RoomManager.Instance.AddBagItem(ShopItemType.Training, TrainingBuyView.Instance.m_train.m_trainingId, 1);
+            // Swapping puts the current gear back into the bag (an id of -1 means none) before
+            // equipping this one. The item being swapped in is not removed from the bag here.
+            if (TrainingBuyView.Instance.m_train.m_trainingId != -1)
+            {
+                RoomManager.Instance.AddBagItem(ShopItemType.Training, TrainingBuyView.Instance.m_train.m_trainingId, 1);
+            }
             TrainingBuyView.Instance.m_train.SetId(m_item.id);
             MPEventManager.Instance.AddNewEvent(MPETypes.Form_Buy);
         }
