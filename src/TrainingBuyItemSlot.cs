@@ -78,12 +78,13 @@ public class TrainingBuyItemSlot : UIItemSlot
         }
         else if (m_state == TraniState.Replace)
         {
-            // Swapping puts the current gear back into the bag (an id of -1 means none) before
-            // equipping this one. The item being swapped in is not removed from the bag here.
+            // Swapping puts the current gear (an id of -1 means none) back into the bag and takes
+            // this one out of it before equipping it.
             if (TrainingBuyView.Instance.m_train.m_trainingId != -1)
             {
                 RoomManager.Instance.AddBagItem(ShopItemType.Training, TrainingBuyView.Instance.m_train.m_trainingId, 1);
             }
+            RoomManager.Instance.RemoveBagItem(ShopItemType.Training, m_item.id, 1);
             TrainingBuyView.Instance.m_train.SetId(m_item.id);
             MPEventManager.Instance.AddNewEvent(MPETypes.Form_Buy);
         }
