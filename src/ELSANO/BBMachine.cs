@@ -28,12 +28,13 @@ namespace ELSANO
         }
 
         /// <summary>
-        /// Does nothing while the machine is not running (id 0 or damaged). Reaching capacity sets
-        /// m_needClean. The count itself is not capped, so it can go past capacity.
+        /// Collects nothing while the machine is not running (id 0 or damaged), but the fertiliser
+        /// machine can still take from the stock. Reaching capacity sets m_needClean. The count
+        /// itself is not capped, so it can go past capacity.
         /// </summary>
         public void SetBBNum(int num)
         {
-            if(!IsRun())
+            if(!IsRun() && num > 0)
             {
                 return;
             }

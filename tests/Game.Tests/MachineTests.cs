@@ -126,6 +126,14 @@ namespace Game.Tests
 				farm.Do("wait 0.2");
 				Assert.True(room.m_chemicalMachine.NUM < made);
 				Assert.True(RoomManager.Instance.Money >= money + made * 40);
+
+				// A broken collector still gives up the two dung each bag takes.
+				room.m_bbMachine.SetBBNum(2);
+				room.m_bbMachine.m_bDamage = true;
+				int dung = room.m_bbMachine.NUM, bags = room.m_chemicalMachine.NUM;
+				farm.Do("wait 65");
+				Assert.True(room.m_chemicalMachine.NUM > bags);
+				Assert.Equal(dung - 2 * (room.m_chemicalMachine.NUM - bags), room.m_bbMachine.NUM);
 			}
 		}
 
