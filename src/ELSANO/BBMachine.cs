@@ -28,12 +28,13 @@ namespace ELSANO
         }
 
         /// <summary>
-        /// Does nothing while the machine is not running (id 0 or damaged). Reaching capacity sets
-        /// m_needClean. The count itself is not capped, so it can go past capacity.
+        /// Collects nothing while the machine is not running (id 0 or damaged), but the fertiliser
+        /// machine can still take from the stock. Reaching capacity sets m_needClean. The count
+        /// itself is not capped, so it can go past capacity.
         /// </summary>
         public void SetBBNum(int num)
         {
-            if(!IsRun())
+            if(!IsRun() && num > 0)
             {
                 return;
             }
@@ -404,12 +405,13 @@ namespace ELSANO
 
                             if (UnityEngine.Random.Range(0, 100) < 30)
                             {
-                                RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                                int cost = RoomManager.Instance.Money;
+                                RoomManager.Instance.ModifyMoney(-cost);
 
                                 JsonData jd = new LitJson.JsonData();
 
                                 jd["coin_type"] = "金币";
-                                jd["coin_num"] = -RoomManager.Instance.Money;
+                                jd["coin_num"] = -cost;
                                 jd["method"] = "维修bb";
                                 jd["coin_left"] = RoomManager.Instance.Money;
                                 AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
@@ -662,12 +664,13 @@ namespace ELSANO
 
                             if (UnityEngine.Random.Range(0, 100) < 30)
                             {
-                                RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                                int cost = RoomManager.Instance.Money;
+                                RoomManager.Instance.ModifyMoney(-cost);
 
                                 JsonData jd = new LitJson.JsonData();
 
                                 jd["coin_type"] = "金币";
-                                jd["coin_num"] = -RoomManager.Instance.Money;
+                                jd["coin_num"] = -cost;
                                 jd["method"] = "解锁bb";
                                 jd["coin_left"] = RoomManager.Instance.Money;
                                 AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());

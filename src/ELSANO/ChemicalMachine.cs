@@ -350,12 +350,11 @@ public class ChemicalMachine : MonoBehaviour {
                             int dice = UnityEngine.Random.Range(0, 100);
                             if (dice < 30)
                             {
-                                RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                                int cost = RoomManager.Instance.Money;
+                                RoomManager.Instance.ModifyMoney(-cost);
                                 LitJson.JsonData jd = new LitJson.JsonData();
                                 jd["coin_type"] = "金币";
-                                // This is read after the balance is already zeroed, so it reports
-                                // 0 rather than the amount taken.
-                                jd["coin_num"] = -RoomManager.Instance.Money;
+                                jd["coin_num"] = -cost;
                                 jd["method"] = "解锁化肥";
                                 jd["coin_left"] = RoomManager.Instance.Money;
                                 AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
@@ -542,10 +541,11 @@ public class ChemicalMachine : MonoBehaviour {
                         int dice = UnityEngine.Random.Range(0, 100);
                         if (dice < 30)
                         {
-                            RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                            int cost = RoomManager.Instance.Money;
+                            RoomManager.Instance.ModifyMoney(-cost);
                             LitJson.JsonData jd = new LitJson.JsonData();
                             jd["coin_type"] = "金币";
-                            jd["coin_num"] = -RoomManager.Instance.Money;
+                            jd["coin_num"] = -cost;
                             jd["method"] = "解锁化肥机";
                             jd["coin_left"] = RoomManager.Instance.Money;
                             AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
@@ -624,9 +624,10 @@ public class ChemicalMachine : MonoBehaviour {
 			other += string.Format ("需要{0}金币\n", money);
 		}
 		view.Show ("维 修", m_attri.model, "维 修", "免费维修", money, delegate(Room room1) {
-			Repair (true);
-			m_btnRepairChemical.gameObject.SetActive (false);
-			HintUILayer.Instance.PopMsgBox (string.Format ("化肥处理器修好了，猪猪们一致同意你是勤劳的好主人！"));
+			if (Repair (true)) {
+				m_btnRepairChemical.gameObject.SetActive (false);
+				HintUILayer.Instance.PopMsgBox (string.Format ("化肥处理器修好了，猪猪们一致同意你是勤劳的好主人！"));
+			}
 		}, delegate(Room room1) {
 			AppGame.Instance.SeeAdd(() => {
 				if (Repair (false)) {

@@ -126,6 +126,73 @@ namespace Game.Tests
 				farm.Do("wait 0.2");
 				Assert.True(room.m_chemicalMachine.NUM < made);
 				Assert.True(RoomManager.Instance.Money >= money + made * 40);
+
+				// A broken collector still gives up the two dung each bag takes.
+				room.m_bbMachine.SetBBNum(2);
+				room.m_bbMachine.m_bDamage = true;
+				int dung = room.m_bbMachine.NUM, bags = room.m_chemicalMachine.NUM;
+				farm.Do("wait 65");
+				Assert.True(room.m_chemicalMachine.NUM > bags);
+				Assert.Equal(dung - 2 * (room.m_chemicalMachine.NUM - bags), room.m_bbMachine.NUM);
+			}
+		}
+
+		[Fact]
+		public void TheCollectorViewShowsTheUpgradeCostAfterAMaxedCollector()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = FarmWithPigs(farm);
+				RoomManager.Instance.m_lstunlockPig.Add(15);
+				room.AddSellPigNum(1, 3);
+				RoomManager.Instance.GetRoom(1).BeginRoomInUnLock();
+				farm.Do("wait 125");
+				foreach (string collector in new[] { "room_0/BBParent/BBMachine", "room_1/BBParent/BBMachine" })
+				{
+					farm.Do("tap " + collector);
+					farm.Do("click UnLockView OnClickFun1");
+				}
+				farm.Do("wait 65");
+				// Pen 1's collector at the top level, as four upgrades leave it.
+				room.m_bbMachine.id = 5;
+				room.m_bbMachine.m_attri = BianBianMaAttri.mTemplateList[5];
+				farm.Do("tap room_0/BBParent/BBMachine");
+				Assert.DoesNotContain("txtneedMoney", farm.Do("show"));
+				farm.Do("click BBUplvView OnClickClose");
+				farm.Do("tap room_1/BBParent/BBMachine");
+				Assert.Contains("txtneedMoney: 4000", farm.Do("show"));
+			}
+		}
+
+		[Fact]
+		public void ABrokenFertiliserMachineShortOfCoinsKeepsItsRepairButton()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = FarmWithPigs(farm);
+				RoomManager.Instance.m_lstunlockPig.Add(15);
+				farm.Do("tap room_0/BBParent/BBMachine");
+				farm.Do("click UnLockView OnClickFun1");
+				farm.Do("wait 65");
+				farm.Do("tap room_0/ChemicalParent/ChemicalMachine");
+				farm.Do("click UnLockView OnClickFun1");
+				farm.Do("wait 65");
+				ChemicalMachine machine = room.m_chemicalMachine;
+				// Damage is an hourly dice roll (damageRate 5) while a pig is healthy (not yet grown).
+				room.CreatePig(1);
+				for (int i = 0; i < 500 && !machine.m_bDamage; i++)
+				{
+					machine.m_lastCheckTime = AppGame.Instance.GetCurrentTime().AddHours(-2);
+					farm.Do("wait 0.1");
+				}
+				RoomManager.Instance.ModifyMoney(50 - RoomManager.Instance.Money, true, true);
+				farm.Do("tap room_0/ChemicalParent/ChemicalMachine");
+				farm.Do("click UnLockView OnClickFun1");
+				farm.Do("wait 1");
+				Assert.Contains("[MessageBox4]", farm.Do("show"));
+				Assert.DoesNotContain("修好了", farm.Do("show"));
+				Assert.True(machine.m_bDamage);
+				Assert.True(machine.m_btnRepairChemical.gameObject.activeSelf);
 			}
 		}
 
