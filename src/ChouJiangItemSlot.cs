@@ -22,8 +22,8 @@ public class ChouJiangItemSlot : UIItemSlot
     public ChouJiangAttr item;
 
     /// <summary>
-    /// Chosen in OnReset and read by GetReward, so OnReset must run before GetReward for Pig and
-    /// PigShuiPian rewards.
+    /// Chosen in OnReset and read by GetReward, so OnReset must run before GetReward for Pig,
+    /// PigShuiPian and Food rewards (the food is the row's rewardId).
     /// </summary>
     PigAttribute m_pig;
     Food m_food;
@@ -56,6 +56,7 @@ public class ChouJiangItemSlot : UIItemSlot
             // Searches the game orders for a pig type whose owned count across all rooms is below
             // the order's target, and takes that target as the amount to grant.
             int type = 2;
+            m_pigNum = 0;
 
             for (int i = 0; i < ELSANO.RoomManager.Instance.m_gameOrder.m_lstdata.Count; i++)
             {
@@ -70,7 +71,7 @@ public class ChouJiangItemSlot : UIItemSlot
                         break;
                     }
                 }
-                if (type > 0)
+                if (m_pigNum > 0)
                     break;
             }
             // With no matching order the reward falls back to a single pig.
@@ -95,6 +96,14 @@ public class ChouJiangItemSlot : UIItemSlot
             if (PigAttribute.mTemplateList.TryGetValue(id, out m_pig))
             {
                 icon.sprite = ResourceManager.Instance.GetIcon(m_pig.icon);
+                txtNum.text = "×" + item.num;
+            }
+        }
+        else if (item.type == ChouJiangAttr.RewardType.Food)
+        {
+            if (Food.mTemplateList.TryGetValue(item.rewardId, out m_food))
+            {
+                icon.sprite = ResourceManager.Instance.GetIcon(m_food.icon);
                 txtNum.text = "×" + item.num;
             }
         }

@@ -138,6 +138,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheLotteryPigIsOneThatAnOrderStillLacks()
+		{
+			using (Farm farm = new Farm())
+			{
+				farm.BuildFirstPen();
+				farm.Do("tap fangzi");
+				farm.Do("click btnbuy1 OnClickBuy");
+				farm.Do("click RoomView OnClickClose");
+				// The first order (one pig of type 2) is met, the second is not.
+				Gameorder second = (Gameorder)RoomManager.Instance.m_gameOrder.m_lstdata[1];
+				farm.Do("click MainView OnClickChouJiang");
+				ChouJiangItemSlot slot = ChouJiangView.Instance.grid.GetComponentsInChildren<ChouJiangItemSlot>().First(s => s.item.type == ChouJiangAttr.RewardType.Pig);
+				Assert.Equal(PigAttribute.mTemplateList[second.lstType[0]].icon, slot.icon.sprite.name);
+				Assert.Equal("×" + second.lstNum[0], slot.txtNum.text);
+			}
+		}
+
+		[Fact]
 		public void PopcornGives1000CoinsThenWaitsTwoHours()
 		{
 			using (Farm farm = new Farm())
