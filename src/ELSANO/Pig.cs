@@ -133,9 +133,7 @@ namespace ELSANO
             m_navMeshAgent = GetComponent<NavMeshAgent>();
             if (m_navMeshAgent == null)
             {
-                // m_attr is normally still null in Awake, so building this message can itself
-                // throw before the fallback agent is added.
-                Debug.LogError("m_navMeshAgent == null"+ m_attr.id);
+                Debug.LogError("m_navMeshAgent == null");
               m_navMeshAgent = this.gameObject.AddComponent<NavMeshAgent>();
             }
 
@@ -647,7 +645,8 @@ namespace ELSANO
             {
                 // When it would have starved had food never come.
                 var dieTime  = m_lastReliveTime.AddMinutes(NoFoodLiveTime);
-                if (m_room.m_lstFood.Count == 0)
+                // Food that all ended before the last revival counts as none.
+                if (m_room.m_lstFood.TrueForAll(f => (f as FoodEx).bUse && m_lastReliveTime > (f as FoodEx).endTime))
                 {
                     //饿死
                     //激活 饥荒
@@ -1119,12 +1118,11 @@ namespace ELSANO
                             if (gailv < 30)
                             {
                       
-                                // Coins are removed before the log is built, so coin_num is read
-                                // after that and is not the amount taken.
-                                RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money, true, true);
+                                int taken = RoomManager.Instance.Money;
+                                RoomManager.Instance.ModifyMoney(-taken, true, true);
                                 var jsonData = new JsonData();
                                 jsonData["coin_type"] = "金币";
-                                jsonData["coin_num"] = -RoomManager.Instance.Money;
+                                jsonData["coin_num"] = -taken;
                                 jsonData["method"] = "复活猪";
                                 jsonData["coin_left"] = RoomManager.Instance.Money;
 

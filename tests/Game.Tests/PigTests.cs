@@ -169,6 +169,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APigBornAfterTheLastFoodRanOutStarvesADayLater()
+		{
+			using (Farm farm = new Farm())
+			{
+				OpenRoom(farm);
+				farm.Do("click btnbuy0 OnClickBuy");
+				farm.Do("click RoomView OnClickClose");
+				farm.Do("click MainView OnClickShop");
+				farm.Do("click gbShop/grid/1001 OnClickBuy");
+				farm.Do("click BuyView OnClickBuy");
+				farm.Do("click ShopView OnClickClose");
+				farm.Do("wait 610");
+				// The first pig ate the bag; the second comes after it is gone.
+				farm.Do("tap fangzi");
+				farm.Do("click btnbuy0 OnClickBuy");
+				farm.Do("wait 1");
+			}
+			using (Farm farm = new Farm(keepSave: true, clockOffset: TimeSpan.FromHours(25)))
+			{
+				Room room = RoomManager.Instance.GetRoom(0);
+				Assert.Single(room.m_lstFood);
+				Assert.Equal(Pig.State.Dead, room.m_lstPig[1].m_state);
+			}
+		}
+
+		[Fact]
 		public void APigDyingUnderTheOpenCurePanelIsHandedToRelive()
 		{
 			using (Farm farm = new Farm())
