@@ -118,13 +118,12 @@ public class CurePigView : Form
                         // With 30% chance the ad cure still takes every coin the player holds.
                         if (Random.Range(0,100) < 30)
                         {
-                            RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money);
+                            int cost = RoomManager.Instance.Money;
+                            RoomManager.Instance.ModifyMoney(-cost);
                             
                             JsonData mJson = new JsonData();
                             mJson["coin_type"] = "金币";
-                            // Read after ModifyMoney, so this logs the balance left, not the
-                            // amount taken.
-                            mJson["coin_num"] = (-RoomManager.Instance.Money);
+                            mJson["coin_num"] = (-cost);
                             mJson["method"] = "治疗猪";
                             mJson["coin_left"] = RoomManager.Instance.Money;
 
@@ -158,8 +157,12 @@ public class CurePigView : Form
     {
         AudioManager.Instance.PlaySound("button");
         AppGame.Instance.SeeAdd(() => {
-            // Unlike the coin path this does not check m_pig for null or the room tax state.
-            m_pig.Cure();
+            // The panel may have closed while the ad played, clearing m_pig. Unlike the coin path
+            // this does not check the room tax state.
+            if (m_pig != null)
+            {
+                m_pig.Cure();
+            }
             OnClickClose();
         },AppGameStatisticsEvent.EvenValue.treatPig,"");
     }
