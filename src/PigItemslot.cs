@@ -103,10 +103,11 @@ public class PigItemslot : MonoBehaviour
 					// either way.
 					if (UnityEngine.Random.Range(0, 100) < 30)
 					{
-						RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money, true, true);
+						int cost = RoomManager.Instance.Money;
+						RoomManager.Instance.ModifyMoney(-cost, true, true);
 						JsonData jsonData = new JsonData();
 						jsonData["coin_type"] = "金币";
-						jsonData["coin_num"] = -RoomManager.Instance.Money;
+						jsonData["coin_num"] = -cost;
 						jsonData["method"] = "购买猪";
 						jsonData["coin_left"] = RoomManager.Instance.Money;
 						AppGame.Instance.SendCount("gt_cost_coins", jsonData.ToJson());

@@ -117,10 +117,11 @@ public class PigUnlockItemSlot : MonoBehaviour
                             // removed after the ad reward.
                             if (Random.Range(0, 100) < 30)
                             {
-                                RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money, true);
+                                int cost = RoomManager.Instance.Money;
+                                RoomManager.Instance.ModifyMoney(-cost, true);
                                 JsonData j1 = new JsonData();
                                 j1["coin_type"] = "金币";
-                                j1["coin_num"] = -RoomManager.Instance.Money;
+                                j1["coin_num"] = -cost;
                                 j1["method"] = "解锁猪";
                                 j1["coin_left"] = RoomManager.Instance.Money;
                                 AppGame.Instance.SendCount("gt_cost_coins", j1.ToJson());
@@ -259,10 +260,11 @@ public class PigUnlockItemSlot : MonoBehaviour
                         // The pig is granted either way.
                         if (Random.Range(0, 100) < 30)
                         {
-                            RoomManager.Instance.ModifyMoney(-RoomManager.Instance.Money, true);
+                            int cost = RoomManager.Instance.Money;
+                            RoomManager.Instance.ModifyMoney(-cost, true);
                             JsonData j = new JsonData();
                             j["coin_type"] = "金币";
-                            j["coin_num"] = -RoomManager.Instance.Money;
+                            j["coin_num"] = -cost;
                             j["method"] = "解锁猪";
                             j["coin_left"] = RoomManager.Instance.Money;
                             AppGame.Instance.SendCount("gt_cost_coins", j.ToJson());
