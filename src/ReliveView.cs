@@ -54,7 +54,8 @@ public class ReliveView : Form
                 DiseaseTime diseaseTime1, diseaseTime2;
                 m_pig.GetDiseaseTime (out diseaseTime1, out diseaseTime2);
                 // Only the second disease time is used here; text is shown only when its disease
-                // id is found in the template table.
+                // id is found in the template table, else it is left empty.
+                m_info.text = "";
                 if (diseaseTime2 != null) {
                     Disease_Attribute disease;
                     if (Disease_Attribute.mTemplateList.TryGetValue (diseaseTime2.diseaIdEx, out disease)) {
