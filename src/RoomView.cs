@@ -329,11 +329,11 @@ public class RoomView : Form
             m_txtFoodTime.text = string.Format("<color=#FFFFFF><size=30>{0}</size></color>", tp.ToString("hh\\:mm\\:ss"));
         }
 
-        // Ad growth speed-up has a 30-minute cooldown from m_lastJiashuTime; during it the button
+        // Ad growth speed-up has a one-hour cooldown from m_lastJiashuTime; during it the button
         // is hidden and the countdown shown.
-        if ((AppGame.Instance.GetCurrentTime() - m_room.m_lastJiashuTime).TotalMinutes < 30)
+        if ((AppGame.Instance.GetCurrentTime() - m_room.m_lastJiashuTime).TotalHours <= 1)
         {
-            m_txtShengzhangtime.text = (m_room.m_lastJiashuTime.AddMinutes(30) - AppGame.Instance.GetCurrentTime()).ToString("hh\\:mm\\:ss");
+            m_txtShengzhangtime.text = (m_room.m_lastJiashuTime.AddHours(1) - AppGame.Instance.GetCurrentTime()).ToString("hh\\:mm\\:ss");
             btnshengzhangup.gameObject.SetActive(false);
         }
         else
@@ -441,7 +441,7 @@ public class RoomView : Form
 
     /// <summary>
     /// Sort keys, strongest first: fragment entries (-1000) go last; a lower roomLv (+100) comes
-    /// before a higher one; then a higher bPrice comes first. A larger score sorts earlier.
+    /// before a higher one; then a lower bPrice comes first. A larger score sorts earlier.
     /// </summary>
     public int SortItem(UIItemData d1, UIItemData d2)
     {
@@ -552,8 +552,8 @@ public class RoomView : Form
         AudioManager.Instance.PlaySound("button");
 
         TimeSpan stamp = AppGame.Instance.GetCurrentTime() - m_room.m_lastJiashuTime;
-        // Ad speed-up is gated at one hour here, while the display uses a 30-minute cooldown, so
-        // between 30 and 60 minutes the button shows but only gives a message.
+        // Ad speed-up is gated at one hour, the cooldown Update hides the button for; the boost
+        // itself lasts 30 minutes.
         if (stamp.TotalHours > 1)
         {
             AppGame.Instance.SeeAdd(() =>
