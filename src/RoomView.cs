@@ -342,15 +342,24 @@ public class RoomView : Form
             m_txtShengzhangtime.text = "";
         }
 
-        // Machine attribute id 5 is treated as the top tier, so its upgrade panel is hidden.
+        // Machine attribute id 5 is treated as the top tier, so its upgrade panel is hidden; the
+        // view is reused for other rooms, whose machines below it show the panel again.
         if (m_room.m_bbMachine.m_attri.id == 5)
         {
             gbBBup.SetActive(false);
 
         }
+        else
+        {
+            gbBBup.SetActive(true);
+        }
         if (m_room.m_chemicalMachine.m_attri.id == 5)
         {
             gbHuafeiUp.SetActive(false);
+        }
+        else
+        {
+            gbHuafeiUp.SetActive(true);
         }
     }
 

@@ -195,6 +195,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnotherRoomsViewShowsItsCollectorUpgradeAfterATopTierOne()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = farm.BuildFirstPen();
+				room.m_bbMachine.id = 5;
+				room.m_bbMachine.m_attri = BianBianMaAttri.mTemplateList[5];
+				room.AddSellPigNum(1, 3);
+				RoomManager.Instance.GetRoom(1).BeginRoomInUnLock();
+				farm.Do("wait 125");
+				farm.Do("tap room_0/fangzi");
+				Assert.False(RoomView.Instance.gbBBup.activeSelf);
+				farm.Do("click RoomView OnClickClose");
+				farm.Do("tap room_1/fangzi");
+				Assert.Equal(1, RoomManager.Instance.m_currentShowRoom);
+				Assert.True(RoomView.Instance.gbBBup.activeSelf);
+			}
+		}
+
+		[Fact]
 		public void APigDyingUnderTheOpenCurePanelIsHandedToRelive()
 		{
 			using (Farm farm = new Farm())
