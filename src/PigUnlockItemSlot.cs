@@ -186,6 +186,7 @@ public class PigUnlockItemSlot : MonoBehaviour
                     j["type"] = "猪猪种类";
                     j["name"] = item.name;
                     AppGame.Instance.SendCount("furniture_new", j.ToJson());
+                    QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.PigUnlock, item.id, 1);
                     RoomManager.Instance.ModifyMoney(-needMoney1, true);
                     JsonData j1 = new JsonData();
                     j1["coin_type"] = "金币";

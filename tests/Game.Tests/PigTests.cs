@@ -62,6 +62,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheAdUnlockCountsForTheRareBreedQuest()
+		{
+			using (Farm farm = new Farm())
+			{
+				OpenRoom(farm);
+				farm.Do("key F1");
+				Assert.Equal(0, QuestMgr.Instance.GetQuestLog(119).GetNum());
+				farm.Do("click 1011/PigUnlockItemSlot OnClickUnlockByAd");
+				Assert.Contains(38, RoomManager.Instance.m_lstunlockPig);
+				Assert.Equal(1, QuestMgr.Instance.GetQuestLog(119).GetNum());
+			}
+		}
+
+		[Fact]
 		public void ExchangingFragmentsPaysTheirPriceOnce()
 		{
 			using (Farm farm = new Farm())
