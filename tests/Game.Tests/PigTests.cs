@@ -62,6 +62,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheAdUnlockCountsForTheRareBreedQuest()
+		{
+			using (Farm farm = new Farm())
+			{
+				OpenRoom(farm);
+				farm.Do("key F1");
+				Assert.Equal(0, QuestMgr.Instance.GetQuestLog(119).GetNum());
+				farm.Do("click 1011/PigUnlockItemSlot OnClickUnlockByAd");
+				Assert.Contains(38, RoomManager.Instance.m_lstunlockPig);
+				Assert.Equal(1, QuestMgr.Instance.GetQuestLog(119).GetNum());
+			}
+		}
+
+		[Fact]
 		public void ExchangingFragmentsPaysTheirPriceOnce()
 		{
 			using (Farm farm = new Farm())
@@ -165,6 +179,52 @@ namespace Game.Tests
 				farm.Do("wait 1");
 				Assert.Equal(Pig.State.Health, room.m_lstPig.Single().m_state);
 				Assert.Equal(money - 100, RoomManager.Instance.Money);
+			}
+		}
+
+		[Fact]
+		public void APigBornAfterTheLastFoodRanOutStarvesADayLater()
+		{
+			using (Farm farm = new Farm())
+			{
+				OpenRoom(farm);
+				farm.Do("click btnbuy0 OnClickBuy");
+				farm.Do("click RoomView OnClickClose");
+				farm.Do("click MainView OnClickShop");
+				farm.Do("click gbShop/grid/1001 OnClickBuy");
+				farm.Do("click BuyView OnClickBuy");
+				farm.Do("click ShopView OnClickClose");
+				farm.Do("wait 610");
+				// The first pig ate the bag; the second comes after it is gone.
+				farm.Do("tap fangzi");
+				farm.Do("click btnbuy0 OnClickBuy");
+				farm.Do("wait 1");
+			}
+			using (Farm farm = new Farm(keepSave: true, clockOffset: TimeSpan.FromHours(25)))
+			{
+				Room room = RoomManager.Instance.GetRoom(0);
+				Assert.Single(room.m_lstFood);
+				Assert.Equal(Pig.State.Dead, room.m_lstPig[1].m_state);
+			}
+		}
+
+		[Fact]
+		public void AnotherRoomsViewShowsItsCollectorUpgradeAfterATopTierOne()
+		{
+			using (Farm farm = new Farm())
+			{
+				Room room = farm.BuildFirstPen();
+				room.m_bbMachine.id = 5;
+				room.m_bbMachine.m_attri = BianBianMaAttri.mTemplateList[5];
+				room.AddSellPigNum(1, 3);
+				RoomManager.Instance.GetRoom(1).BeginRoomInUnLock();
+				farm.Do("wait 125");
+				farm.Do("tap room_0/fangzi");
+				Assert.False(RoomView.Instance.gbBBup.activeSelf);
+				farm.Do("click RoomView OnClickClose");
+				farm.Do("tap room_1/fangzi");
+				Assert.Equal(1, RoomManager.Instance.m_currentShowRoom);
+				Assert.True(RoomView.Instance.gbBBup.activeSelf);
 			}
 		}
 
