@@ -54,6 +54,11 @@ namespace Game.Tests
 				farm.Do("wait 600");
 				farm.Do("click MainView OnClickXiaoYouxi");
 				Assert.Contains("txtMoney: 200", farm.Do("show"));
+				// Drawn back to map 2, the next run is free.
+				farm.Do("click ChoosePigView OnClickClose");
+				RoomManager.Instance.m_MapInstanceTypeId = 2;
+				farm.Do("click MainView OnClickXiaoYouxi");
+				Assert.Contains("txtMoney: 0", farm.Do("show"));
 			}
 		}
 
