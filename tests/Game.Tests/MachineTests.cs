@@ -21,6 +21,15 @@ namespace Game.Tests
 			return room;
 		}
 
+		// Pen 1's dung collector built, its breed unlocked first.
+		static void BuildCollector(Farm farm)
+		{
+			RoomManager.Instance.m_lstunlockPig.Add(15);
+			farm.Do("tap room_0/BBParent/BBMachine");
+			farm.Do("click UnLockView OnClickFun1");
+			farm.Do("wait 65");
+		}
+
 		[Fact]
 		public void TheCollectorNeedsTheBreedThenBuildsAndCollectsDung()
 		{
@@ -83,10 +92,7 @@ namespace Game.Tests
 			using (Farm farm = new Farm())
 			{
 				Room room = FarmWithPigs(farm);
-				RoomManager.Instance.m_lstunlockPig.Add(15);
-				farm.Do("tap room_0/BBParent/BBMachine");
-				farm.Do("click UnLockView OnClickFun1");
-				farm.Do("wait 65");
+				BuildCollector(farm);
 				// Damage is an hourly dice roll (damageRate); here it has come up.
 				room.m_bbMachine.m_bDamage = true;
 				int money = RoomManager.Instance.Money;
@@ -108,10 +114,7 @@ namespace Game.Tests
 				farm.Do("click UnLockView OnClickFun1");
 				Assert.Contains("tipsLabel: 请先准备好便便处理器，不然你怎么能制造化肥呢？", farm.Do("show"));
 
-				RoomManager.Instance.m_lstunlockPig.Add(15);
-				farm.Do("tap room_0/BBParent/BBMachine");
-				farm.Do("click UnLockView OnClickFun1");
-				farm.Do("wait 65");
+				BuildCollector(farm);
 				farm.Do("tap room_0/ChemicalParent/ChemicalMachine");
 				farm.Do("click UnLockView OnClickFun1");
 				farm.Do("wait 65");
@@ -170,10 +173,7 @@ namespace Game.Tests
 			using (Farm farm = new Farm())
 			{
 				Room room = FarmWithPigs(farm);
-				RoomManager.Instance.m_lstunlockPig.Add(15);
-				farm.Do("tap room_0/BBParent/BBMachine");
-				farm.Do("click UnLockView OnClickFun1");
-				farm.Do("wait 65");
+				BuildCollector(farm);
 				farm.Do("tap room_0/ChemicalParent/ChemicalMachine");
 				farm.Do("click UnLockView OnClickFun1");
 				farm.Do("wait 65");
