@@ -136,18 +136,18 @@ namespace ELSANO
         {
             m_id = reader.ReadInt32();
             m_roomLv = reader.ReadInt32();
-            int num = reader.ReadInt32();
+            int count = reader.ReadInt32();
             m_lstSellPigNum.Clear();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 QuestData qd = new QuestData();
                 qd.Load(reader);
                 m_lstSellPigNum.Add(qd);
             }
-            num = reader.ReadInt32();
+            count = reader.ReadInt32();
             // Each pig is spawned as a scene object before its data is read, so the room reference
             // is in place when Pig.Load runs.
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 Pig pig = AddPig();
                 pig.m_room = this;
@@ -155,8 +155,8 @@ namespace ELSANO
             }
             m_lastCreateCleanNoticeTime = DateTime.FromFileTime(reader.ReadInt64());
             m_uplevelReduceTime = reader.ReadInt32();
-            num = reader.ReadInt32();
-            for (int i = 0; i < num; i++)
+            count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
             {
                 FoodEx fd = new FoodEx();
                 fd.Load(reader);
@@ -238,9 +238,9 @@ namespace ELSANO
                 FoodEx foodExUsed = null;
                 // If several entries are marked in use, the last one in list order wins, because
                 // the list is kept in start-time order.
-                foreach (var item2 in m_lstFood)
+                foreach (var item in m_lstFood)
                 {
-                    FoodEx fd = item2 as FoodEx;
+                    FoodEx fd = item as FoodEx;
                     if (fd.bUse == true)
                     {
                         foodExUsed = fd;
@@ -250,14 +250,12 @@ namespace ELSANO
                 {
                     if (AppGame.Instance.GetCurrentTime() > foodExUsed.endTime)
                     {
-                        DateTime dateTime = foodExUsed.endTime;
-                        AddFoodInLogin(dateTime);
+                        AddFoodInLogin(foodExUsed.endTime);
                     }
                 }
                 else
                 {
-                    DateTime dateTime = RoomManager.Instance.m_lastSaveTime;
-                    AddFoodInLogin(dateTime);
+                    AddFoodInLogin(RoomManager.Instance.m_lastSaveTime);
                 }
             }
             ShowFoodTiShi();
@@ -268,16 +266,16 @@ namespace ELSANO
         /// previous one ended. The chain stops at the first item that is still running now, so
         /// later items stay unused. A start time in the future changes nothing.
         /// </summary>
-        private void AddFoodInLogin(DateTime dSateTime)
+        private void AddFoodInLogin(DateTime startTime)
         {
-            if (dSateTime > AppGame.Instance.GetCurrentTime())
+            if (startTime > AppGame.Instance.GetCurrentTime())
             {
                 return;
             }
-            DateTime time = dSateTime;
-            foreach (var item2 in m_lstFood)
+            DateTime time = startTime;
+            foreach (var item in m_lstFood)
             {
-                FoodEx fd = item2 as FoodEx;
+                FoodEx fd = item as FoodEx;
                 if (fd.bUse == false)
                 {
                     fd.bUse = true;
@@ -302,9 +300,9 @@ namespace ELSANO
         /// </summary>
         public void AlterUseFood(DateTime dt)
         {
-            foreach (var item2 in m_lstFood)
+            foreach (var item in m_lstFood)
             {
-                FoodEx fd = item2 as FoodEx;
+                FoodEx fd = item as FoodEx;
                 if (fd.bUse == true && fd.startTime > dt)
                 {
                     fd.bUse = false;
@@ -586,10 +584,10 @@ namespace ELSANO
                 {
                     // The house model comes from the current level template. m_attr must already
                     // be set, by Init or Load, before this call.
-                    UnityEngine.Object tempa = ResourceManager.Instance.GetAsset(m_attr.model, ResourcePath.NpcDir, false);
-                    if (tempa != null)
+                    UnityEngine.Object houseAsset = ResourceManager.Instance.GetAsset(m_attr.model, ResourcePath.NpcDir, false);
+                    if (houseAsset != null)
                     {
-                        m_gameobject = GameObject.Instantiate(tempa as GameObject, Vector3.zero, Quaternion.identity);
+                        m_gameobject = GameObject.Instantiate(houseAsset as GameObject, Vector3.zero, Quaternion.identity);
                         m_gameobject.transform.parent = transform;
                         m_gameobject.transform.position = gb_zhuwodian.transform.position;
                         m_gameobject.name = "fangzi";
@@ -604,8 +602,8 @@ namespace ELSANO
                 }
                 if (m_roomUpTime == null)
                 {
-                    GameObject tempPrefab = GameObject.Instantiate(MainView.Instance.m_roomUpTime.gameObject, Vector3.zero, Quaternion.identity);
-                    m_roomUpTime = tempPrefab.GetComponent<TimeShow>();
+                    GameObject timeLabel = GameObject.Instantiate(MainView.Instance.m_roomUpTime.gameObject, Vector3.zero, Quaternion.identity);
+                    m_roomUpTime = timeLabel.GetComponent<TimeShow>();
                     m_roomUpTime.transform.parent = MainView.Instance.m_gbContent.transform;
                     m_roomUpTime.transform.localScale = Vector3.one;
                     m_roomUpTime.gameObject.SetActive(false);
@@ -661,25 +659,25 @@ namespace ELSANO
         /// </summary>
         public int GetSellPigCount()
         {
-            int num = 0;
+            int sold = 0;
             foreach (var item in m_lstSellPigNum)
             {
-                num += item.num;
+                sold += item.num;
             }
-            return num;
+            return sold;
         }
 
         public int GetSellPigCount(int pigtype)
         {
-            int num = 0;
+            int sold = 0;
             foreach (var item in m_lstSellPigNum)
             {
                 if (pigtype == item.type)
                 {
-                    num += item.num;
+                    sold += item.num;
                 }
             }
-            return num;
+            return sold;
         }
 
         /// <summary>
@@ -1175,29 +1173,29 @@ namespace ELSANO
         private bool Disease(double diff, DateTime dt)
         {
             int time = 0;
-            int probability = 0;
+            int illCount = 0;
 
             if (diff >= 35)
             {
-                probability = m_lstPig.Count;
+                illCount = m_lstPig.Count;
                 time = 35;
             }
             else if (diff >= 20)
             {
-                probability = (int)(m_lstPig.Count * 0.6f);
+                illCount = (int)(m_lstPig.Count * 0.6f);
                 time = 20;
             }
             else if (diff >= 10)
             {
-                probability = (int)(m_lstPig.Count * 0.3f);
+                illCount = (int)(m_lstPig.Count * 0.3f);
                 time = 10;
             }
-            if (probability > 0)
+            if (illCount > 0)
             {
-                // The per-pig loop stops at index probability, so only pigs early in the list can
+                // The per-pig loop stops at index illCount, so only pigs early in the list can
                 // be picked, and those not healthy are skipped without replacement.
-                probability = probability - (m_lstPig.Count - GetHealthPigCount());
-                for (int i = 0; i < m_lstPig.Count && i < probability; i++)
+                illCount = illCount - (m_lstPig.Count - GetHealthPigCount());
+                for (int i = 0; i < m_lstPig.Count && i < illCount; i++)
                 {
                     if (m_lstPig[i].m_state == Pig.State.Health)
                     {
@@ -1224,7 +1222,7 @@ namespace ELSANO
         /// </summary>
         public void CheckHealthPigCount()
         {
-            int num = 0;
+            int healthCount = 0;
             for (int i = 0; i < m_lstPig.Count; i++)
             {
                 Pig pig = m_lstPig[i];
@@ -1234,10 +1232,10 @@ namespace ELSANO
                 }
                 if (m_lstPig[i].m_state == Pig.State.Health)
                 {
-                    num++;
+                    healthCount++;
                 }
             }
-            m_healthPigCount = num;
+            m_healthPigCount = healthCount;
         }
 
         /// <summary>
@@ -1246,7 +1244,7 @@ namespace ELSANO
         /// </summary>
         public int GetNoDiePigCount()
         {
-            int num = 0;
+            int aliveCount = 0;
             for (int i = 0; i < m_lstPig.Count; i++)
             {
                 Pig pig = m_lstPig[i];
@@ -1256,10 +1254,10 @@ namespace ELSANO
                 }
                 if (m_lstPig[i].m_state == Pig.State.Health || m_lstPig[i].m_state == Pig.State.Disease)
                 {
-                    num++;
+                    aliveCount++;
                 }
             }
-            return num;
+            return aliveCount;
         }
 
         public int GetHealthPigCount()
@@ -1272,18 +1270,18 @@ namespace ELSANO
         /// </summary>
         public int GetPigNum(int id, bool bhavequest = true)
         {
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < m_lstPig.Count; i++)
             {
                 if (m_lstPig[i].m_attr.id == id)
                 {
                     if (bhavequest == true || m_lstPig[i].m_bQuest == false)
                     {
-                        num++;
+                        count++;
                     }
                 }
             }
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -1341,8 +1339,7 @@ namespace ELSANO
                     return;
                 }
             }
-            QuestData qd = new QuestData(type, num);
-            m_lstSellPigNum.Add(qd);
+            m_lstSellPigNum.Add(new QuestData(type, num));
         }
 
         public void AddBuyPigNum(int type, int num)
@@ -1425,16 +1422,16 @@ namespace ELSANO
         /// </summary>
         public int GetCanBuyPigNum()
         {
-            int num = 0;
+            int nonQuestCount = 0;
             foreach (var item in m_lstPig)
             {
                 if (item.m_bQuest == false)
                 {
-                    num++;
+                    nonQuestCount++;
                 }
             }
 
-            return GetMaxPigNum() - num;
+            return GetMaxPigNum() - nonQuestCount;
         }
 
         /// <summary>
@@ -1553,8 +1550,7 @@ namespace ELSANO
                 }
                 if (bhave == false)
                 {
-                    SIcon spd = new SIcon(p.m_attr.id, 1);
-                    lst.Add(spd);
+                    lst.Add(new SIcon(p.m_attr.id, 1));
                 }
             }
             return lst;
@@ -1733,8 +1729,7 @@ namespace ELSANO
                     }
                     else
                     {
-                        FoodEx fd1 = new FoodEx(fd);
-                        lst.Add(fd1);
+                        lst.Add(new FoodEx(fd));
                     }
                 }
             }
@@ -1749,17 +1744,16 @@ namespace ELSANO
         public int CheckNowFood()
         {
             List<UIItemData> lst = GetNowFood();
-            int num = 0;
+            int returned = 0;
             int count = m_SiChao.attr.num;
             if (lst.Count <= count)
             {
-                return num;
+                return returned;
             }
             List<int> lstfoodid = new List<int>();
             for (int i = count; i < lst.Count; i++)
             {
-                FoodEx fd1 = lst[i] as FoodEx;
-                lstfoodid.Add(fd1.foodId);
+                lstfoodid.Add((lst[i] as FoodEx).foodId);
             }
             AppGame.Instance.GetCurrentTime();
             // Iterates backward so that RemoveAt does not skip entries.
@@ -1772,7 +1766,7 @@ namespace ELSANO
                     {
                         RoomManager.Instance.AddBagItem(ShopItemType.Food, fd.foodId, fd.num);
                         m_lstFood.RemoveAt(i);
-                        num++;
+                        returned++;
                     }
                 }
                 else
@@ -1781,17 +1775,17 @@ namespace ELSANO
                     {
                         RoomManager.Instance.AddBagItem(ShopItemType.Food, fd.foodId, fd.num);
                         m_lstFood.RemoveAt(i);
-                        num++;
+                        returned++;
                     }
                 }
             }
             // When employee slot 2 is filled, it is reduced by the number of items returned.
             if (RoomManager.Instance.m_Employee[2].m_id != 0)
             {
-                RoomManager.Instance.m_Employee[2].ReduceNum(num);
+                RoomManager.Instance.m_Employee[2].ReduceNum(returned);
             }
             MPEventManager.Instance.AddNewEvent(MPETypes.Save);
-            return num;
+            return returned;
         }
 
         /// <summary>
@@ -1941,10 +1935,10 @@ namespace ELSANO
             {
                 for (int i = 0; i < m_roomUnlockAtt.needSellPigType.Count; i++)
                 {
-                    int num = m_roomUnlockAtt.needSellPigTypeNum[i] - RoomManager.Instance.GetSellPigNumByType(m_roomUnlockAtt.needSellPigType[i]);
-                    if (num > 0)
+                    int stillToSell = m_roomUnlockAtt.needSellPigTypeNum[i] - RoomManager.Instance.GetSellPigNumByType(m_roomUnlockAtt.needSellPigType[i]);
+                    if (stillToSell > 0)
                     {
-                        tip = string.Format("需要出售{0}只{1}猪！", num, PigAttribute.mTemplateList[m_roomUnlockAtt.needSellPigType[i]].name);
+                        tip = string.Format("需要出售{0}只{1}猪！", stillToSell, PigAttribute.mTemplateList[m_roomUnlockAtt.needSellPigType[i]].name);
 
                         return false;
                     }
