@@ -111,10 +111,10 @@ namespace ELSANO
                         gameObject.SetActive(false);
                         return ;
                     }
-                    GameObject obj = Instantiate(prefab, Vector3.zero, Quaternion.identity);
-                    obj.transform.parent = gameObject.transform;
-                    obj.transform.localPosition = Vector3.zero;
-                    obj.transform.localRotation = Quaternion.identity;
+                    GameObject model = Instantiate(prefab, Vector3.zero, Quaternion.identity);
+                    model.transform.parent = gameObject.transform;
+                    model.transform.localPosition = Vector3.zero;
+                    model.transform.localRotation = Quaternion.identity;
                     m_anim = GetComponentInChildren<Animator>();
                     Agent.radius = 0.3f;
                     if (m_anim != null)
@@ -141,23 +141,23 @@ namespace ELSANO
                 var prefab = ResourceManager.Instance.GetAsset("daoju_moxing_huafei1", ResourcePath.NpcDir, false);
                 if (prefab != null)
                 {
-                    GameObject obj1 =
+                    GameObject huafeiModel =
                         Instantiate(prefab as GameObject, Vector3.zero, Quaternion.identity);
-                    obj1.transform.parent = huafeiObj.transform;
-                    obj1.transform.localPosition = Vector3.zero;
+                    huafeiModel.transform.parent = huafeiObj.transform;
+                    huafeiModel.transform.localPosition = Vector3.zero;
                     // The fertiliser model's Animator is switched off, so the model stays static.
-                    obj1.GetComponent<Animator>().enabled = false;
-                    UnityHelper.ChangeErrorShader(obj1);
+                    huafeiModel.GetComponent<Animator>().enabled = false;
+                    UnityHelper.ChangeErrorShader(huafeiModel);
 
-                    var prefab1 =
+                    var pigPrefab =
                         ResourceManager.Instance.GetAsset("pig_moxing_changbaizhu_1_animation", ResourcePath.NpcDir,
                             false);
-                    GameObject obj2 =
-                        Instantiate(prefab1 as GameObject, Vector3.zero, Quaternion.identity);
-                    obj2.transform.parent = panzi.transform;
-                    obj2.transform.localPosition = Vector3.zero;
-                    obj2.transform.localScale = Vector3.one;
-                    UnityHelper.ChangeErrorShader(obj2);
+                    GameObject pigModel =
+                        Instantiate(pigPrefab as GameObject, Vector3.zero, Quaternion.identity);
+                    pigModel.transform.parent = panzi.transform;
+                    pigModel.transform.localPosition = Vector3.zero;
+                    pigModel.transform.localScale = Vector3.one;
+                    UnityHelper.ChangeErrorShader(pigModel);
                     // The cart starts with neither load shown. GoToVisit shows the food and GoHome
                     // shows the gold.
                     gb_food.SetActive(false);
@@ -334,18 +334,17 @@ namespace ELSANO
 
                             if (rand < show)
                             {
-                                GameObject pre =
+                                GameObject coinPrefab =
                                     ResourceManager.Instance.GetAsset("xiaoyouxidaoju_jibi", ResourcePath.SfxDir,
                                         false) as GameObject;
-                                if (pre != null)
+                                if (coinPrefab != null)
                                 {
-                                    Vector3 vec = transform.position;
-                                    GameObject gb =Instantiate(pre, vec, Quaternion.identity);
-                                    UnityHelper.ChangeShader(gb);
+                                    GameObject coin =Instantiate(coinPrefab, transform.position, Quaternion.identity);
+                                    UnityHelper.ChangeShader(coin);
                                     // The colliders let physics raycasts hit the dropped coin.
-                                    gb.AddComponent<BoxCollider>();
-                                    gb.AddComponent<BoxCollider>().size=new Vector3(1.5f,1.5f,1.5f);
-                                    gb.name = "DropOutJinBi";
+                                    coin.AddComponent<BoxCollider>();
+                                    coin.AddComponent<BoxCollider>().size=new Vector3(1.5f,1.5f,1.5f);
+                                    coin.name = "DropOutJinBi";
                                 }
                             }
                         }
