@@ -74,14 +74,14 @@ namespace ELSANO
 
 
             float playerHeight = 2.5f;
-            GameObject tag = UnityHelper.FindContain(model.transform.parent.gameObject, "Top", false);
-            if (null != tag)
-                playerHeight = tag.transform.position.y - model.transform.position.y;
+            GameObject topMarker = UnityHelper.FindContain(model.transform.parent.gameObject, "Top", false);
+            if (null != topMarker)
+                playerHeight = topMarker.transform.position.y - model.transform.position.y;
 
             float dis = playerHeight * 0.5f;
-            GameObject ip = UnityHelper.FindContain(model.transform.parent.gameObject, "Htop", false);
-            if (null != ip)
-                dis = (ip.transform.position.y - model.transform.position.y) * 0.5f;
+            GameObject hTopMarker = UnityHelper.FindContain(model.transform.parent.gameObject, "Htop", false);
+            if (null != hTopMarker)
+                dis = (hTopMarker.transform.position.y - model.transform.position.y) * 0.5f;
 
             preCamera.transform.localPosition = new Vector3(0, dis, playerHeight * 2);
             preCamera.transform.forward = new Vector3(0, playerHeight * 0.5f, 0) - preCamera.transform.localPosition;
@@ -227,14 +227,14 @@ namespace ELSANO
             {
                 mapIndex = RoomManager.Instance.m_MapInstanceTypeId;
                 m_attr = mapinstanceAttr.GetAttByTypeId(mapIndex);
-                int type = 0;
+                int tries = 0;
                 while (m_attr == null)
                 {
                     mapIndex++;
                     m_attr = mapinstanceAttr.GetAttByTypeId(mapIndex);
 
-                    type++;
-                    if (type >= 50)
+                    tries++;
+                    if (tries >= 50)
                         break;
                 }
 
@@ -248,8 +248,8 @@ namespace ELSANO
 
             }
 
-            var go = ResourceManager.Instance.GetScence(m_attr.resource) as GameObject;
-            m_scenceRoot = GameObject.Instantiate<GameObject>(go, Vector3.zero, Quaternion.identity);
+            var scenePrefab = ResourceManager.Instance.GetScence(m_attr.resource) as GameObject;
+            m_scenceRoot = GameObject.Instantiate<GameObject>(scenePrefab, Vector3.zero, Quaternion.identity);
             m_scenceRoot.transform.parent = AppGame.Instance._ObjectRoot.transform;
             m_scenceRoot.transform.position = new Vector3(500, 0, 0);
             m_scenceRoot.name = m_attr.resource;
@@ -372,18 +372,18 @@ namespace ELSANO
             m_state = state.finish;
             foreach (UIItemData df in m_lstReward)
             {
-                var data1 = df as RewardDate;
-                if (data1._type == CDaoJu.DaoJuType.pigImage)
+                var reward = df as RewardDate;
+                if (reward._type == CDaoJu.DaoJuType.pigImage)
                 {
                     if (AppGame.Instance.GetCurrentTime() <= RoomManager.Instance.m_lastChouJiangWinTime)
                     {
-                        RoomManager.Instance.AddBagItem(ShopItemType.ShuiPian, data1.typeId, data1.num*2);
+                        RoomManager.Instance.AddBagItem(ShopItemType.ShuiPian, reward.typeId, reward.num*2);
 
                         //统计代码
                         JsonData data2 = new JsonData();
                         data2["item_type"] = "碎片";
-                        data2["item_name"] = PigAttribute.mTemplateList[data1.typeId].name;
-                        data2["item_num"] = data1.num*2;
+                        data2["item_name"] = PigAttribute.mTemplateList[reward.typeId].name;
+                        data2["item_num"] = reward.num*2;
                         data2["method"] = "小游戏";
                         AppGame.Instance.SendCount("gt_get_item", data2.ToJson());
                     }
@@ -392,34 +392,34 @@ namespace ELSANO
                         //统计代码
                         JsonData data2 = new JsonData();
                         data2["item_type"] = "碎片";
-                        data2["item_name"] = PigAttribute.mTemplateList[data1.typeId].name;
-                        data2["item_num"] = data1.num;
+                        data2["item_name"] = PigAttribute.mTemplateList[reward.typeId].name;
+                        data2["item_num"] = reward.num;
                         data2["method"] = "小游戏";
                         AppGame.Instance.SendCount("gt_get_item", data2.ToJson());
-                        RoomManager.Instance.AddBagItem(ShopItemType.ShuiPian, data1.typeId, data1.num);
+                        RoomManager.Instance.AddBagItem(ShopItemType.ShuiPian, reward.typeId, reward.num);
                     }
                 }
-                else if (data1._type == CDaoJu.DaoJuType.jinBi)
+                else if (reward._type == CDaoJu.DaoJuType.jinBi)
                 {
                     if (AppGame.Instance.GetCurrentTime() <= RoomManager.Instance.m_lastChouJiangWinTime)
                     {
-                        RoomManager.Instance.ModifyMoney(data1.num * 2, true,true);
+                        RoomManager.Instance.ModifyMoney(reward.num * 2, true,true);
 
                         //统计代码
                         JsonData data2 = new JsonData();
                         data2["coin_type"] = "金币";
-                        data2["coin_num"] = data1.num*2;
+                        data2["coin_num"] = reward.num*2;
                         data2["method"] = "小游戏";
                         data2["coin_left"] = RoomManager.Instance.Money;
                         AppGame.Instance.SendCount("gt_get_coins", data2.ToJson());
                     }
                     else
                     {
-                        RoomManager.Instance.ModifyMoney(data1.num, true,true);
+                        RoomManager.Instance.ModifyMoney(reward.num, true,true);
                         //统计代码
                         JsonData data2 = new JsonData();
                         data2["coin_type"] = "金币";
-                        data2["coin_num"] = data1.num;
+                        data2["coin_num"] = reward.num;
                         data2["method"] = "小游戏";
                         data2["coin_left"] = RoomManager.Instance.Money;
                         AppGame.Instance.SendCount("gt_get_coins", data2.ToJson());
