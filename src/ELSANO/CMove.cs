@@ -25,10 +25,10 @@ namespace ELSANO
             // idle start.
             m_baseSpeed = speed;
 
-            GameObject obj = ResourceManager.Instance.GetAsset(pig.model[0], ResourcePath.NpcDir, false) as GameObject;
-           if (obj != null)
+            GameObject prefab = ResourceManager.Instance.GetAsset(pig.model[0], ResourcePath.NpcDir, false) as GameObject;
+           if (prefab != null)
            {
-               m_gameobject = (Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject);
+               m_gameobject = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
                 if (m_gameobject != null)
                 {
@@ -106,8 +106,8 @@ namespace ELSANO
                 return;
 
             // Distance per frame is deltaTime × speed, e.g. 0.02 × 0.8 = 0.016 units.
-            pos1 =Time.deltaTime * speed * Vector3.forward;
-            this.transform.Translate(pos1);
+            m_step =Time.deltaTime * speed * Vector3.forward;
+            this.transform.Translate(m_step);
 
             // On map type 1 the player keeps moving but ignores taps.
             if (ELSANO.RoomManager.Instance.m_MapInstanceTypeId == 1) //新手引导
@@ -176,8 +176,8 @@ namespace ELSANO
             {
                 // With rate 90 the angle is 90 for dir 1 and -90 for dir -1, and m_direct -1 swaps
                 // them. The angle is applied to mStart and does not accumulate until SetStart.
-                float r = Mathf.Clamp(rate * dir, -90, 90) * m_direct;
-                mTrans.localRotation = mStart * Quaternion.Euler(0f, r, 0f);
+                float angle = Mathf.Clamp(rate * dir, -90, 90) * m_direct;
+                mTrans.localRotation = mStart * Quaternion.Euler(0f, angle, 0f);
             }
 
         }
@@ -392,7 +392,7 @@ namespace ELSANO
         }
         private Transform mTrans;
         private Quaternion mStart;
-        Vector3 pos1;
+        Vector3 m_step;
         public Vector3 m_lastPos;
         public Quaternion m_lastquaternion;
 
@@ -409,13 +409,13 @@ namespace ELSANO
             {
                 return;
             }
-            Vector4 plane = this.transform.position;
+            Vector4 worldPos = this.transform.position;
             Vector4 dir = MapInstance.Instance.light.transform.forward;
             foreach ( Material mat in mMatList)
             {
                 if (mat == null)
                     continue;
-                mat.SetVector("_WorldPos", plane);
+                mat.SetVector("_WorldPos", worldPos);
 
                 mat.SetVector("_ShadowProjDir", dir);
                 mat.SetVector("_ShadowPlane", _ShadowPlane);
