@@ -92,14 +92,12 @@ namespace ELSANO
 
             m_attr = mapinstanceAttr.mTemplateList[id];
 
-            var obj = ResourceManager.Instance.GetScence(m_attr.resource);
-
-            GameObject c1 = obj as GameObject;
+            GameObject prefab = ResourceManager.Instance.GetScence(m_attr.resource) as GameObject;
 
 
             m_scenceRoot = GameObject.Instantiate(
-                c1, Vector3.zero, Quaternion.identity
-            ) as GameObject;
+                prefab, Vector3.zero, Quaternion.identity
+            );
             m_scenceRoot.transform.parent = AppGame.Instance._ObjectRoot.transform;
 
 
