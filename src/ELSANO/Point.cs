@@ -47,13 +47,13 @@ namespace ELSANO
         {
            // The pool must not be empty: Range returns 0 and the indexing then throws.
            int index= UnityEngine.Random.Range(0, m_lstPoint.Count);
-           int num = 0;
+           int rerolls = 0;
             // Rerolls at most eleven times, then returns the last pick even if it is in m_id.
             while (m_id.Contains(index))
             {
                 index = UnityEngine.Random.Range(0, m_lstPoint.Count);
-                num++;
-                if (num > 10)
+                rerolls++;
+                if (rerolls > 10)
                     break;
             }
             return m_lstPoint[index];
