@@ -66,7 +66,7 @@ namespace ELSANO
         public List<UIItemData> m_lstOffLinedata = new List<UIItemData>();
         public Light            m_light;
         public Camera           m_mainCamera;
-        private int             m_num = 0;
+        private int             m_updateCount = 0;
         private bool            m_bhavesellPig;
         public int Money
         {
@@ -425,10 +425,10 @@ namespace ELSANO
                 MainView.Instance.btnSell.gameObject.SetActive(false);
 
             // Quests are updated once every 51 calls rather than every frame.
-            m_num++;
-            if (m_num > 50)
+            m_updateCount++;
+            if (m_updateCount > 50)
             {
-                m_num = 0;
+                m_updateCount = 0;
                 QuestMgr.Instance.UpdateEx();
             }
 
@@ -460,10 +460,10 @@ namespace ELSANO
             g.transform.parent = transform;
             g.transform.localPosition = Vector3.zero;
 
-            EmployeeHome xf = g.AddComponent<EmployeeHome>();
-            xf.transform.position = pos;
-            xf.transform.localRotation = gb_yuangongHomePos.transform.localRotation;
-            return xf;
+            EmployeeHome home = g.AddComponent<EmployeeHome>();
+            home.transform.position = pos;
+            home.transform.localRotation = gb_yuangongHomePos.transform.localRotation;
+            return home;
         }
 
         public XiaoFeiXiang AddXiaoFeiXiang(Vector3 pos)
@@ -779,7 +779,7 @@ namespace ELSANO
                 {
                     // Indexes by bag item id, so every Training item id must be a key of
                     // TrainingAttri.mTemplateList.
-                    if (TrainingAttri.mTemplateList[item._id].type == 1)
+                    if (TrainingAttri.mTemplateList[item._id].type == (int)TrainingType.Run)
                     {
                         num++;
                     }
@@ -811,7 +811,7 @@ namespace ELSANO
                 var item = i as BagItem;
                 if (item._type == ShopItemType.Training)
                 {
-                    if (TrainingAttri.mTemplateList[item._id].type == 2)
+                    if (TrainingAttri.mTemplateList[item._id].type == (int)TrainingType.Swim)
                     {
                         num++;
                     }
@@ -909,20 +909,20 @@ namespace ELSANO
         /// <param name="num"></param>
         public void DelHuaFeiNum(int num)
         {
-            int nNum = num;
+            int remaining = num;
             foreach (var r in Instance.m_lstRoom)
             {
                 // When a room holds less than is still needed, it is emptied, and the rest is taken
                 // from the next rooms.
-                if (nNum > r.m_chemicalMachine.NUM)
+                if (remaining > r.m_chemicalMachine.NUM)
                 {
-                    nNum -= r.m_chemicalMachine.NUM;
+                    remaining -= r.m_chemicalMachine.NUM;
                     r.m_chemicalMachine.SetNum(-r.m_chemicalMachine.NUM);
                     r.m_chemicalMachine.DeleteHuaFei();
                 }
                 else
                 {
-                    r.m_chemicalMachine.SetNum(-nNum);
+                    r.m_chemicalMachine.SetNum(-remaining);
                     r.m_chemicalMachine.DeleteHuaFei();
                     break;
                 }
