@@ -290,34 +290,34 @@ namespace ELSANO
             double totalTime = lastGrowUpTime + seconds;
             for (int i = 0; i < m_diseaseTime.Count; i++)
             {
-                var temp = m_diseaseTime[i];
+                var mark = m_diseaseTime[i];
                 // The illness fires at the point in this span where total growth reaches its mark.
                 // Example: lastGrowUpTime 100, span 60 s, mark 130 gives an onset 30 s before end.
-                if ( totalTime >= temp)
+                if ( totalTime >= mark)
                 {
-                   Disease(end.AddSeconds(temp - totalTime), DiseaseTime.TriggerType.chuSheng);
+                   Disease(end.AddSeconds(mark - totalTime), DiseaseTime.TriggerType.chuSheng);
                    // Removes the fired mark so it only fires once.
-                   m_diseaseTime.Remove(temp);
-                    outGrowupTime = temp;
+                   m_diseaseTime.Remove(mark);
+                    outGrowupTime = mark;
                     return false;
                 }
             }
             for (int i = 0; i < m_lstDiseaseTime.Count; i++)
             {
-                var temp = m_lstDiseaseTime[i];
-                if (temp.bCure)
+                var illness = m_lstDiseaseTime[i];
+                if (illness.bCure)
                 {
                     // A cured illness that starts inside the span subtracts its overlap.
-                    if (temp.beginTime >= begin)
+                    if (illness.beginTime >= begin)
                     {
-                        if (temp.endTime <= end)
+                        if (illness.endTime <= end)
                         {
-                            diseaseTime += (temp.endTime - temp.beginTime).TotalSeconds;
+                            diseaseTime += (illness.endTime - illness.beginTime).TotalSeconds;
                         }
                         else
                         {
-                            if(temp.beginTime < end)
-                                diseaseTime += (end - temp.beginTime).TotalSeconds;
+                            if(illness.beginTime < end)
+                                diseaseTime += (end - illness.beginTime).TotalSeconds;
                         }
                       
                     }
@@ -325,10 +325,10 @@ namespace ELSANO
                     {
                         // A cured illness that started earlier subtracts up to its end; if it
                         // covers the whole span, nothing is grown.
-                        if (temp.endTime > begin)
+                        if (illness.endTime > begin)
                         {
-                            if (temp.endTime < end)
-                                diseaseTime += (temp.endTime - begin).TotalSeconds;
+                            if (illness.endTime < end)
+                                diseaseTime += (illness.endTime - begin).TotalSeconds;
                             else
                             {
                                 outGrowupTime = 0;
@@ -341,14 +341,14 @@ namespace ELSANO
                 {
                     // An illness still open that started before the span means no growth in it at
                     // all.
-                    if (temp.beginTime <= begin)
+                    if (illness.beginTime <= begin)
                     {
                         outGrowupTime = 0;
                         return true;
                     }
-                    else if(temp.beginTime > begin && temp.beginTime < end)
+                    else if(illness.beginTime > begin && illness.beginTime < end)
                     {
-                        diseaseTime += (end - temp.beginTime).TotalSeconds;
+                        diseaseTime += (end - illness.beginTime).TotalSeconds;
                     }
                 }
     
@@ -365,14 +365,14 @@ namespace ELSANO
             m_bornTime = AppGame.Instance.GetCurrentTime();
             m_lastReliveTime = m_bornTime;
             m_attr = PigAttribute.mTemplateList[type];
-            int num = 0;
+            int illCount = 0;
             int rate = UnityEngine.Random.Range(0, 100);
             if (rate < m_attr.illNumRate)
             {
          
-                num = m_attr.illNum;
+                illCount = m_attr.illNum;
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < illCount; i++)
             {
                 // Upper bound is exclusive, so marks fall in [0, growupTime).
                 rate = UnityEngine.Random.Range(0, m_attr.growupTime);
@@ -448,8 +448,7 @@ namespace ELSANO
                 {
                     m_animator.CrossFade("idle", 0.1f);
                     // "sleep" replaces "idle" in 20% of cases.
-                    int randomss = UnityEngine.Random.Range(0, 100);
-                    if (randomss < 20)
+                    if (UnityEngine.Random.Range(0, 100) < 20)
                     {
                         m_animator.CrossFade("sleep", 0.1f);
                     }
@@ -582,16 +581,16 @@ namespace ELSANO
             deadDisease = null;
             for (int i = 0; i < m_lstDiseaseTime.Count; i++)
             {
-                var tem = m_lstDiseaseTime[i];
-                if (!tem.bCure)
+                var record = m_lstDiseaseTime[i];
+                if (!record.bCure)
                 {
-                    if(tem.diseaId == DeathAttrId)
+                    if(record.diseaId == DeathAttrId)
                     {
-                        deadDisease = tem;
+                        deadDisease = record;
                     }
                     else
                     {
-                        disease = tem;
+                        disease = record;
                     }
                 }
             }
@@ -714,7 +713,7 @@ namespace ELSANO
         /// Adds at most one open death record and at most one open illness; repeated calls while
         /// one is open do nothing. Saves either way.
         /// </summary>
-        public void AddDisease(DateTime bt, int diseaseId,DiseaseTime.TriggerType trigger, int id = 0)
+        public void AddDisease(DateTime beginTime, int diseaseId,DiseaseTime.TriggerType trigger, int id = 0)
         {
             DiseaseTime disease;
             DiseaseTime deadDisease;
@@ -723,27 +722,27 @@ namespace ELSANO
             {
                 if (deadDisease == null)
                 {
-                    DiseaseTime temp = new DiseaseTime();
-                    temp.bCure = false;
-                    temp.beginTime = bt;
-                    temp.endTime = bt;
-                    temp.diseaId = diseaseId;
-                    temp.diseaIdEx = id;
-                    temp.triggerType = trigger;
-                    m_lstDiseaseTime.Add(temp);
+                    DiseaseTime record = new DiseaseTime();
+                    record.bCure = false;
+                    record.beginTime = beginTime;
+                    record.endTime = beginTime;
+                    record.diseaId = diseaseId;
+                    record.diseaIdEx = id;
+                    record.triggerType = trigger;
+                    m_lstDiseaseTime.Add(record);
                 }
             }
             else
             {
                 if (disease == null)
                 {
-                    DiseaseTime temp = new DiseaseTime();
-                    temp.bCure = false;
-                    temp.beginTime = bt;
-                    temp.endTime = bt;
-                    temp.diseaId = diseaseId;
-                    temp.triggerType = trigger;
-                    m_lstDiseaseTime.Add(temp);
+                    DiseaseTime record = new DiseaseTime();
+                    record.bCure = false;
+                    record.beginTime = beginTime;
+                    record.endTime = beginTime;
+                    record.diseaId = diseaseId;
+                    record.triggerType = trigger;
+                    m_lstDiseaseTime.Add(record);
                 }
             }
      
@@ -779,11 +778,11 @@ namespace ELSANO
                     // Range 0..99; a template whose (begin, end] contains the roll is chosen. If
                     // the ranges leave gaps, up to 100 rolls are made before logging an error.
                     int gailv = UnityEngine.Random.Range(0, 100);
-                    foreach(var dd in Disease_Attribute.mTemplateList)
+                    foreach(var entry in Disease_Attribute.mTemplateList)
                     {
-                        if (gailv > dd.Value.begin && gailv <= dd.Value.end)
+                        if (gailv > entry.Value.begin && gailv <= entry.Value.end)
                         {
-                            AddDisease(dtTime, dd.Value.id, trigger, 0);
+                            AddDisease(dtTime, entry.Value.id, trigger, 0);
                             return;
                         }
                     }
@@ -845,8 +844,7 @@ namespace ELSANO
 
             if (time < 0) time = 0;
             //获取剩余时间
-            TimeSpan ts1 = new TimeSpan(0,0, time);
-            return ts1.ToString("hh\\:mm\\:ss");
+            return new TimeSpan(0,0, time).ToString("hh\\:mm\\:ss");
         }
 
         //检测模型
@@ -899,7 +897,7 @@ namespace ELSANO
                 var npc = ResourceManager.Instance.GetAsset(GetModel(), ResourcePath.NpcDir) as GameObject;
                 if (npc != null)
                 {
-                    m_gameobject = GameObject.Instantiate(npc as GameObject, Vector3.zero, Quaternion.identity) as GameObject;
+                    m_gameobject = GameObject.Instantiate(npc, Vector3.zero, Quaternion.identity);
                     if (m_gameobject != null)
                     {
                        m_gameobject.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
