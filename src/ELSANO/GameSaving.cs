@@ -86,8 +86,8 @@ namespace ELSANO
 		}
 		public void BeginUnLock()
 		{
-			string tp = "";
-			if( CanUnLock(ref tp) )
+			string tip = "";
+			if( CanUnLock(ref tip) )
 			{
 				// Coins are deducted only after the start time and flag are set, and only when
 				// both requirements pass.
@@ -98,7 +98,7 @@ namespace ELSANO
 			}
 			else
 			{
-				HintUILayer.Instance.PopMsgBox(tp, false, false);
+				HintUILayer.Instance.PopMsgBox(tip, false, false);
 			}
 		}
 		/// <summary>
@@ -168,10 +168,10 @@ namespace ELSANO
 				{
 					path = attr.sunlock;
 				}
-				UnityEngine.Object obj = ResourceManager.Instance.GetAsset(path, ResourcePath.NpcDir, false);
-				if(obj != null)
+				UnityEngine.Object prefab = ResourceManager.Instance.GetAsset(path, ResourcePath.NpcDir, false);
+				if(prefab != null)
 				{
-					m_gb = GameObject.Instantiate(obj as GameObject, Vector3.zero, Quaternion.identity) as GameObject;
+					m_gb = GameObject.Instantiate(prefab as GameObject, Vector3.zero, Quaternion.identity);
 					if(m_room == null)
 					{
 						m_room = RoomManager.Instance.GetCurrentRoom();
@@ -190,8 +190,7 @@ namespace ELSANO
 					// calls, starting hidden.
 					if( m_updateTime == null)
 					{
-						var obj1 = GameObject.Instantiate(MainView.Instance.m_roomUpTime.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
-						m_updateTime = obj1.GetComponent<TimeShow>();
+						m_updateTime = GameObject.Instantiate(MainView.Instance.m_roomUpTime.gameObject, Vector3.zero, Quaternion.identity).GetComponent<TimeShow>();
 						m_updateTime.transform.parent = MainView.Instance.m_gbContent.transform;
 						m_updateTime.transform.localScale = Vector3.one;
 						m_updateTime.gameObject.SetActive( false );
