@@ -111,10 +111,10 @@ namespace ELSANO {
                     {
                         name = m_model;
                     }
-                    Object obj = ResourceManager.Instance.GetAsset(name,ResourcePath.NpcDir);
-                    if (obj != null)
+                    Object prefab = ResourceManager.Instance.GetAsset(name,ResourcePath.NpcDir);
+                    if (prefab != null)
                     {
-                        m_gameobject = Instantiate(obj as GameObject, Vector3.zero, Quaternion.identity);
+                        m_gameobject = Instantiate(prefab as GameObject, Vector3.zero, Quaternion.identity);
                         if (m_gameobject.GetComponent<BoxCollider>() == null)
                         {
                             m_gameobject.AddComponent<BoxCollider>();
@@ -128,8 +128,7 @@ namespace ELSANO {
                 }
                 if(m_updateTime==null){
                     // The timer is made once, from the main view's room timer, and starts hidden.
-                    GameObject obj1 = GameObject.Instantiate(MainView.Instance.m_roomUpTime.gameObject, Vector3.zero, Quaternion.identity);
-                    m_updateTime = obj1.GetComponent<TimeShow>();
+                    m_updateTime = GameObject.Instantiate(MainView.Instance.m_roomUpTime.gameObject, Vector3.zero, Quaternion.identity).GetComponent<TimeShow>();
                     m_updateTime.transform.parent = MainView.Instance.m_gbContent.transform;
                     m_updateTime.transform.localScale = Vector3.one;
                     m_updateTime.gameObject.SetActive(false);
@@ -138,7 +137,7 @@ namespace ELSANO {
 
         }
         //UI加速
-        void ev(ref System.DateTime dt) {
+        void ReduceTimeByLove(ref System.DateTime dt) {
            // Does nothing once the finish time has passed. Each use costs one heart and moves both
            // the start time and dt back 30 seconds.
            if(dt <= AppGame.Instance.GetCurrentTime()){
@@ -171,14 +170,14 @@ namespace ELSANO {
         {
             if (bLock)
             {//处于锁定状态
-                string name1 = "员工宿舍";
+                string homeName = "员工宿舍";
                 if (m_beginUnLock)
                 {//已经处于解锁等待时间
                     var inupLv = MainUILayer.Instance.PushForm("InUplevelView") as InUpLvView;
                     // The finish time shown here is the start time plus the wait; ads move the
                     // start time back 20 minutes.
                     var dt = m_beginUnLockTime.AddSeconds(UnLockNeedTime);//升级完成时间
-                    inupLv.Show(dt, name1 + "解锁", m_model,
+                    inupLv.Show(dt, homeName + "解锁", m_model,
                         () =>
                         {
                             //广告处理
@@ -189,11 +188,11 @@ namespace ELSANO {
                                 MPEventManager.Instance.AddNewEvent(MPETypes.Save);
                             }, 24, "");
                         }, "解锁员工雇佣店，雇佣员工为你处理琐事。",
-                       ev);
+                       ReduceTimeByLove);
                 }
                 else
                 {
-                    (MainUILayer.Instance.PushForm("UnLockView") as UnLockView).Show(name1, m_model, "解  锁", "八折解锁", UnLockNeedMoney, RunMoneyUnLock, RunSeeAdUnLock, null, "解锁员工雇佣店，雇佣员工为你处理琐事。", "消耗");
+                    (MainUILayer.Instance.PushForm("UnLockView") as UnLockView).Show(homeName, m_model, "解  锁", "八折解锁", UnLockNeedMoney, RunMoneyUnLock, RunSeeAdUnLock, null, "解锁员工雇佣店，雇佣员工为你处理琐事。", "消耗");
                 }
                
             }
