@@ -88,8 +88,7 @@ namespace ELSANO {
             }
         }
         public EmployeeUpLv GetUpLvAtt() {
-            EmployeeUpLv el = EmployeeUpLv.GetData(this.m_id, m_lv);
-            return el;
+            return EmployeeUpLv.GetData(this.m_id, m_lv);
         }
         /// <summary>
         /// Hires template id. Returns true only when the full price is paid at once; the ad path
@@ -103,19 +102,19 @@ namespace ELSANO {
                 return false;
             }
            
-           int num = m_attri.price;
+           int price = m_attri.price;
             // Ad price is 80% rounded down, e.g. a price of 1000 becomes 800.
-            if(bAd)num = (int)(m_attri.price*0.8);
-            if (RoomManager.Instance.Money < num) {//钱不够
+            if(bAd)price = (int)(m_attri.price*0.8);
+            if (RoomManager.Instance.Money < price) {//钱不够
                 // With an ad discount of 0 this blocks when coins are 6000 or more short, e.g.
                 // price 9000 and 3000 coins; smaller shortfalls get the ad offer.
-                if (RoomManager.Instance.Money <= num-6000)
+                if (RoomManager.Instance.Money <= price-6000)
                 {
-                    HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", num), false);
+                    HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", price), false);
                     return false;
                 }
                 else {
-                    HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", num), false);
+                    HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", price), false);
                     (MainUILayer.Instance.PushForm("MessageBox4") as MessageBox).Show("广告获取", "", "", "广告", () => {//捕捉广告
                         AppGame.Instance.SeeAdd(() => {
                             {
@@ -187,11 +186,11 @@ namespace ELSANO {
 
                 QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.EmployeeNum, id,1);
                 QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.EmployeeType, id, id);
-                RoomManager.Instance.ModifyMoney(-num, true, true);
+                RoomManager.Instance.ModifyMoney(-price, true, true);
                 {
                     LitJson.JsonData dic = new LitJson.JsonData();
                     dic["coin_type"] = "金币";
-                    dic["coin_num"] = -num;
+                    dic["coin_num"] = -price;
                     dic["method"] = "雇佣员工";
                     dic["coin_left"] = RoomManager.Instance.Money;
                     AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
@@ -286,10 +285,10 @@ namespace ELSANO {
                             // hours, e.g. taxTimeDiff 1800 gives 1.5 hours.
                             float taxDlethTime = 1f + r1.Attr.taxTimeDiff/3600f;
                             if ((AppGame.Instance.GetCurrentTime() - r1.m_lastTaxTime).TotalHours < taxDlethTime) continue;
-                            int num = r1.Attr.taxMoney;
+                            int taxMoney = r1.Attr.taxMoney;
                             // Money must be strictly greater than the tax; with exactly the tax
                             // amount it is not paid.
-                            if (RoomManager.Instance.Money > num)
+                            if (RoomManager.Instance.Money > taxMoney)
                             {
                                 r1.GiveTax(false);
                                 m_num[0] = m_num[0] + 1;
@@ -317,8 +316,8 @@ namespace ELSANO {
                 // guarded if.
                 while (!room.HaveFood())
                 {
-                    int i = Food.mTemplateList[1].price;
-                    if (RoomManager.Instance.Money < i)
+                    int price = Food.mTemplateList[1].price;
+                    if (RoomManager.Instance.Money < price)
                     {
                         break;
                     }
@@ -327,11 +326,11 @@ namespace ELSANO {
                         break;
                     }
                     room.AddFood(1);
-                    RoomManager.Instance.ModifyMoney(-i,true,true);
+                    RoomManager.Instance.ModifyMoney(-price,true,true);
                     {
                         LitJson.JsonData dic = new LitJson.JsonData();
                         dic["coin_type"] = "金币";
-                        dic["coin_num"] = -i;
+                        dic["coin_num"] = -price;
                         dic["method"] = "员工买饲料";
                         dic["coin_left"] = RoomManager.Instance.Money;
                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
@@ -373,22 +372,22 @@ namespace ELSANO {
             if (m_attri.type == 2) {//养猪场职员
                 // Repair count is whole offline hours times a random 10 to 49 percent, e.g. 20
                 // hours and 30 gives 6; under about 3 hours it is often 0.
-                int num = (int)((int)(AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastSaveTime).TotalHours * Random.Range(10,50) / 100f);
+                int repairCount = (int)((int)(AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastSaveTime).TotalHours * Random.Range(10,50) / 100f);
                 // Unlike the live version, these machines are repaired without checking that they
-                // are damaged, and each success adds the same num.
+                // are damaged, and each success adds the same repairCount.
                 if (r.m_chemicalMachine.BHave() && r.m_chemicalMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0] + num;
+                    m_num[0] = m_num[0] + repairCount;
                 }
                 if (r.m_bbMachine.BHave() && r.m_bbMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0] + num;
+                    m_num[0] = m_num[0] + repairCount;
                 }
                 for (int j = 0; j < 3; j++)
                 {
                     if (r.m_run[j].m_trainingId > 0 && r.m_run[j].m_bDamage && r.m_run[j].Repair(false))
                     {
-                        m_num[0] = m_num[0] + num;
+                        m_num[0] = m_num[0] + repairCount;
                     }
                 }
                 return;
