@@ -37,8 +37,7 @@ namespace ELSANO
 		{
 			bCure = reader.ReadBoolean();
 			beginTime = DateTime.FromFileTime(reader.ReadInt64());
-			long fileTime = reader.ReadInt64();
-			endTime = DateTime.FromFileTime(fileTime);
+			endTime = DateTime.FromFileTime(reader.ReadInt64());
 			diseaId = reader.ReadInt32();
 			diseaIdEx = reader.ReadInt32();
 		}
