@@ -245,7 +245,7 @@ namespace ELSANO {
         public void Work(Room r)
         {
             if (m_attri == null) return;
-            if (m_attri.type==2) {//养猪场职员
+            if (m_attri.type==(int)EmployeeType.Repair) {//养猪场职员
                 if (r.m_chemicalMachine.BHave() && !r.m_chemicalMachine.IsRun() && r.m_chemicalMachine.Repair(false))
                 {
                     m_num[0] = m_num[0]+1;
@@ -263,7 +263,7 @@ namespace ELSANO {
                 }
                 return;
             }
-            if(m_attri.type==4){
+            if(m_attri.type==(int)EmployeeType.Clean){
                 // Type 4 runs at most once every 2 seconds and ignores r; it scans rooms 1 to 3
                 // itself, so calling it for every room does not repeat the work within that
                 // interval.
@@ -306,7 +306,7 @@ namespace ELSANO {
             }
 
             Room room = r;
-            if (this.m_attri.type == 3)
+            if (this.m_attri.type == (int)EmployeeType.Food)
             {
                 if (room.m_nodiePigCount == 0)
                 {
@@ -340,7 +340,7 @@ namespace ELSANO {
                     break;
                 }
             }
-            else if (m_attri.type == 5)
+            else if (m_attri.type == (int)EmployeeType.doctor)
             {//治疗生病的猪
                 for (int j = 0; j < RoomManager.Instance.m_lstRoom.Count; j++) {
                     // Stops at the first sick pig found from the end of each room's list, so at
@@ -369,7 +369,7 @@ namespace ELSANO {
         public void OffLineWork(Room r) {
             if (m_attri == null) return;
             Room room = r;
-            if (m_attri.type == 2) {//养猪场职员
+            if (m_attri.type == (int)EmployeeType.Repair) {//养猪场职员
                 // Repair count is whole offline hours times a random 10 to 49 percent, e.g. 20
                 // hours and 30 gives 6; under about 3 hours it is often 0.
                 int repairCount = (int)((int)(AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastSaveTime).TotalHours * Random.Range(10,50) / 100f);
@@ -392,7 +392,7 @@ namespace ELSANO {
                 }
                 return;
             }
-            if (m_attri.type == 4)
+            if (m_attri.type == (int)EmployeeType.Clean)
             {//清洁员
                 // Cleaners only act on rooms with pigs and do not add to m_num.
                 if (r.m_lstPig.Count == 0) return;
@@ -401,7 +401,7 @@ namespace ELSANO {
                 r.CleanRoom(false);
                 return;
             }
-            if (this.m_attri.type == 3)
+            if (this.m_attri.type == (int)EmployeeType.Food)
             {
                 if (room.GetNoDiePigCount() == 0)
                 {
@@ -480,14 +480,14 @@ namespace ELSANO {
             int num = 0;
             switch (m_attri.type)
             {
-                case 1:
+                case (int)EmployeeType.Sell:
                     if (m_num[0] != 0)
                     {
                         result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>售出有机化肥</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>包</color>", m_num[0]);
                     }
                     
                     break;
-                case 2:
+                case (int)EmployeeType.Repair:
                     num = m_num[0];
                     if (num != 0)
                     {
@@ -495,21 +495,21 @@ namespace ELSANO {
                     }
                     
                     break;
-                case 3:
+                case (int)EmployeeType.Food:
                     if(m_num[0] != 0)
                     {
                         result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>投喂饲料</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>袋</color>", m_num[0]);
                     }
                     break;
 
-                case 4 :
+                case (int)EmployeeType.Clean :
                     num = m_num[0];
                     if (num != 0)
                     { 
                       result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>缴纳税金</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>次</color>", num);
                     }
                     break;
-                case 5:
+                case (int)EmployeeType.doctor:
                     num = m_num[0];
                     if (num != 0)
                     {
