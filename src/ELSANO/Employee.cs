@@ -14,10 +14,10 @@ namespace ELSANO {
         public EmployeeUpLv m_emUplv;
         public int m_lv = 1;
         /// <summary>
-        /// m_num has one slot, read as m_num[0] everywhere; Save and Load loop over its length, so
-        /// changing the size changes the save layout.
+        /// m_workCount has one slot, read as m_workCount[0] everywhere; Save and Load loop over its
+        /// length, so changing the size changes the save layout.
         /// </summary>
-        public int[] m_num = new int[1];
+        public int[] m_workCount = new int[1];
         private int m_FrameNum;
         public System.DateTime m_lastdeletTime;
         private bool m_bshowTips;
@@ -39,7 +39,7 @@ namespace ELSANO {
         }
         /// <summary>
         /// Field order must match Save exactly: id, work end time as file time, owned flag, each
-        /// m_num entry, level.
+        /// m_workCount entry, level.
         /// </summary>
         public void Load(BinaryReader reader)
         {
@@ -51,9 +51,9 @@ namespace ELSANO {
             }
             m_workEndTime = System.DateTime.FromFileTime(reader.ReadInt64());
             bHave = reader.ReadBoolean();
-            for (int i = 0; i < m_num.Length; i++)
+            for (int i = 0; i < m_workCount.Length; i++)
             {
-                m_num[i] = reader.ReadInt32();
+                m_workCount[i] = reader.ReadInt32();
             }
             m_lv = reader.ReadInt32();
         }
@@ -66,9 +66,9 @@ namespace ELSANO {
             writer.Write(m_id);
             writer.Write(m_workEndTime.ToFileTime());
             writer.Write(bHave);
-            for (int i = 0; i < m_num.Length; i++)
+            for (int i = 0; i < m_workCount.Length; i++)
             {
-                writer.Write(m_num[i]);
+                writer.Write(m_workCount[i]);
             }
             writer.Write(m_lv);
         }
@@ -128,8 +128,8 @@ namespace ELSANO {
                                     dic["name"] = m_attri.name + m_lv;
                                     AppGame.Instance.SendCount("furniture_new", dic.ToJson());
                                 }
-                                for (int i = 0; i < m_num.Length; ++i) {
-                                    m_num[i] = 0;
+                                for (int i = 0; i < m_workCount.Length; ++i) {
+                                    m_workCount[i] = 0;
                                 }
                                 el = GetUpLvAtt();
                                 if (el != null) {
@@ -180,8 +180,8 @@ namespace ELSANO {
                 // Assumes level data exists for this id at level 1; a null result would throw
                 // here, unlike the ad path which checks for null.
                 m_workEndTime = AppGame.Instance.GetCurrentTime().AddSeconds(GetUpLvAtt().worktime);
-                for (i = 0; i < m_num.Length; ++i) {
-                    m_num[i] = 0;
+                for (i = 0; i < m_workCount.Length; ++i) {
+                    m_workCount[i] = 0;
                 }
 
                 QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.EmployeeNum, id,1);
@@ -248,17 +248,17 @@ namespace ELSANO {
             if (m_attri.type==(int)EmployeeType.Repair) {//养猪场职员
                 if (r.m_chemicalMachine.BHave() && !r.m_chemicalMachine.IsRun() && r.m_chemicalMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0]+1;
+                    m_workCount[0] = m_workCount[0]+1;
                 }
                 if (r.m_bbMachine.BHave() && r.m_bbMachine.m_bDamage && r.m_bbMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0]+1;
+                    m_workCount[0] = m_workCount[0]+1;
                 }
                 for (int j = 0; j < 3; j++)
                 {
                     if (r.m_run[j].m_trainingId > 0 && r.m_run[j].m_bDamage && r.m_run[j].Repair(false))
                     {
-                        m_num[0] = m_num[0]+1;
+                        m_workCount[0] = m_workCount[0]+1;
                     }
                 }
                 return;
@@ -291,7 +291,7 @@ namespace ELSANO {
                             if (RoomManager.Instance.Money > taxMoney)
                             {
                                 r1.GiveTax(false);
-                                m_num[0] = m_num[0] + 1;
+                                m_workCount[0] = m_workCount[0] + 1;
                             }
                             else if (!this.m_bshowTips) {
                                 HintUILayer.Instance.PopMsgBox("报告老板，金币不足，无法缴纳税金");
@@ -336,7 +336,7 @@ namespace ELSANO {
                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
                     }
                     RoomManager.Instance.AddBuyFoodNum(1, 1);
-                    m_num[0]++;
+                    m_workCount[0]++;
                     break;
                 }
             }
@@ -351,7 +351,7 @@ namespace ELSANO {
                         if (pig.m_state == Pig.State.Disease)
                         {
                             pig.Cure();
-                            m_num[0]++;
+                            m_workCount[0]++;
                             break;
                         }
                     }
@@ -361,7 +361,7 @@ namespace ELSANO {
         }
 		public void ReduceNum(int num)
 		{
-            m_num[0] = m_num[0]-num;
+            m_workCount[0] = m_workCount[0]-num;
 		}
         /// <summary>
         /// Catches up work for the time since the last save; called per room.
@@ -377,24 +377,24 @@ namespace ELSANO {
                 // are damaged, and each success adds the same repairCount.
                 if (r.m_chemicalMachine.BHave() && r.m_chemicalMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0] + repairCount;
+                    m_workCount[0] = m_workCount[0] + repairCount;
                 }
                 if (r.m_bbMachine.BHave() && r.m_bbMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0] + repairCount;
+                    m_workCount[0] = m_workCount[0] + repairCount;
                 }
                 for (int j = 0; j < 3; j++)
                 {
                     if (r.m_run[j].m_trainingId > 0 && r.m_run[j].m_bDamage && r.m_run[j].Repair(false))
                     {
-                        m_num[0] = m_num[0] + repairCount;
+                        m_workCount[0] = m_workCount[0] + repairCount;
                     }
                 }
                 return;
             }
             if (m_attri.type == (int)EmployeeType.Clean)
             {//清洁员
-                // Cleaners only act on rooms with pigs and do not add to m_num.
+                // Cleaners only act on rooms with pigs and do not add to m_workCount.
                 if (r.m_lstPig.Count == 0) return;
                 r.m_bbMachine.BHave();
                 r.m_bbMachine.Clean(false);
@@ -432,7 +432,7 @@ namespace ELSANO {
                         dic["coin_left"] = RoomManager.Instance.Money;
                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
                     }
-                    m_num[0]++;
+                    m_workCount[0]++;
                     room.AddFoodOffLine(1, startTime);
                     startTime = startTime.AddSeconds(addTime);
                 }
@@ -464,7 +464,7 @@ namespace ELSANO {
                         dic["coin_left"] = RoomManager.Instance.Money;
                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
                     }
-                    m_num[0]++;
+                    m_workCount[0]++;
                     room.AddFoodOffLine(1, RoomManager.Instance.m_lastSaveTime);
                 }
 			}
@@ -481,14 +481,14 @@ namespace ELSANO {
             switch (m_attri.type)
             {
                 case (int)EmployeeType.Sell:
-                    if (m_num[0] != 0)
+                    if (m_workCount[0] != 0)
                     {
-                        result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>售出有机化肥</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>包</color>", m_num[0]);
+                        result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>售出有机化肥</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>包</color>", m_workCount[0]);
                     }
                     
                     break;
                 case (int)EmployeeType.Repair:
-                    num = m_num[0];
+                    num = m_workCount[0];
                     if (num != 0)
                     {
                         result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>维修设备</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>次</color>", num);
@@ -496,21 +496,21 @@ namespace ELSANO {
                     
                     break;
                 case (int)EmployeeType.Food:
-                    if(m_num[0] != 0)
+                    if(m_workCount[0] != 0)
                     {
-                        result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>投喂饲料</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>袋</color>", m_num[0]);
+                        result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>投喂饲料</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>袋</color>", m_workCount[0]);
                     }
                     break;
 
                 case (int)EmployeeType.Clean :
-                    num = m_num[0];
+                    num = m_workCount[0];
                     if (num != 0)
                     { 
                       result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>缴纳税金</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>次</color>", num);
                     }
                     break;
                 case (int)EmployeeType.doctor:
-                    num = m_num[0];
+                    num = m_workCount[0];
                     if (num != 0)
                     {
                         result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>医治病猪</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>次</color>", num);

@@ -107,7 +107,7 @@ namespace Game.Tests
 				farm.Do("click grid/1005 OnClickBuy");
 				farm.Do("key F6");
 				farm.Do("wait 5");
-				Assert.Equal(1, RoomManager.Instance.m_Employee[4].m_num[0]);
+				Assert.Equal(1, RoomManager.Instance.m_Employee[4].m_workCount[0]);
 				Assert.NotEqual(Pig.State.Disease, room.m_lstPig[0].m_state);
 			}
 		}
@@ -130,7 +130,7 @@ namespace Game.Tests
 				RoomManager.Instance.m_money = 1000;
 				farm.Do("wait 3");
 				Assert.Equal(100, room.m_allTax);
-				Assert.Equal(1, RoomManager.Instance.m_Employee[3].m_num[0]);
+				Assert.Equal(1, RoomManager.Instance.m_Employee[3].m_workCount[0]);
 			}
 		}
 
@@ -147,7 +147,7 @@ namespace Game.Tests
 			using (Farm farm = new Farm(keepSave: true, clockOffset: TimeSpan.FromHours(1)))
 			{
 				Assert.NotEmpty(RoomManager.Instance.GetRoom(0).m_lstFood);
-				Assert.True(RoomManager.Instance.m_Employee[2].m_num[0] > 0);
+				Assert.True(RoomManager.Instance.m_Employee[2].m_workCount[0] > 0);
 			}
 		}
 	}
