@@ -156,7 +156,7 @@ namespace ELSANO {
                                     EmployeeView.Instance.Dirty(true);
                                 }
                             }
-                        }, 42, "");
+                        }, AppGameStatisticsEvent.EvenValue.games_money, "");
 
 
                     }, "UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
