@@ -305,27 +305,26 @@ namespace ELSANO {
                 } 
             }
 
-            Room room = r;
             if (this.m_attri.type == (int)EmployeeType.Food)
             {
-                if (room.m_nodiePigCount == 0)
+                if (r.m_nodiePigCount == 0)
                 {
                     return;
                 }
                 // The trailing break means this loop buys at most one bag per call; it works as a
                 // guarded if.
-                while (!room.HaveFood())
+                while (!r.HaveFood())
                 {
                     int price = Food.mTemplateList[1].price;
                     if (RoomManager.Instance.Money < price)
                     {
                         break;
                     }
-                    if (!room.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
+                    if (!r.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
                     {
                         break;
                     }
-                    room.AddFood(1);
+                    r.AddFood(1);
                     RoomManager.Instance.ModifyMoney(-price,true,true);
                     {
                         LitJson.JsonData dic = new LitJson.JsonData();
@@ -368,7 +367,6 @@ namespace ELSANO {
         /// </summary>
         public void OffLineWork(Room r) {
             if (m_attri == null) return;
-            Room room = r;
             if (m_attri.type == (int)EmployeeType.Repair) {//养猪场职员
                 // Repair count is whole offline hours times a random 10 to 49 percent, e.g. 20
                 // hours and 30 gives 6; under about 3 hours it is often 0.
@@ -403,7 +401,7 @@ namespace ELSANO {
             }
             if (this.m_attri.type == (int)EmployeeType.Food)
             {
-                if (room.GetNoDiePigCount() == 0)
+                if (r.GetNoDiePigCount() == 0)
                 {
                     return;
                 }
@@ -419,7 +417,7 @@ namespace ELSANO {
                     {//钱不够
                         return;
                     }
-                    if (!room.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
+                    if (!r.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
                     {//猪槽满了
                         return;
                     }
@@ -433,15 +431,15 @@ namespace ELSANO {
                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
                     }
                     m_workCount[0]++;
-                    room.AddFoodOffLine(1, startTime);
+                    r.AddFoodOffLine(1, startTime);
                     startTime = startTime.AddSeconds(addTime);
                 }
                 // Then keeps the trough holding valid food, unless the newest bag started less
                 // than 24 hours after the work end time.
-                while (!room.HaveValidFood())
+                while (!r.HaveValidFood())
                 {
-                    if (room.m_lstFood.Count > 0) {
-                        FoodEx f=(room.m_lstFood[room.m_lstFood.Count-1] as FoodEx);
+                    if (r.m_lstFood.Count > 0) {
+                        FoodEx f=(r.m_lstFood[r.m_lstFood.Count-1] as FoodEx);
                         if (this.m_workEndTime.AddHours(24) > f.startTime)
                         { break; }
                     }
@@ -450,7 +448,7 @@ namespace ELSANO {
                     {//钱不够
                         return;
                     }
-                    if (!room.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
+                    if (!r.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
                     {//猪槽满了
                         return;
                     }
@@ -465,7 +463,7 @@ namespace ELSANO {
                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
                     }
                     m_workCount[0]++;
-                    room.AddFoodOffLine(1, RoomManager.Instance.m_lastSaveTime);
+                    r.AddFoodOffLine(1, RoomManager.Instance.m_lastSaveTime);
                 }
 			}
         }
