@@ -694,8 +694,7 @@ namespace ELSANO
             int num = 0;
             for (int i = 0; i < m_lstRoom.Count; i++)
             {
-                Room r = m_lstRoom[i];
-                num += r.GetSellPigCount();
+                num += m_lstRoom[i].GetSellPigCount();
             }
             return num;
         }
@@ -708,8 +707,7 @@ namespace ELSANO
             int num = 0;
             for (int i = 0; i < m_lstRoom.Count; i++)
             {
-                Room r = m_lstRoom[i];
-                num += r.m_lstSellPigNum.Count;
+                num += m_lstRoom[i].m_lstSellPigNum.Count;
             }
             return num;
         }
@@ -819,8 +817,7 @@ namespace ELSANO
             }
             for (int i = 0; i < m_lstRoom.Count; i++)
             {
-                Room r = m_lstRoom[i];
-                if (r.m_swim.m_id != -1)
+                if (m_lstRoom[i].m_swim.m_id != -1)
                 {
                     num++;
                 }
@@ -834,8 +831,7 @@ namespace ELSANO
             int num = 0;
             for (int i = 0; i < m_lstRoom.Count; i++)
             {
-                Room r = m_lstRoom[i];
-                if (lv == r.m_bbMachine.id)
+                if (lv == m_lstRoom[i].m_bbMachine.id)
                 {
                     num ++;
                 }
@@ -848,8 +844,7 @@ namespace ELSANO
             int num = 0;
             for (int i = 0; i < m_lstRoom.Count; i++)
             {
-                Room r = m_lstRoom[i];
-                if (lv == r.m_chemicalMachine.id)
+                if (lv == m_lstRoom[i].m_chemicalMachine.id)
                 {
                     num++;
                 }
