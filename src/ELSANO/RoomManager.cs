@@ -1167,20 +1167,20 @@ namespace ELSANO
                         bool bjia = false;
                         for (int k = 0; k < lst.Count; k++)
                         {
-                            SellPigDate ua = lst[k] as SellPigDate;
-                            if (ua.p.m_attr.id == p.m_attr.id)
+                            SellPigDate sellEntry = lst[k] as SellPigDate;
+                            if (sellEntry.p.m_attr.id == p.m_attr.id)
                             {
-                                ua.num++;
+                                sellEntry.num++;
                                 bjia = true;
                                 break;
                             }
                         }
                         if (!bjia)
                         {
-                            SellPigDate ua = new SellPigDate();
-                            ua.p = p;
-                            ua.num = 1;
-                            lst.Add(ua);
+                            SellPigDate sellEntry = new SellPigDate();
+                            sellEntry.p = p;
+                            sellEntry.num = 1;
+                            lst.Add(sellEntry);
                         }
 
                     }
