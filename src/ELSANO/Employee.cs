@@ -14,10 +14,10 @@ namespace ELSANO {
         public EmployeeUpLv m_emUplv;
         public int m_lv = 1;
         /// <summary>
-        /// m_num has one slot, read as m_num[0] everywhere; Save and Load loop over its length, so
-        /// changing the size changes the save layout.
+        /// m_workCount has one slot, read as m_workCount[0] everywhere; Save and Load loop over its
+        /// length, so changing the size changes the save layout.
         /// </summary>
-        public int[] m_num = new int[1];
+        public int[] m_workCount = new int[1];
         private int m_FrameNum;
         public System.DateTime m_lastdeletTime;
         private bool m_bshowTips;
@@ -39,7 +39,7 @@ namespace ELSANO {
         }
         /// <summary>
         /// Field order must match Save exactly: id, work end time as file time, owned flag, each
-        /// m_num entry, level.
+        /// m_workCount entry, level.
         /// </summary>
         public void Load(BinaryReader reader)
         {
@@ -51,9 +51,9 @@ namespace ELSANO {
             }
             m_workEndTime = System.DateTime.FromFileTime(reader.ReadInt64());
             bHave = reader.ReadBoolean();
-            for (int i = 0; i < m_num.Length; i++)
+            for (int i = 0; i < m_workCount.Length; i++)
             {
-                m_num[i] = reader.ReadInt32();
+                m_workCount[i] = reader.ReadInt32();
             }
             m_lv = reader.ReadInt32();
         }
@@ -66,9 +66,9 @@ namespace ELSANO {
             writer.Write(m_id);
             writer.Write(m_workEndTime.ToFileTime());
             writer.Write(bHave);
-            for (int i = 0; i < m_num.Length; i++)
+            for (int i = 0; i < m_workCount.Length; i++)
             {
-                writer.Write(m_num[i]);
+                writer.Write(m_workCount[i]);
             }
             writer.Write(m_lv);
         }
@@ -88,8 +88,7 @@ namespace ELSANO {
             }
         }
         public EmployeeUpLv GetUpLvAtt() {
-            EmployeeUpLv el = EmployeeUpLv.GetData(this.m_id, m_lv);
-            return el;
+            return EmployeeUpLv.GetData(this.m_id, m_lv);
         }
         /// <summary>
         /// Hires template id. Returns true only when the full price is paid at once; the ad path
@@ -103,19 +102,19 @@ namespace ELSANO {
                 return false;
             }
            
-           int num = m_attri.price;
+           int price = m_attri.price;
             // Ad price is 80% rounded down, e.g. a price of 1000 becomes 800.
-            if(bAd)num = (int)(m_attri.price*0.8);
-            if (RoomManager.Instance.Money < num) {//钱不够
+            if(bAd)price = (int)(m_attri.price*0.8);
+            if (RoomManager.Instance.Money < price) {//钱不够
                 // With an ad discount of 0 this blocks when coins are 6000 or more short, e.g.
                 // price 9000 and 3000 coins; smaller shortfalls get the ad offer.
-                if (RoomManager.Instance.Money <= num-6000)
+                if (RoomManager.Instance.Money <= price-6000)
                 {
-                    HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", num), false);
+                    HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", price), false);
                     return false;
                 }
                 else {
-                    HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", num), false);
+                    HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", price), false);
                     (MainUILayer.Instance.PushForm("MessageBox4") as MessageBox).Show("广告获取", "", "", "广告", () => {//捕捉广告
                         AppGame.Instance.SeeAdd(() => {
                             {
@@ -129,8 +128,8 @@ namespace ELSANO {
                                     dic["name"] = m_attri.name + m_lv;
                                     AppGame.Instance.SendCount("furniture_new", dic.ToJson());
                                 }
-                                for (int i = 0; i < m_num.Length; ++i) {
-                                    m_num[i] = 0;
+                                for (int i = 0; i < m_workCount.Length; ++i) {
+                                    m_workCount[i] = 0;
                                 }
                                 el = GetUpLvAtt();
                                 if (el != null) {
@@ -157,7 +156,7 @@ namespace ELSANO {
                                     EmployeeView.Instance.Dirty(true);
                                 }
                             }
-                        }, 42, "");
+                        }, AppGameStatisticsEvent.EvenValue.games_money, "");
 
 
                     }, "UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
@@ -181,17 +180,17 @@ namespace ELSANO {
                 // Assumes level data exists for this id at level 1; a null result would throw
                 // here, unlike the ad path which checks for null.
                 m_workEndTime = AppGame.Instance.GetCurrentTime().AddSeconds(GetUpLvAtt().worktime);
-                for (i = 0; i < m_num.Length; ++i) {
-                    m_num[i] = 0;
+                for (i = 0; i < m_workCount.Length; ++i) {
+                    m_workCount[i] = 0;
                 }
 
                 QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.EmployeeNum, id,1);
                 QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.EmployeeType, id, id);
-                RoomManager.Instance.ModifyMoney(-num, true, true);
+                RoomManager.Instance.ModifyMoney(-price, true, true);
                 {
                     LitJson.JsonData dic = new LitJson.JsonData();
                     dic["coin_type"] = "金币";
-                    dic["coin_num"] = -num;
+                    dic["coin_num"] = -price;
                     dic["method"] = "雇佣员工";
                     dic["coin_left"] = RoomManager.Instance.Money;
                     AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
@@ -246,25 +245,25 @@ namespace ELSANO {
         public void Work(Room r)
         {
             if (m_attri == null) return;
-            if (m_attri.type==2) {//养猪场职员
+            if (m_attri.type==(int)EmployeeType.Repair) {//养猪场职员
                 if (r.m_chemicalMachine.BHave() && !r.m_chemicalMachine.IsRun() && r.m_chemicalMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0]+1;
+                    m_workCount[0] = m_workCount[0]+1;
                 }
                 if (r.m_bbMachine.BHave() && r.m_bbMachine.m_bDamage && r.m_bbMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0]+1;
+                    m_workCount[0] = m_workCount[0]+1;
                 }
                 for (int j = 0; j < 3; j++)
                 {
                     if (r.m_run[j].m_trainingId > 0 && r.m_run[j].m_bDamage && r.m_run[j].Repair(false))
                     {
-                        m_num[0] = m_num[0]+1;
+                        m_workCount[0] = m_workCount[0]+1;
                     }
                 }
                 return;
             }
-            if(m_attri.type==4){
+            if(m_attri.type==(int)EmployeeType.Clean){
                 // Type 4 runs at most once every 2 seconds and ignores r; it scans rooms 1 to 3
                 // itself, so calling it for every room does not repeat the work within that
                 // interval.
@@ -286,13 +285,13 @@ namespace ELSANO {
                             // hours, e.g. taxTimeDiff 1800 gives 1.5 hours.
                             float taxDlethTime = 1f + r1.Attr.taxTimeDiff/3600f;
                             if ((AppGame.Instance.GetCurrentTime() - r1.m_lastTaxTime).TotalHours < taxDlethTime) continue;
-                            int num = r1.Attr.taxMoney;
+                            int taxMoney = r1.Attr.taxMoney;
                             // Money must be strictly greater than the tax; with exactly the tax
                             // amount it is not paid.
-                            if (RoomManager.Instance.Money > num)
+                            if (RoomManager.Instance.Money > taxMoney)
                             {
                                 r1.GiveTax(false);
-                                m_num[0] = m_num[0] + 1;
+                                m_workCount[0] = m_workCount[0] + 1;
                             }
                             else if (!this.m_bshowTips) {
                                 HintUILayer.Instance.PopMsgBox("报告老板，金币不足，无法缴纳税金");
@@ -306,42 +305,41 @@ namespace ELSANO {
                 } 
             }
 
-            Room room = r;
-            if (this.m_attri.type == 3)
+            if (this.m_attri.type == (int)EmployeeType.Food)
             {
-                if (room.m_nodiePigCount == 0)
+                if (r.m_nodiePigCount == 0)
                 {
                     return;
                 }
                 // The trailing break means this loop buys at most one bag per call; it works as a
                 // guarded if.
-                while (!room.HaveFood())
+                while (!r.HaveFood())
                 {
-                    int i = Food.mTemplateList[1].price;
-                    if (RoomManager.Instance.Money < i)
+                    int price = Food.mTemplateList[1].price;
+                    if (RoomManager.Instance.Money < price)
                     {
                         break;
                     }
-                    if (!room.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
+                    if (!r.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
                     {
                         break;
                     }
-                    room.AddFood(1);
-                    RoomManager.Instance.ModifyMoney(-i,true,true);
+                    r.AddFood(1);
+                    RoomManager.Instance.ModifyMoney(-price,true,true);
                     {
                         LitJson.JsonData dic = new LitJson.JsonData();
                         dic["coin_type"] = "金币";
-                        dic["coin_num"] = -i;
+                        dic["coin_num"] = -price;
                         dic["method"] = "员工买饲料";
                         dic["coin_left"] = RoomManager.Instance.Money;
                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
                     }
                     RoomManager.Instance.AddBuyFoodNum(1, 1);
-                    m_num[0]++;
+                    m_workCount[0]++;
                     break;
                 }
             }
-            else if (m_attri.type == 5)
+            else if (m_attri.type == (int)EmployeeType.doctor)
             {//治疗生病的猪
                 for (int j = 0; j < RoomManager.Instance.m_lstRoom.Count; j++) {
                     // Stops at the first sick pig found from the end of each room's list, so at
@@ -352,7 +350,7 @@ namespace ELSANO {
                         if (pig.m_state == Pig.State.Disease)
                         {
                             pig.Cure();
-                            m_num[0]++;
+                            m_workCount[0]++;
                             break;
                         }
                     }
@@ -362,49 +360,48 @@ namespace ELSANO {
         }
 		public void ReduceNum(int num)
 		{
-            m_num[0] = m_num[0]-num;
+            m_workCount[0] = m_workCount[0]-num;
 		}
         /// <summary>
         /// Catches up work for the time since the last save; called per room.
         /// </summary>
         public void OffLineWork(Room r) {
             if (m_attri == null) return;
-            Room room = r;
-            if (m_attri.type == 2) {//养猪场职员
+            if (m_attri.type == (int)EmployeeType.Repair) {//养猪场职员
                 // Repair count is whole offline hours times a random 10 to 49 percent, e.g. 20
                 // hours and 30 gives 6; under about 3 hours it is often 0.
-                int num = (int)((int)(AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastSaveTime).TotalHours * Random.Range(10,50) / 100f);
+                int repairCount = (int)((int)(AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastSaveTime).TotalHours * Random.Range(10,50) / 100f);
                 // Unlike the live version, these machines are repaired without checking that they
-                // are damaged, and each success adds the same num.
+                // are damaged, and each success adds the same repairCount.
                 if (r.m_chemicalMachine.BHave() && r.m_chemicalMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0] + num;
+                    m_workCount[0] = m_workCount[0] + repairCount;
                 }
                 if (r.m_bbMachine.BHave() && r.m_bbMachine.Repair(false))
                 {
-                    m_num[0] = m_num[0] + num;
+                    m_workCount[0] = m_workCount[0] + repairCount;
                 }
                 for (int j = 0; j < 3; j++)
                 {
                     if (r.m_run[j].m_trainingId > 0 && r.m_run[j].m_bDamage && r.m_run[j].Repair(false))
                     {
-                        m_num[0] = m_num[0] + num;
+                        m_workCount[0] = m_workCount[0] + repairCount;
                     }
                 }
                 return;
             }
-            if (m_attri.type == 4)
+            if (m_attri.type == (int)EmployeeType.Clean)
             {//清洁员
-                // Cleaners only act on rooms with pigs and do not add to m_num.
+                // Cleaners only act on rooms with pigs and do not add to m_workCount.
                 if (r.m_lstPig.Count == 0) return;
                 r.m_bbMachine.BHave();
                 r.m_bbMachine.Clean(false);
                 r.CleanRoom(false);
                 return;
             }
-            if (this.m_attri.type == 3)
+            if (this.m_attri.type == (int)EmployeeType.Food)
             {
-                if (room.GetNoDiePigCount() == 0)
+                if (r.GetNoDiePigCount() == 0)
                 {
                     return;
                 }
@@ -420,7 +417,7 @@ namespace ELSANO {
                     {//钱不够
                         return;
                     }
-                    if (!room.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
+                    if (!r.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
                     {//猪槽满了
                         return;
                     }
@@ -433,16 +430,16 @@ namespace ELSANO {
                         dic["coin_left"] = RoomManager.Instance.Money;
                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
                     }
-                    m_num[0]++;
-                    room.AddFoodOffLine(1, startTime);
+                    m_workCount[0]++;
+                    r.AddFoodOffLine(1, startTime);
                     startTime = startTime.AddSeconds(addTime);
                 }
                 // Then keeps the trough holding valid food, unless the newest bag started less
                 // than 24 hours after the work end time.
-                while (!room.HaveValidFood())
+                while (!r.HaveValidFood())
                 {
-                    if (room.m_lstFood.Count > 0) {
-                        FoodEx f=(room.m_lstFood[room.m_lstFood.Count-1] as FoodEx);
+                    if (r.m_lstFood.Count > 0) {
+                        FoodEx f=(r.m_lstFood[r.m_lstFood.Count-1] as FoodEx);
                         if (this.m_workEndTime.AddHours(24) > f.startTime)
                         { break; }
                     }
@@ -451,7 +448,7 @@ namespace ELSANO {
                     {//钱不够
                         return;
                     }
-                    if (!room.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
+                    if (!r.m_SiChao.CanAddFood(new BagItem(ShopItemType.Food, 1, 1)))
                     {//猪槽满了
                         return;
                     }
@@ -465,8 +462,8 @@ namespace ELSANO {
                         dic["coin_left"] = RoomManager.Instance.Money;
                         AppGame.Instance.SendCount("gt_cost_coins", dic.ToJson());
                     }
-                    m_num[0]++;
-                    room.AddFoodOffLine(1, RoomManager.Instance.m_lastSaveTime);
+                    m_workCount[0]++;
+                    r.AddFoodOffLine(1, RoomManager.Instance.m_lastSaveTime);
                 }
 			}
         }
@@ -481,37 +478,37 @@ namespace ELSANO {
             int num = 0;
             switch (m_attri.type)
             {
-                case 1:
-                    if (m_num[0] != 0)
+                case (int)EmployeeType.Sell:
+                    if (m_workCount[0] != 0)
                     {
-                        result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>售出有机化肥</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>包</color>", m_num[0]);
+                        result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>售出有机化肥</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>包</color>", m_workCount[0]);
                     }
                     
                     break;
-                case 2:
-                    num = m_num[0];
+                case (int)EmployeeType.Repair:
+                    num = m_workCount[0];
                     if (num != 0)
                     {
                         result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>维修设备</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>次</color>", num);
                     }
                     
                     break;
-                case 3:
-                    if(m_num[0] != 0)
+                case (int)EmployeeType.Food:
+                    if(m_workCount[0] != 0)
                     {
-                        result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>投喂饲料</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>袋</color>", m_num[0]);
+                        result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>投喂饲料</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>袋</color>", m_workCount[0]);
                     }
                     break;
 
-                case 4 :
-                    num = m_num[0];
+                case (int)EmployeeType.Clean :
+                    num = m_workCount[0];
                     if (num != 0)
                     { 
                       result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>缴纳税金</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>次</color>", num);
                     }
                     break;
-                case 5:
-                    num = m_num[0];
+                case (int)EmployeeType.doctor:
+                    num = m_workCount[0];
                     if (num != 0)
                     {
                         result = string.Format("<color=#FFFFFF>报告老板，你不在的时候，我们为你:</color><color=#69FBFF>医治病猪</color><size=40><color=#FFF708>{0}</color></size><color=#69FBFF>次</color>", num);
