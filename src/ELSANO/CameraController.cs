@@ -276,8 +276,8 @@ namespace ELSANO
         {
             // The prefab has to exist under Resources/Prefab/Shake and carry a ShakeCurve;
             // otherwise the next line throws. The duration argument is not used.
-            GameObject m_shore = Resources.Load("Prefab/Shake/" + shakeName) as GameObject;
-            m_ShakeStruct.shakeCurve = m_shore.GetComponent<ShakeCurve>();
+            GameObject shakePrefab = Resources.Load("Prefab/Shake/" + shakeName) as GameObject;
+            m_ShakeStruct.shakeCurve = shakePrefab.GetComponent<ShakeCurve>();
             m_ShakeStruct.curDuration = 0;
             m_ShakeStruct.active = true;
         }
@@ -447,12 +447,12 @@ namespace ELSANO
             // distance; for example 1.5 × 1 × 8 gives 12.
             var camereLength = AppGame.Instance.m_CameraScale * m_CameraScaleShake * m_CameraDistance;
            
-            var vEuler = transform.rotation;
+            var rotation = transform.rotation;
             // The yaw is applied about world up after the pitch about local right, so the camera
             // orbits with no roll. Any rotation read from transform above is overwritten here.
-            vEuler = Quaternion.AngleAxis(eularAngle.y, Vector3.up) * Quaternion.AngleAxis(eularAngle.x, Vector3.right);
+            rotation = Quaternion.AngleAxis(eularAngle.y, Vector3.up) * Quaternion.AngleAxis(eularAngle.x, Vector3.right);
            
-            transform.rotation = vEuler;
+            transform.rotation = rotation;
 
             float maxLength = camereLength;
 
@@ -461,7 +461,7 @@ namespace ELSANO
             // Casts back from the look point along the view toward the camera; a hit on RoadLayer
             // pulls the camera in to 0.5 short of the hit so terrain never sits between the camera
             // and the target.
-            if (Physics.Raycast(TopPos, vEuler * Vector3.forward * -1, out hitInfo, camereLength,
+            if (Physics.Raycast(TopPos, rotation * Vector3.forward * -1, out hitInfo, camereLength,
                     1 << LayerMask.NameToLayer("RoadLayer")))
             {
                 m_SmoothDis = 0;
@@ -472,7 +472,7 @@ namespace ELSANO
                 // With no hit, a camera end point below the followed position stretches the arm by
                 // the ratio of its length to the drop from TopPos, doubled; for example a length
                 // of 8 with a drop of 4 gives 4.
-                endPos = TopPos - vEuler * Vector3.forward * maxLength;
+                endPos = TopPos - rotation * Vector3.forward * maxLength;
                 var hitPos = endPos;
                 if (hitPos.y < followPos.y)
                 {
@@ -513,7 +513,7 @@ namespace ELSANO
                     }
                 }
 
-                endPos = TopPos - vEuler * Vector3.forward * m_SmoothDis;
+                endPos = TopPos - rotation * Vector3.forward * m_SmoothDis;
 
                 if (m_ShakeStruct.active == true)
                 {
@@ -887,7 +887,7 @@ namespace ELSANO
             // dropped.
             if (gameObject.GetComponent<MotionBlur1>() != null)
                 return;
-            MotionBlur1 motionBlur1 = gameObject.AddComponent<MotionBlur1>();
+            gameObject.AddComponent<MotionBlur1>();
             StartCoroutine(ResetMotionBlur(time));
         }
 
