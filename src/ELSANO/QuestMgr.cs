@@ -78,7 +78,7 @@ namespace ELSANO
         private bool m_setZero = false;
 
         int m_FrameNum = 100;
-        private Form f = null;
+        private Form m_topForm = null;
         public int m_richengId2 = 1;
         private List<QuestPrototype> m_lstRicheng = new List<QuestPrototype>();
 
@@ -144,9 +144,9 @@ namespace ELSANO
         public bool HaveQuest(int questId)
         {
             //是否有指定任务
-            foreach (var mm in m_lstQuest)
+            foreach (var quest in m_lstQuest)
             {
-                if (mm.GetProto().id == questId)
+                if (quest.GetProto().id == questId)
                     return true;
             }
             return false;
@@ -423,8 +423,8 @@ namespace ELSANO
             // here and added separately below.
             while (iNum< 8)
             {
-                var id = UnityEngine.Random.Range(0,  pros.Length);
-                QuestPrototype pro = pros[id];
+                var index = UnityEngine.Random.Range(0,  pros.Length);
+                QuestPrototype pro = pros[index];
                 if (pro.id2 <= 0)
                 {
                     // A continue from this point skips the roll counter, so these draws never
@@ -594,8 +594,8 @@ namespace ELSANO
             // top, or no form is open.
             if (RoomManager.Instance.m_CGuide.m_bShowGuid)
                 return;
-            f = MainUILayer.Instance.TopForm();
-            if (f != null && f.GetFormType() != FormType.FORM_TYPE_MAINVIEW)
+            m_topForm = MainUILayer.Instance.TopForm();
+            if (m_topForm != null && m_topForm.GetFormType() != FormType.FORM_TYPE_MAINVIEW)
                 return;
             CheckQuest();
             // The new-day pass runs at most once per session, because m_setZero is never set back
@@ -652,12 +652,12 @@ namespace ELSANO
 
                     // The index is drawn before the count check; with an empty list Range(0, 0)
                     // returns 0 and the check stops the index being used.
-                    var number = UnityEngine.Random.Range(0, mTemplateListYuYue.Count);
+                    var index = UnityEngine.Random.Range(0, mTemplateListYuYue.Count);
 
-                    if (mTemplateListYuYue.Count > 0 && !HaveQuest(mTemplateListYuYue[number].id))
+                    if (mTemplateListYuYue.Count > 0 && !HaveQuest(mTemplateListYuYue[index].id))
                     {
                         AcceptQuestView view = MainUILayer.Instance.PushForm("AcceptQuestView") as AcceptQuestView;
-                        view.ShowQuest(mTemplateListYuYue[number].id, m_popFormCount + 1);
+                        view.ShowQuest(mTemplateListYuYue[index].id, m_popFormCount + 1);
                         m_popFormCount++;
                     }
                     // The online-minute counter is reset even when no quest was shown because it
@@ -693,7 +693,7 @@ namespace ELSANO
             }
         }
       
-        public void ReduceQuestNum(QuestLog pro)
+        public void ReduceQuestNum(QuestLog questLog)
         {
             foreach (var quest in m_lstQuest)
             {
@@ -701,9 +701,9 @@ namespace ELSANO
                 {
                     // needNumType is compared by reference, so only quests that share the same
                     // list instance are affected, not lists with equal contents.
-                    if (quest.m_pQuestPrototype.id != pro.m_pQuestPrototype.id && quest.m_pQuestPrototype.needNumType == pro.m_pQuestPrototype.needNumType)
+                    if (quest.m_pQuestPrototype.id != questLog.m_pQuestPrototype.id && quest.m_pQuestPrototype.needNumType == questLog.m_pQuestPrototype.needNumType)
                     {
-                        quest.AddMobCount(-pro.GetNum());
+                        quest.AddMobCount(-questLog.GetNum());
                     }
                 }
             }
