@@ -570,12 +570,8 @@ namespace ELSANO
 
         public Object GetGui(string name)
         {
-            Object obj = null;
-
             // Not cached, so each call goes back to Resources.
-            obj = Resources.Load(ResourcePath.GuiDir + name, typeof(GameObject));
-
-            return obj;
+            return Resources.Load(ResourcePath.GuiDir + name, typeof(GameObject));
         }
 
         public Object GetModel(string name)
@@ -602,7 +598,7 @@ namespace ELSANO
 
             // The layer is set on the loaded prefab asset itself, so every instance made from it
             // starts on layer 9.
-            UnityHelper.SetGameObjectLayer(obj as GameObject, 9);
+            UnityHelper.SetGameObjectLayer(obj as GameObject, RoomManager.ModelLayer);
 
             m_CommonAsset.Add(name, obj);
 
@@ -625,25 +621,25 @@ namespace ELSANO
             }
 
             // Synchronous load. The bundle is neither kept in the bundle sets nor unloaded here.
-            var bundle1 = AssetBundle.LoadFromFile(path);
-            if (bundle1 == null)
+            var bundle = AssetBundle.LoadFromFile(path);
+            if (bundle == null)
             {
                 return null;
             }
             
             if (bMusic == false)
             {
-                var go = bundle1.LoadAsset<GameObject>(name);
-                UnityHelper.SetGameObjectLayer(go, 9);
+                var go = bundle.LoadAsset<GameObject>(name);
+                UnityHelper.SetGameObjectLayer(go, RoomManager.ModelLayer);
                 m_CommonAsset.Add(name, go);
                 return go;
             }
             else
             {
-                var bundle2 = bundle1.LoadAsset<AudioClip>(name);
+                var clip = bundle.LoadAsset<AudioClip>(name);
 
-                m_CommonAsset.Add(name, bundle2);
-                return bundle2;
+                m_CommonAsset.Add(name, clip);
+                return clip;
             }
         }
 
@@ -666,7 +662,7 @@ namespace ELSANO
                 return null;
             }
 
-            UnityHelper.SetGameObjectLayer(obj as GameObject, 9);
+            UnityHelper.SetGameObjectLayer(obj as GameObject, RoomManager.ModelLayer);
 
             m_CommonAsset.Add(name, obj);
 
@@ -692,7 +688,7 @@ namespace ELSANO
                 return null;
             }
 
-            UnityHelper.SetGameObjectLayer(obj as GameObject, 9);
+            UnityHelper.SetGameObjectLayer(obj as GameObject, RoomManager.ModelLayer);
 
             m_CommonAsset.Add(name, obj);
 
