@@ -20,12 +20,12 @@ namespace ELSANO
         {
             // Depth-first search that includes the root itself; returns null when no node in the
             // subtree carries the name.
-            Transform ft = Tools.FindChildRecursive(transform, name);
-            if (ft == null)
+            Transform found = Tools.FindChildRecursive(transform, name);
+            if (found == null)
             {
                 return null;
             }
-            return ft.gameObject;
+            return found.gameObject;
         }
         /// <summary>
         /// Checks the node itself, then its direct children, then recurses child by child, so the
@@ -46,7 +46,6 @@ namespace ELSANO
             }
 
             // 如果直接子节点中没有找到，则递归遍历所有子节点
-            int childCount = t.childCount;
             foreach (Transform child in t)
             {
                 childWithName = Tools.FindChildRecursive(child, name);
@@ -68,13 +67,13 @@ namespace ELSANO
             {
                 return t.GetComponent<T>();
             }
-            T ft;
+            T found;
             foreach (Transform child in t)
             {
-                ft = Tools.FindChildrecursive<T>(child);
-                if (ft != null)
+                found = Tools.FindChildrecursive<T>(child);
+                if (found != null)
                 {
-                    return ft;
+                    return found;
                 }
             }
             return null;
@@ -98,11 +97,11 @@ namespace ELSANO
         /// <summary>
         /// 计算两个位置之间距离的平方
         /// </summary>
-        public static float GetObjDistence(Vector3 go1, Vector3 go2)
+        public static float GetObjDistence(Vector3 pos1, Vector3 pos2)
         {
-            float Xo = (go1.x - go2.x) * (go1.x - go2.x);
-            float Yo = (go1.y - go2.y) * (go1.y - go2.y);
-            float Zo = (go1.z - go2.z) * (go1.z - go2.z);
+            float Xo = (pos1.x - pos2.x) * (pos1.x - pos2.x);
+            float Yo = (pos1.y - pos2.y) * (pos1.y - pos2.y);
+            float Zo = (pos1.z - pos2.z) * (pos1.z - pos2.z);
             return Xo + Yo + Zo;
         }
         public static int GetIntFromStr(string _str)
@@ -118,10 +117,10 @@ namespace ELSANO
         {
             // GetComponentsInChildren also returns the Graphic on gb itself, so the root is
             // colored twice; the final line needs gb to have its own Graphic.
-            Graphic[] lstgra = gb.GetComponentsInChildren<Graphic>();
-            for (int i = 0; i < lstgra.Length; i++)
+            Graphic[] graphics = gb.GetComponentsInChildren<Graphic>();
+            for (int i = 0; i < graphics.Length; i++)
             {
-                lstgra[i].color = c;
+                graphics[i].color = c;
             }
             gb.GetComponent<Graphic>().color = c;
         }
@@ -131,52 +130,52 @@ namespace ELSANO
             // Null, empty and "0" all mean the entry has no icon.
             if (iconName == null || iconName == "" || iconName == "0")
                 return null;
-            string s = null;
+            string path = null;
             // IT_SPELL and IT_XINFA share one folder; a type without a case leaves the path null.
             switch (iconType)
             {
                 case IconType.IT_ITEM:
-                    s = "Prefab/UISprite/UI_Item/" + iconName;
+                    path = "Prefab/UISprite/UI_Item/" + iconName;
                     break;
 
                 case IconType.IT_SPELL:
-                    s = "Prefab/UISprite/UI_Spell/" + iconName;
+                    path = "Prefab/UISprite/UI_Spell/" + iconName;
                     break;
 
                 case IconType.IT_FIGHT:
-                    s = "Prefab/UISprite/UI_Fight/" + iconName;
+                    path = "Prefab/UISprite/UI_Fight/" + iconName;
                     break;
 
                 case IconType.IT_XINFA:
-                    s = "Prefab/UISprite/UI_Spell/" + iconName;
+                    path = "Prefab/UISprite/UI_Spell/" + iconName;
                     break;
 
                 case IconType.IT_TAOLU:
-                    s = "Prefab/UISprite/UI_Taolu/" + iconName;
+                    path = "Prefab/UISprite/UI_Taolu/" + iconName;
                     break;
 
                 case IconType.IT_TALENT:
-                    s = "Prefab/UISprite/UI_Talent/" + iconName;
+                    path = "Prefab/UISprite/UI_Talent/" + iconName;
                     break;
 
                 case IconType.IT_QUEST:
-                    s = "Prefab/UISprite/UI_Quest/" + iconName;
+                    path = "Prefab/UISprite/UI_Quest/" + iconName;
                     break;
 
                 case IconType.IT_LERAN:
-                    s = "Prefab/UISprite/UI_Form_Learn/" + iconName;
+                    path = "Prefab/UISprite/UI_Form_Learn/" + iconName;
                     break;
                 case IconType.IT_END:
-                    s = "Prefab/UISprite/UI_End/" + iconName;
+                    path = "Prefab/UISprite/UI_End/" + iconName;
                     break;
                 case IconType.IT_FONT:
-                    s = "Prefab/UISprite/UI_Font/" + iconName;
+                    path = "Prefab/UISprite/UI_Font/" + iconName;
                     break;
                 case IconType.IT_MAP:
-                    s = "Prefab/UISprite/UI_Map/" + iconName;
+                    path = "Prefab/UISprite/UI_Map/" + iconName;
                     break;
             }
-            return GetIconSpriteByName(s);
+            return GetIconSpriteByName(path);
         }
 
         private static Sprite GetIconSpriteByName(string pathName)
