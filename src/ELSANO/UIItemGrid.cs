@@ -462,7 +462,7 @@ namespace ELSANO
         /// Matches on nIndex rather than position and skips cells that refuse selection; no match
         /// leaves the selection as it is.
         /// </summary>
-        public void SelectItemSlot(int itemSlot)
+        public void SelectItemSlot(int index)
         {
 
             UIItemSlot[] itemSlots = transform.gameObject.GetComponentsInChildren<UIItemSlot>();
@@ -470,7 +470,7 @@ namespace ELSANO
             {
                 for (int i = 0; i < itemSlots.Length; i++)
                 {
-                    if (itemSlots[i].CanSelect() && itemSlots[i].nIndex == itemSlot)
+                    if (itemSlots[i].CanSelect() && itemSlots[i].nIndex == index)
                     {
                         SelectItemSlot(itemSlots[i], true);
                         return;
@@ -615,10 +615,10 @@ namespace ELSANO
         public void ChooseFirst()
         {
 
-            UIItemSlot[] Arr = GetComponentsInChildren<UIItemSlot>();
-            if (Arr.Length > 0)
+            UIItemSlot[] itemSlots = GetComponentsInChildren<UIItemSlot>();
+            if (itemSlots.Length > 0)
             {
-                Arr[0].OnClickItem();
+                itemSlots[0].OnClickItem();
             }
         }
 
@@ -626,11 +626,11 @@ namespace ELSANO
         //点击指定节点
         public void Choose(int index)
         {
-            UIItemSlot[] Arr = GetComponentsInChildren<UIItemSlot>();
-            if (Arr.Length > 0)
+            UIItemSlot[] itemSlots = GetComponentsInChildren<UIItemSlot>();
+            if (itemSlots.Length > 0)
             {
                 // index must be within the active cells; out of range throws.
-                Arr[index].OnClickItem();
+                itemSlots[index].OnClickItem();
             }
         }
 
