@@ -101,12 +101,12 @@ namespace ELSANO
 
             for (int i = 0; i < m_lstVisitor.Count; ++i)
             {
-                VisitorPic tmp = m_lstVisitor[i] as VisitorPic;
-                if (tmp.id == pic.id)
+                VisitorPic visitorPic = m_lstVisitor[i] as VisitorPic;
+                if (visitorPic.id == pic.id)
                 {
-                    if (tmp.go != null)
+                    if (visitorPic.go != null)
                     {
-                        tmp.go.SetActive(false);
+                        visitorPic.go.SetActive(false);
                     }
 
                     m_lstVisitor.RemoveAt(i);
@@ -383,7 +383,7 @@ namespace ELSANO
                 if (!m_ShowSellForm && AppGame.Instance.GetCurrentTime() > m_beginTime.AddSeconds(5))
                 {
                     m_ShowSellForm = true;
-                    TitleAttri t = TitleAttri.GetTitle();
+                    TitleAttri title = TitleAttri.GetTitle();
 
                     foreach (KeyValuePair<int, VisitorPic> kv in VisitorPic.mTemplateList)
                     {
@@ -391,20 +391,20 @@ namespace ELSANO
                         // rises when the model or Visitor is not found.
                         if (m_ShowSellFormNum >= 3)
                             continue;
-                        if ((t.id >= kv.Value.condition) && (UnityEngine.Random.Range(0, 100) < kv.Value.rate))
+                        if ((title.id >= kv.Value.condition) && (UnityEngine.Random.Range(0, 100) < kv.Value.rate))
                         {
                             GameObject target = UnityHelper.Find(m_gb, kv.Value.model, true);
                             if (target != null)
                             {
-                                Visitor v = target.transform.parent.GetComponent<Visitor>();
-                                if (v != null)
+                                Visitor visitor = target.transform.parent.GetComponent<Visitor>();
+                                if (visitor != null)
                                 {
-                                    GameObject tmp = GameObject.Instantiate(ResourceManager.Instance.GetModel("gantanhao") as GameObject, Vector3.zero, Quaternion.identity, v.transform);
+                                    GameObject mark = GameObject.Instantiate(ResourceManager.Instance.GetModel("gantanhao") as GameObject, Vector3.zero, Quaternion.identity, visitor.transform);
 
-                                    tmp.name = "vgsellpg_" + kv.Value.id;
-                                    tmp.AddComponent<BoxCollider>();
-                                    tmp.transform.localPosition = new Vector3(0, 5, 0);
-                                    kv.Value.go = tmp;
+                                    mark.name = "vgsellpg_" + kv.Value.id;
+                                    mark.AddComponent<BoxCollider>();
+                                    mark.transform.localPosition = new Vector3(0, 5, 0);
+                                    kv.Value.go = mark;
 
                                     RoomManager.Instance.m_visitingGroup.AddSellPigVisitorInfo(kv.Value);
                                 }
@@ -470,7 +470,7 @@ namespace ELSANO
             // run, as the Wait state does before showing the door. With 10 base and 10 added
             // visitors this gives 400 coins, doubled by bad and tripled by a pending
             // m_CJVisitingGroupNum, for up to 2400.
-            int getCoin = (int)(TicketPrice * GetVisitNum());
+            int getCoin = TicketPrice * GetVisitNum();
             int loveNum = GetVisitNum();
             if (bad)
             {
@@ -576,7 +576,7 @@ namespace ELSANO
         public List<UIItemData> GetCanSellPig()
         {
             m_sellPigPrice = 0;
-            int num1 = 0, num2 = 0;
+            int bigNum = 0, notBigNum = 0;
 
             List<UIItemData> lst = new List<UIItemData>();
 
@@ -597,18 +597,18 @@ namespace ELSANO
                     {
                         if (pig.CanSell())
                         {
-                            if (num1 >= m_buyBigNum)
+                            if (bigNum >= m_buyBigNum)
                             {
                                 continue;
                             }
                             m_sellPigPrice += pig.GetPrice();
-                            num1++;
+                            bigNum++;
                         }
                         else
                         {
-                            if (num2 >= m_buyNotBigNum) continue;
+                            if (notBigNum >= m_buyNotBigNum) continue;
                             m_sellPigPrice += (int)(pig.GetPrice() * 0.7f );
-                            num2++;
+                            notBigNum++;
                         }
 
                         bool bFind = false;
@@ -638,7 +638,7 @@ namespace ELSANO
 
         public void SellPig(bool bAd = false)
         {
-            int num1 = 0, num2 = 0;
+            int bigNum = 0, notBigNum = 0;
             m_sellPigPrice = 0;
 
             for (int i = 0; i < RoomManager.Instance.m_lstRoom.Count; i++)
@@ -658,18 +658,18 @@ namespace ELSANO
                     {
                         if (pig.CanSell())
                         {
-                            if (num1 >= m_buyBigNum)
+                            if (bigNum >= m_buyBigNum)
                             {
                                 continue;
                             }
                             m_sellPigPrice += pig.GetPrice();
-                            num1++;
+                            bigNum++;
                         }
                         else
                         {
-                            if (num2 >= m_buyNotBigNum) continue;
+                            if (notBigNum >= m_buyNotBigNum) continue;
                             m_sellPigPrice += (int)(pig.GetPrice() * 0.7f);
-                            num2++;
+                            notBigNum++;
                         }
 
                         // m_bQuest pigs were already skipped above, so only the first branch runs
