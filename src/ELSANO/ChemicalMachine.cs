@@ -277,9 +277,9 @@ public class ChemicalMachine : MonoBehaviour {
 		if (m_gb_huaFei != null) {
 			return;
 		}
-		UnityEngine.Object obj = ResourceManager.Instance.GetAsset("daoju_moxing_huafei1",ResourcePath.NpcDir);
-		if (obj != null) {
-			m_gb_huaFei = GameObject.Instantiate<GameObject> (obj as GameObject, Vector3.zero, Quaternion.identity);
+		UnityEngine.Object asset = ResourceManager.Instance.GetAsset("daoju_moxing_huafei1",ResourcePath.NpcDir);
+		if (asset != null) {
+			m_gb_huaFei = GameObject.Instantiate<GameObject> (asset as GameObject, Vector3.zero, Quaternion.identity);
 			if (m_gb_huaFei.GetComponent<BoxCollider> () == null) {
 				m_gb_huaFei.AddComponent<BoxCollider> ();
 			}
@@ -324,9 +324,8 @@ public class ChemicalMachine : MonoBehaviour {
 
 	//用户问true，不用问false
 	public bool Repair(bool bUser = true){
-		bool bShowForm = bUser;
 		int repairMoney = m_attri.repairNeedMoney;
-		if (bShowForm) {
+		if (bUser) {
 			if (RoomManager.Instance.Money < repairMoney) {
 				//广告看取钱
                 if ((repairMoney - RoomManager.Instance.Money) < 6000)
@@ -359,7 +358,7 @@ public class ChemicalMachine : MonoBehaviour {
                                 jd["coin_left"] = RoomManager.Instance.Money;
                                 AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
                             }
-                        }, 42);
+                        }, (int)AppGame.PointType.chat_after_click_btn_watch_ad);
                     },"UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
                 }
                 else
@@ -423,9 +422,9 @@ public class ChemicalMachine : MonoBehaviour {
 					}
 					default_model = m_attri.model;
 				}
-				UnityEngine.Object obj = ResourceManager.Instance.GetAsset (default_model, ResourcePath.NpcDir);
-				if (obj != null) {
-					m_gameobject = GameObject.Instantiate<GameObject> (obj as GameObject, Vector3.zero, Quaternion.identity);
+				UnityEngine.Object asset = ResourceManager.Instance.GetAsset (default_model, ResourcePath.NpcDir);
+				if (asset != null) {
+					m_gameobject = GameObject.Instantiate<GameObject> (asset as GameObject, Vector3.zero, Quaternion.identity);
 					if (m_gameobject.GetComponent<BoxCollider> () == null) {
 						m_gameobject.AddComponent<BoxCollider> ();
 					}
@@ -486,7 +485,7 @@ public class ChemicalMachine : MonoBehaviour {
 			OnClickBtnRepairChemical(null);
 			return;
 		}
-		string name = "有机化肥制作器";
+		string title = "有机化肥制作器";
 		if (m_beginUnLock) {
 			ChemicalMachineUplvView view = MainUILayer.Instance.PushForm ("ChemicalMachineUplvView") as ChemicalMachineUplvView;
 			view.ShowInfo (m_room);
@@ -497,7 +496,7 @@ public class ChemicalMachine : MonoBehaviour {
 		if (id == 0) {
 			UnLockView view = MainUILayer.Instance.PushForm("UnLockView") as UnLockView;
 			int needMoney = m_attri.needMoney;
-			view.Show (name, m_attri.model, "解  锁", "八折解锁", needMoney, new ExeFun (RunMoneyUnLock), new ExeFun (RunSeeAdUnLock), m_room, m_attri.des, "消耗");
+			view.Show (title, m_attri.model, "解  锁", "八折解锁", needMoney, new ExeFun (RunMoneyUnLock), new ExeFun (RunSeeAdUnLock), m_room, m_attri.des, "消耗");
 			return;
 		}
 		
@@ -551,7 +550,7 @@ public class ChemicalMachine : MonoBehaviour {
                             AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
                         }
 
-                    }, 42);
+                    }, (int)AppGame.PointType.chat_after_click_btn_watch_ad);
                 }, "UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
             }
 			return;
@@ -590,13 +589,13 @@ public class ChemicalMachine : MonoBehaviour {
 		int money = m_num * HuaFeiPrice;
 		string des = "变废为宝的绿色纯天然化肥，非常受市场的欢迎！供不应求！";
 		Vector3 screenPos = Tools.WorldToUICameraScreenPos(m_room.gb_huafei1.transform.position);
-		view.Show(string.Format("有机化肥×{0}", m_num), "UI_tubiao_zhujiemian_huafei", "售出", "双倍售出", money, (ExeFun)((room1) =>
+		view.Show(string.Format("有机化肥×{0}", m_num), "UI_tubiao_zhujiemian_huafei", "售出", "双倍售出", money, (room1) =>
 			{
 				m_sellHuafeiByAd = 1;
 				DeleteHuaFei();
 				m_room.m_chemicalMachine.SellHuaFei();
 				StartCoroutine(MainView.Instance.OnClickJinBiForHuafei(screenPos,money));
-			}), (ExeFun)delegate (Room room1) {
+			}, delegate (Room room1) {
 				AppGame.Instance.SeeAdd(()=>{
 					DeleteHuaFei();
 					m_sellHuafeiByAd = 2;
