@@ -184,14 +184,14 @@ namespace ELSANO
             // Keeps the floating UI anchored over the machine every frame while it is visible.
             if (m_btnRepairRun != null && m_btnRepairRun.isActiveAndEnabled)
             {
-                Vector3 m_screen = Tools.WorldToUICameraScreenPos(transform.position);
-                this.m_btnRepairRun.transform.position = m_screen;
+                Vector3 screenPos = Tools.WorldToUICameraScreenPos(transform.position);
+                this.m_btnRepairRun.transform.position = screenPos;
             }
 
             if (m_updateTime != null&& m_updateTime.isActiveAndEnabled)
             {
-               Vector3 m_screen = Tools.WorldToUICameraScreenPos(transform.position)+new Vector3(0,m_room.m_diffH,0);
-               this.m_updateTime.transform.position = m_screen;
+               Vector3 screenPos = Tools.WorldToUICameraScreenPos(transform.position)+new Vector3(0,m_room.m_diffH,0);
+               this.m_updateTime.transform.position = screenPos;
             }
         }
 
@@ -224,8 +224,8 @@ namespace ELSANO
                 if (RoomManager.Instance.Money < needMoney && needMoney - RoomManager.Instance.Money<6000  )
                 {
                     HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", needMoney));
-                    MessageBox val = MainUILayer.Instance.PushForm("MessageBox4") as MessageBox;
-                    val.Show("广告获取", "", "", "广告", delegate
+                    MessageBox box = MainUILayer.Instance.PushForm("MessageBox4") as MessageBox;
+                    box.Show("广告获取", "", "", "广告", delegate
                     {
                         // The repair happens only inside the ad callback, so this branch returns
                         // false even if the ad later succeeds.
@@ -268,7 +268,7 @@ namespace ELSANO
                                             _data["coin_left"] = (RoomManager.Instance.Money);
                                             AppGame.Instance.SendCount("gt_cost_coins", _data.ToJson());
                                         }
-                        }),42);
+                        }),(int)AppGame.PointType.chat_after_click_btn_watch_ad);
 
                     }, "UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
                     return false;
@@ -388,11 +388,11 @@ namespace ELSANO
                     }
                     assetStr = m_attri.model;
                 }
-                Object o = ResourceManager.Instance.GetAsset(assetStr,ResourcePath.NpcDir);
-                if (o != null)
+                Object asset = ResourceManager.Instance.GetAsset(assetStr,ResourcePath.NpcDir);
+                if (asset != null)
                 {
                     
-                    m_gameobject = Instantiate(o as GameObject, Vector3.zero, Quaternion.identity);
+                    m_gameobject = Instantiate(asset as GameObject, Vector3.zero, Quaternion.identity);
                           Renderer[] rs = m_gameobject.GetComponentsInChildren<Renderer>();
                     for (int k = 0; k < rs.Length; k++)
                     {
@@ -401,8 +401,7 @@ namespace ELSANO
                         if (rs[k].material != null && rs[k].material.shader != null && "Autodesk Interactive" == (rs[k].material.shader.name) )
                         {
                             Debug.Log((rs[k].material.shader.name));
-                            var x = Shader.Find("Standard");
-                            rs[k].material.shader = x;
+                            rs[k].material.shader = Shader.Find("Standard");
 
                         }
                     }
@@ -430,8 +429,8 @@ namespace ELSANO
                     // restored from m_bDamage after loading.
                     if (m_btnRepairRun == null)
                     {
-                       GameObject  m = GameObject.Instantiate(MainView.Instance.m_btnRepairChemical.gameObject,Vector3.zero,Quaternion.identity);
-                        m_btnRepairRun = m.GetComponent<Button>();
+                       GameObject  go = GameObject.Instantiate(MainView.Instance.m_btnRepairChemical.gameObject,Vector3.zero,Quaternion.identity);
+                        m_btnRepairRun = go.GetComponent<Button>();
                         m_btnRepairRun.transform.parent = MainView.Instance.m_gbContent.transform;
                         m_btnRepairRun.transform.localScale = Vector3.one;
                         
@@ -710,7 +709,7 @@ namespace ELSANO
             AudioManager.Instance.PlaySound("button");
             Room _room = m_room;
             string tip = "";
-            UnLockView val = MainUILayer.Instance.PushForm("UnLockView") as UnLockView;
+            UnLockView view = MainUILayer.Instance.PushForm("UnLockView") as UnLockView;
 
             int needMoney = m_attri.repairNeedMoney;
             if (needMoney > 0)
@@ -718,7 +717,7 @@ namespace ELSANO
                 tip += string.Format("需要{0}金币\n", needMoney);
             }
        
-            val.Show("维 修", m_attri.icon, "维 修","免费维修",needMoney, (Room room1) =>
+            view.Show("维 修", m_attri.icon, "维 修","免费维修",needMoney, (Room room1) =>
             {
 
                 if (Repair() == true)
