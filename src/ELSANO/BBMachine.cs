@@ -188,8 +188,8 @@ namespace ELSANO
 
                         // The full marker sits 3 world units above the model and is converted to
                         // UI-camera screen space every frame, so it follows camera movement.
-                        Vector3 v = Tools.WorldToUICameraScreenPos(m_gameobject.transform.position + new Vector3(0.0f, 3f, 0.0f));
-                        m_gbFull.transform.position = v;
+                        Vector3 screenPos = Tools.WorldToUICameraScreenPos(m_gameobject.transform.position + new Vector3(0.0f, 3f, 0.0f));
+                        m_gbFull.transform.position = screenPos;
                     }
                     else
                     {
@@ -304,8 +304,8 @@ namespace ELSANO
             {
                 if (m_btnRepairBB.isActiveAndEnabled)
                 {
-                    Vector3 v = Tools.WorldToUICameraScreenPos(m_room.gb_bbsjq.transform.position);
-                    m_btnRepairBB.transform.position = v;
+                    Vector3 screenPos = Tools.WorldToUICameraScreenPos(m_room.gb_bbsjq.transform.position);
+                    m_btnRepairBB.transform.position = screenPos;
                 }
             }
 
@@ -313,8 +313,8 @@ namespace ELSANO
             {
                 if(this.m_updateTime.isActiveAndEnabled)
                 {
-                    var ss = Tools.WorldToUICameraScreenPos(this.transform.position) + new Vector3(0, this.m_room.m_diffH, 0);
-                    this.m_updateTime.transform.position = ss;
+                    var screenPos = Tools.WorldToUICameraScreenPos(this.transform.position) + new Vector3(0, this.m_room.m_diffH, 0);
+                    this.m_updateTime.transform.position = screenPos;
                 }
             }
             // The animator is switched on only when needed, to avoid re-enabling it every frame.
