@@ -181,8 +181,7 @@ namespace ELSANO
             {
                 if (m_gameobject == null)
                 {
-                    string s = m_attri.model;
-                    UnityEngine.Object prefab = ResourceManager.Instance.GetAsset(s, ResourcePath.NpcDir, false);
+                    UnityEngine.Object prefab = ResourceManager.Instance.GetAsset(m_attri.model, ResourcePath.NpcDir, false);
                     if (prefab != null)
                     {
                         m_gameobject = Instantiate(prefab as GameObject, Vector3.zero, Quaternion.identity);
@@ -262,10 +261,9 @@ namespace ELSANO
                         // While an upgrade runs, template id + 1 must exist or the indexer throws.
                         m_nextAtt = XiaoFeiXiangAttr.mTemplateList[id + 1];
 
-                        InUpLvView mb1 = MainUILayer.Instance.PushForm("InUplevelView") as InUpLvView;
-                        DateTime dt1 = m_beginUnLockTime.AddSeconds(m_attri.updateTime);
-                        mb1.Show(
-                            dt1,
+                        InUpLvView view = MainUILayer.Instance.PushForm("InUplevelView") as InUpLvView;
+                        view.Show(
+                            m_beginUnLockTime.AddSeconds(m_attri.updateTime),
                             title + "升 级",
                             m_attri.model,
                             delegate()
@@ -322,9 +320,9 @@ namespace ELSANO
                         }
                         
                         m_nextAtt = XiaoFeiXiangAttr.mTemplateList[id + 1];
-                        UnLockView mb = MainUILayer.Instance.PushForm("UnLockView") as UnLockView;
+                        UnLockView view = MainUILayer.Instance.PushForm("UnLockView") as UnLockView;
                         int money = m_nextAtt.needMoney;
-                        mb.Show(
+                        view.Show(
                             title,
                             m_attri.model,
                             "升  级",
