@@ -232,14 +232,14 @@ namespace ELSANO
                 return true;
             }
             
-            FoodEx food1 = foodInShiCao[choose] as FoodEx;
-            if (food1.foodId == item._id)
+            FoodEx chosenFood = foodInShiCao[choose] as FoodEx;
+            if (chosenFood.foodId == item._id)
             {
                 return true;
             }
             
             
-            HintUILayer.Instance.PopMsgBox(String.Format("当前食槽只能添加{0}", Food.mTemplateList[food1.foodId].name), false);
+            HintUILayer.Instance.PopMsgBox(String.Format("当前食槽只能添加{0}", Food.mTemplateList[chosenFood.foodId].name), false);
 
 
 
@@ -351,10 +351,8 @@ namespace ELSANO
             }
             if (bShow && m_gameobject == null)
             {
-                string assetStr = attr.model;
-                
-                Object o = ResourceManager.Instance.GetAsset(assetStr,ResourcePath.NpcDir);
-                m_gameobject = Instantiate(o as GameObject, Vector3.zero, Quaternion.identity);
+                Object asset = ResourceManager.Instance.GetAsset(attr.model,ResourcePath.NpcDir);
+                m_gameobject = Instantiate(asset as GameObject, Vector3.zero, Quaternion.identity);
                 // Adds a BoxCollider only if the prefab has none, so a collider is always present
                 // without adding a second one.
                 if (m_gameobject.GetComponent<BoxCollider>() == null)
