@@ -141,8 +141,8 @@ namespace ELSANO
 
 			if (MainUILayer.Instance.StackComLayer.Count != 0)
 			{
-				Form componet = MainUILayer.Instance.StackComLayer.Peek();
-				if (componet && componet.GetFormType() == formType)
+				Form topForm = MainUILayer.Instance.StackComLayer.Peek();
+				if (topForm && topForm.GetFormType() == formType)
 				{
 					MainUILayer.Instance.PopForm();
 					return true;
