@@ -218,25 +218,25 @@ namespace ELSANO
 		/// <param name="parent">Parent.</param>
 		public Form GetForm(string  formName, GameObject parent)
 		{
-			Form r = GetFreeInCache(ref mCacheForms, formName);
+			Form form = GetFreeInCache(ref mCacheForms, formName);
 			//get from cache
-			if (r != null)
+			if (form != null)
 			{
 				//find parent
 				if (parent != null)
 				{
-					r.gameObject.transform.parent = parent.transform;
+					form.gameObject.transform.parent = parent.transform;
 				}
 				else
 				{
-					r.gameObject.transform.parent = this.QueryRoot().transform;
+					form.gameObject.transform.parent = this.QueryRoot().transform;
 				}
 				// Pushed back in z so a newly fetched form starts behind the content already
 				// shown.
-				r.gameObject.transform.localPosition = new Vector3(0, 0, -1000);
-				r.gameObject.transform.localScale = new Vector3 (1, 1, 1);
+				form.gameObject.transform.localPosition = new Vector3(0, 0, -1000);
+				form.gameObject.transform.localScale = new Vector3 (1, 1, 1);
 			}
-			return r;
+			return form;
 		}
 
 		private void UnloadTextures(GameObject root)
