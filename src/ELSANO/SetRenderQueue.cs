@@ -27,13 +27,13 @@ namespace ELSANO
             foreach (var rd in rds)
             {
                 // materials yields per-renderer copies, so shared assets stay unchanged.
-                var material = rd.materials;
-                for (var m = 0; m < material.Length; m++)
+                var materials = rd.materials;
+                for (var m = 0; m < materials.Length; m++)
                 {
                     // E.g. add 10: queue 3000 becomes 5010, 5005 stays.
-                    if (material[m].renderQueue < m_HeroRenderOder)
+                    if (materials[m].renderQueue < m_HeroRenderOder)
                     {
-                        material[m].renderQueue = m_HeroRenderOder + addQueue;
+                        materials[m].renderQueue = m_HeroRenderOder + addQueue;
                     }
                 }
             }
