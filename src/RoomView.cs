@@ -84,7 +84,7 @@ public class RoomView : Form
 
 
     bool isUp = false;
-    int time;
+    int foodSecondsLeft;
     /// <summary>
     /// Press handler shared by the three heart buttons; it restarts the repeat loop so only one
     /// hold is ever active.
@@ -175,13 +175,13 @@ public class RoomView : Form
         base.OnOpen();
 
         // Tax grace window in hours: one hour plus taxTimeDiff seconds. With taxTimeDiff = 1800,
-        // num = 1.5, so the pen locks once more than 1.5 h have passed since the last tax.
-        float num = 1 + m_room.Attr.taxTimeDiff / 3600.0f;
+        // graceHours = 1.5, so the pen locks once more than 1.5 h have passed since the last tax.
+        float graceHours = 1 + m_room.Attr.taxTimeDiff / 3600.0f;
         // Room id 0 never locks, and the early return leaves gbLock shown for overdue rooms.
         if (m_room.m_id > 0)
         {
-            TimeSpan stamp = AppGame.Instance.GetCurrentTime() - m_room.m_lastTaxTime;
-            if (stamp.TotalHours > num)
+            TimeSpan sinceTax = AppGame.Instance.GetCurrentTime() - m_room.m_lastTaxTime;
+            if (sinceTax.TotalHours > graceHours)
             {
                 gbLock.SetActive(true);
                 RectTransform trans = gbLock.GetComponent<RectTransform>();
@@ -293,39 +293,39 @@ public class RoomView : Form
         // Total feeding time left: the remaining seconds of food in use, plus the full useTime of
         // food not yet started. Example: 120 s left on one, plus two unused items of 600 s each,
         // gives 1320 s.
-        time = 0;
+        foodSecondsLeft = 0;
         DateTime now = AppGame.Instance.GetCurrentTime();
         for (int i = 0; i < m_room.m_lstFood.Count; ++i)
         {
-            FoodEx One = m_room.m_lstFood[i] as FoodEx;
+            FoodEx food = m_room.m_lstFood[i] as FoodEx;
             // Food in use whose end time has passed adds nothing.
-            if (One.bUse && One.endTime > now)
+            if (food.bUse && food.endTime > now)
             {
-                int delta = (int)(One.endTime - now).TotalSeconds;
+                int delta = (int)(food.endTime - now).TotalSeconds;
                 // A remainder longer than the food's useTime is treated as corrupt. The entry is
                 // marked unused and the sum stops early for this frame.
-                if (delta > Food.mTemplateList[One.foodId].useTime)
+                if (delta > Food.mTemplateList[food.foodId].useTime)
                 {
                     Debug.LogError("食物出错 " + delta.ToString());
-                    One.bUse = false;
+                    food.bUse = false;
                     break;
                 }
 
-                time += delta;
+                foodSecondsLeft += delta;
             }
-            else if (!One.bUse)
+            else if (!food.bUse)
             {
-                time += Food.mTemplateList[One.foodId].useTime;
+                foodSecondsLeft += Food.mTemplateList[food.foodId].useTime;
             }
         }
 
-        if (time == 0)
+        if (foodSecondsLeft == 0)
         {
             m_txtFoodTime.text = "";
         }
         else
         {
-            TimeSpan tp = TimeSpan.FromSeconds(time);
+            TimeSpan tp = TimeSpan.FromSeconds(foodSecondsLeft);
             m_txtFoodTime.text = string.Format("<color=#FFFFFF><size=30>{0}</size></color>", tp.ToString("hh\\:mm\\:ss"));
         }
 
@@ -459,29 +459,29 @@ public class RoomView : Form
 
         PigAttribute m1 = a1.m_pig;
         PigAttribute m2 = a2.m_pig;
-        int n1 = 0;
-        int n2 = 0;
+        int score1 = 0;
+        int score2 = 0;
 
 
         if (m1.bPrice > m2.bPrice)
-            n2++;
+            score2++;
         else if (m1.bPrice < m2.bPrice)
-            n1++;
+            score1++;
 
 
         if (a1.m_bShuiPian)
-            n1 -= 1000;
+            score1 -= 1000;
         if (a2.m_bShuiPian)
-            n2 -= 1000;
+            score2 -= 1000;
 
         if (m1.roomLv < m2.roomLv)
-            n1 += 100;
+            score1 += 100;
         else if (m1.roomLv != m2.roomLv)
-            n2 += 100;
+            score2 += 100;
 
-        if (n1 > n2)
+        if (score1 > score2)
             return -1;
-        else if (n1 < n2)
+        else if (score1 < score2)
             return 1;
         else
             return 0;
