@@ -11,30 +11,30 @@ public class GameOrderItemSlot : UIItemSlot
     public Text txtAiXin;
     public GameObject gbRight;
     public Text m_time;
-    public Gameorder go;
+    public Gameorder order;
     public GameObject gb_red;
 
     public bool bFinish = true;
     protected override void OnReset()
     {
         base.OnReset();
-        go = GetItemData<Gameorder>();
+        order = GetItemData<Gameorder>();
         bFinish = true;
         // The first m_bDoubleNum rows by index show doubled coin and love rewards.
         if (nIndex < RoomManager.Instance.m_gameOrder.m_bDoubleNum)
         {
-            txtJinbi.text = (go.GetPrice() * 2).ToString();
-            txtAiXin.text = (go.love * 2).ToString();
+            txtJinbi.text = (order.GetPrice() * 2).ToString();
+            txtAiXin.text = (order.love * 2).ToString();
         }
         else
         {
-            txtJinbi.text = go.GetPrice().ToString();
-            txtAiXin.text = go.love.ToString();
+            txtJinbi.text = order.GetPrice().ToString();
+            txtAiXin.text = order.love.ToString();
         }
 
         gb_red.SetActive(false);
 
-        foreach (var m in go.GetNeedData())
+        foreach (var m in order.GetNeedData())
         {
             Gameorder.GameOrderNeedData gData = m as Gameorder.GameOrderNeedData;
             if (!gData.bfinish)
@@ -62,7 +62,7 @@ public class GameOrderItemSlot : UIItemSlot
         m_time.transform.parent.gameObject.SetActive(false);
         // All needs filled but the order id still marked as sent shows the unfinished trade
         // notice.
-        if (bFinish && go.id == RoomManager.Instance.m_gameOrder.m_bSendId)
+        if (bFinish && order.id == RoomManager.Instance.m_gameOrder.m_bSendId)
         {
             m_time.transform.parent.gameObject.SetActive(true);
             m_time.text = "交易未完成";
@@ -72,13 +72,13 @@ public class GameOrderItemSlot : UIItemSlot
     protected override void Update()
     {
         base.Update();
-        if (go != null)
+        if (order != null)
         {
             // While a refresh is pending and not yet due, the countdown replaces the red dot.
-            if (go.m_bNeedRefresh && go.m_NextRefreshdateTime >= AppGame.Instance.GetCurrentTime())
+            if (order.m_bNeedRefresh && order.m_NextRefreshdateTime >= AppGame.Instance.GetCurrentTime())
             {
                 m_time.transform.parent.gameObject.SetActive(true);
-                System.TimeSpan sp = go.m_NextRefreshdateTime - AppGame.Instance.GetCurrentTime();
+                System.TimeSpan sp = order.m_NextRefreshdateTime - AppGame.Instance.GetCurrentTime();
                 m_time.text = sp.ToString(@"hh\:mm\:ss");
                 gb_red.SetActive(false);
             }

@@ -104,21 +104,21 @@ public class GameOrderView : Form
     {
         if (selected != null)
         {
-            Gameorder wow = selected.GetItemData<Gameorder>();
+            Gameorder order = selected.GetItemData<Gameorder>();
             m_chooseIndex = selected.nIndex;
-            m_gridOrderNeed.DataProvider = wow.GetNeedData();
-            txtOrderInfo.text = wow.des;
+            m_gridOrderNeed.DataProvider = order.GetNeedData();
+            txtOrderInfo.text = order.des;
             // Orders whose index is below m_bDoubleNum pay double; with m_bDoubleNum of 6, indexes
             // 0 to 5 show twice the price and love.
             if(selected.nIndex < RoomManager.Instance.m_gameOrder.m_bDoubleNum)
             {
-                txtMoney.text = (wow.GetPrice() * 2).ToString();
-                txtLoveNum.text = (wow.love * 2).ToString();
+                txtMoney.text = (order.GetPrice() * 2).ToString();
+                txtLoveNum.text = (order.love * 2).ToString();
             }
             else
             {
-                txtMoney.text = wow.GetPrice().ToString();
-                txtLoveNum.text = wow.love.ToString();
+                txtMoney.text = order.GetPrice().ToString();
+                txtLoveNum.text = order.love.ToString();
             }
             // The first order can never be deleted.
             if (selected.nIndex == 0)
@@ -145,17 +145,17 @@ public class GameOrderView : Form
         AudioManager.Instance.PlaySound("button");
         if (m_gridOrder.SelectItem != null)
         {
-            GameOrderItemSlot wow = m_gridOrder.SelectItem as GameOrderItemSlot;
+            GameOrderItemSlot slot = m_gridOrder.SelectItem as GameOrderItemSlot;
             // An order waiting for a replacement cannot be deleted.
-            if(wow.go.m_bNeedRefresh)
+            if(slot.order.m_bNeedRefresh)
             {
                 HintUILayer.Instance.PopMsgBox("新的订单未到");
                 return;
             }
-            if (wow.bFinish)
+            if (slot.bFinish)
             {
                 // A finished order already on the truck cannot be deleted.
-                if (wow.go.id == RoomManager.Instance.m_gameOrder.m_bSendId)
+                if (slot.order.id == RoomManager.Instance.m_gameOrder.m_bSendId)
                 {
                     HintUILayer.Instance.PopMsgBox("订单已经发车");
                     return;
@@ -171,17 +171,17 @@ public class GameOrderView : Form
             }
             // Partly filled orders ask for confirmation, since the gathered pigs are lost;
             // untouched orders are deleted at once.
-            bool bhave = false;
-            List<UIItemData> nn = wow.go.GetNeedData();
-            for(int i=0;i< nn.Count;++i)
+            bool bAnyFilled = false;
+            List<UIItemData> needs = slot.order.GetNeedData();
+            for(int i=0;i< needs.Count;++i)
             {
-                if((nn[i] as Gameorder.GameOrderNeedData).bfinish)
+                if((needs[i] as Gameorder.GameOrderNeedData).bfinish)
                 {
-                    bhave = true;
+                    bAnyFilled = true;
                     break;
                 }
             }
-            if(bhave)
+            if(bAnyFilled)
             {
                 ((MessageBox1)MainUILayer.Instance.PushForm("MessageBox10")).Show("删除后，猪猪会被放归自然。确定要删除吗？", "", "删除订单", () =>
                 {
@@ -216,38 +216,37 @@ public class GameOrderView : Form
         AudioManager.Instance.PlaySound("button");
         if (m_gridOrder.SelectItem != null)
         {
-            GameOrderItemSlot wow = m_gridOrder.SelectItem as GameOrderItemSlot;
-            if (wow.go.m_bNeedRefresh)
+            GameOrderItemSlot slot = m_gridOrder.SelectItem as GameOrderItemSlot;
+            if (slot.order.m_bNeedRefresh)
             {
                 HintUILayer.Instance.PopMsgBox("新的订单未到");
                 return;
             }
-            if (wow.bFinish)
+            if (slot.bFinish)
             {
                 // For each required type, the matching template's first roomId picks the room
                 // whose sell count goes up by that order amount.
-                for (int i = 0; i < wow.go.lstType.Count; ++i)
+                for (int i = 0; i < slot.order.lstType.Count; ++i)
                 {
                     foreach(var v in PigAttribute.mTemplateList)
                     {
-                        if(v.Value.id == wow.go.lstType[i])
+                        if(v.Value.id == slot.order.lstType[i])
                         {
                             // Room id 5 is routed to GetUnlockRoom; other ids map to
                             // GetRoom(roomId - 1).
                             if(v.Value.roomId[0] == 5)
                             {
-                                RoomManager.Instance.GetUnlockRoom().AddSellPigNum(wow.go.lstType[i], wow.go.lstNum[i]);
+                                RoomManager.Instance.GetUnlockRoom().AddSellPigNum(slot.order.lstType[i], slot.order.lstNum[i]);
                             }
                             else
                             {
-                                int wid = v.Value.roomId[0] - 1;
-                                RoomManager.Instance.GetRoom(wid).
-                                    AddSellPigNum(wow.go.lstType[i], wow.go.lstNum[i]);
+                                RoomManager.Instance.GetRoom(v.Value.roomId[0] - 1).
+                                    AddSellPigNum(slot.order.lstType[i], slot.order.lstNum[i]);
                             }
                         }
                     }
                 }
-                RoomManager.Instance.m_gameOrder.SendOrder(wow.go.id);
+                RoomManager.Instance.m_gameOrder.SendOrder(slot.order.id);
                 OnClickClose();
             }
             else
@@ -287,8 +286,8 @@ public class GameOrderView : Form
         btnRefresh.gameObject.SetActive(false);
         if (m_gridOrder.SelectItem != null)
         {
-            GameOrderItemSlot wow = m_gridOrder.SelectItem as GameOrderItemSlot;
-            if(wow.nIndex != 0 && wow.go.m_bNeedRefresh)
+            GameOrderItemSlot slot = m_gridOrder.SelectItem as GameOrderItemSlot;
+            if(slot.nIndex != 0 && slot.order.m_bNeedRefresh)
             {
                 btnRefresh.gameObject.SetActive(true);
             }
@@ -297,8 +296,7 @@ public class GameOrderView : Form
 
     protected override void OnMPEventHandler(MPEventArgs args)
     {
-        MPETypes type = args.Type;
-        switch (type)
+        switch (args.Type)
         {
             case MPETypes.Form_GameOrder:
                 Dirty();
