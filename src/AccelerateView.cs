@@ -117,8 +117,8 @@ public class AccelerateView : Form
 			// Breed id 2 loses its whole grow time. Others lose 30 to 39 percent, since the int
 			// upper bound of Random.Range is exclusive. growupTime 200 with a roll of 5 gives 200
 			// * 35 / 100 = 70.
-			int num = 30 + UnityEngine.Random.Range(0, 10);
-			this.m_pig.SetReduceGrouUpTime(this.m_pig.m_attr.growupTime * num / 100);
+			int percent = 30 + UnityEngine.Random.Range(0, 10);
+			this.m_pig.SetReduceGrouUpTime(this.m_pig.m_attr.growupTime * percent / 100);
 		}
 		MPEventManager.Instance.AddNewEvent(MPETypes.Save);
 		this.OnClickClose();
@@ -135,12 +135,12 @@ public class AccelerateView : Form
 			}
 			else
 			{
-				int num = 30 + UnityEngine.Random.Range(0, 10);
-				this.m_pig.SetReduceGrouUpTime(this.m_pig.m_attr.growupTime * num / 100);
+				int percent = 30 + UnityEngine.Random.Range(0, 10);
+				this.m_pig.SetReduceGrouUpTime(this.m_pig.m_attr.growupTime * percent / 100);
 			}
 			MPEventManager.Instance.AddNewEvent(MPETypes.Save);
 			this.OnClickClose();
-		}, 3, "");
+		}, AD_TYPE.AD_DIRECT_SPEED, "");
 	}
 
 	public void Show(Pig p)
@@ -159,8 +159,7 @@ public class AccelerateView : Form
 		base.Update();
 		if (this.m_pig != null)
 		{
-			string text = string.Format("<color=#FFFFFF>{0}</color>\n", this.m_pig.GetShengyuTime());
-			this.m_des.text = text;
+			this.m_des.text = string.Format("<color=#FFFFFF>{0}</color>\n", this.m_pig.GetShengyuTime());
 			this.m_des1.text = this.m_pig.m_attr.des;
 			// m_modelIndex indexes strState, so it must stay within 0..3.
 			this.m_state.text = AccelerateView.strState[this.m_pig.m_modelIndex];
