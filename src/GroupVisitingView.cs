@@ -39,11 +39,11 @@ public class GroupVisitingView : Form
         }
         else
         {
-            TimeSpan wow = RoomManager.Instance.m_visitingGroup.m_nextVisitTime - AppGame.Instance.GetCurrentTime();
+            TimeSpan untilArrival = RoomManager.Instance.m_visitingGroup.m_nextVisitTime - AppGame.Instance.GetCurrentTime();
             // The hh format wraps at 24 hours, so a wait of a day or more shows only the leftover
             // hours.
             m_txt[3].text = string.Format("<color=#FFFFFF><size=28>距离下次参观团抵达：</size></color>{0}", 
-             wow.ToString(@"hh\:mm\:ss"));
+             untilArrival.ToString(@"hh\:mm\:ss"));
         }
       
         m_txt[4].text = string.Format("<color=#FFFFFF><size=28>累计宣传效果：</size></color>{0}<color=#FFFFFF><size=28>人次</size></color>", 
@@ -70,10 +70,10 @@ public class GroupVisitingView : Form
         }
         else
         {
-            TimeSpan wow = RoomManager.Instance.m_visitingGroup.m_nextVisitTime - AppGame.Instance.GetCurrentTime();
+            TimeSpan untilArrival = RoomManager.Instance.m_visitingGroup.m_nextVisitTime - AppGame.Instance.GetCurrentTime();
             m_txt[3].text = string.Format(
              "距离下次参观团抵达：{0}",
-             wow.ToString(@"hh\:mm\:ss"));
+             untilArrival.ToString(@"hh\:mm\:ss"));
         }
     }
     protected override void OnClose()
