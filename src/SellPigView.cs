@@ -78,16 +78,16 @@ public class SellPigView : Form
         txtName.text = "出 售";
         grid.DataProvider = RoomManager.Instance.GetCanSellPig();
 
-        int num = 0;
+        int pigCount = 0;
         price = 0;
         for (int i = 0; i < grid.DataProvider.Count; ++i)
         {
             SellPigDate d = grid.DataProvider[i] as SellPigDate;
-            num += d.num;
+            pigCount += d.num;
             price += d.num * d.p.m_attr.ePrice;
         }
 
-        txtPigRate.text = string.Format("{0}/{1}", num, RoomManager.Instance.GetAllRoomCurrentPigNum());
+        txtPigRate.text = string.Format("{0}/{1}", pigCount, RoomManager.Instance.GetAllRoomCurrentPigNum());
         txtMoney.text = price.ToString();
     }
 
@@ -101,14 +101,14 @@ public class SellPigView : Form
         txtName.text = "游客收养了猪猪";
         grid.DataProvider = RoomManager.Instance.m_visitingGroup.GetCanSellPig();
 
-        int num = 0;
+        int pigCount = 0;
         for (int i = 0; i < grid.DataProvider.Count; ++i)
         {
             SellPigDate d = grid.DataProvider[i] as SellPigDate;
-            num += d.num;
+            pigCount += d.num;
         }
 
-        txtPigRate.text = string.Format("{0}/{1}", num, RoomManager.Instance.GetAllRoomCurrentPigNum());
+        txtPigRate.text = string.Format("{0}/{1}", pigCount, RoomManager.Instance.GetAllRoomCurrentPigNum());
 
         txtMoney.text = RoomManager.Instance.m_visitingGroup.m_sellPigPrice.ToString();
 
