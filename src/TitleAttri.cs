@@ -42,10 +42,10 @@ public class TitleAttri : ELSANO.UIItemData {
         // Keeps the last title in enumeration order whose threshold is met. This gives the highest
         // rank only if the rows are inserted in ascending needJinYanNum order. Returns null if the
         // experience is below every threshold.
-        int num = RoomManager.Instance.m_expNum;
+        int exp = RoomManager.Instance.m_expNum;
         TitleAttri titleAttri = null;
         foreach (KeyValuePair<int, TitleAttri> valuepair in TitleAttri.mTemplateList) {
-            if (num >= valuepair.Value.needJinYanNum) {
+            if (exp >= valuepair.Value.needJinYanNum) {
                 titleAttri = valuepair.Value;
             }
 
