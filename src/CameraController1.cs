@@ -46,7 +46,7 @@ public class CameraController1 : MonoBehaviour {
         follow = t;
     }
 
-    Form f;
+    Form topForm;
     private void Update() {
         // In obj mode follow must be set, because its position is read every frame. The target
         // point is distanceUp above and distanceAway behind it, 1.3 and 1.7 by default.
@@ -65,9 +65,9 @@ public class CameraController1 : MonoBehaviour {
             m_camera = Camera.main;
         // While another form is on top, only the press position is tracked. This keeps the first
         // drag offset small when the main view returns.
-        f = MainUILayer.Instance.TopForm();
-        if (f != null) {
-            if (f.GetFormType() != FormType.FORM_TYPE_MAINVIEW) {
+        topForm = MainUILayer.Instance.TopForm();
+        if (topForm != null) {
+            if (topForm.GetFormType() != FormType.FORM_TYPE_MAINVIEW) {
                 if (Input.GetMouseButton(0)) {
                     prevMousePos = Input.mousePosition;
                 }
