@@ -15,9 +15,9 @@ public class GameGuideView : ELSANO.Form
     /// </summary>
     protected override void OnOpen()
     {
-        m_boPen = true;
-        bRight = false;
-        dt = AppGame.Instance.GetCurrentTime();
+        m_bOpen = true;
+        bCorrectPress = false;
+        m_openTime = AppGame.Instance.GetCurrentTime();
         base.OnOpen();
     }
 
@@ -36,15 +36,15 @@ public class GameGuideView : ELSANO.Form
         _callBack = cb;
     }
 
-    bool m_boPen = false;
-    System.DateTime dt;
+    bool m_bOpen = false;
+    System.DateTime m_openTime;
     protected override void Update()
     {
-        if(!m_boPen)
+        if(!m_bOpen)
         {
             return;
         }
-        if ((AppGame.Instance.GetCurrentTime() - dt).TotalSeconds < 1)
+        if ((AppGame.Instance.GetCurrentTime() - m_openTime).TotalSeconds < 1)
         {
             return;
         }
@@ -56,7 +56,7 @@ public class GameGuideView : ELSANO.Form
             {
                 if (m_num == 1)
                 {
-                    bRight = true;
+                    bCorrectPress = true;
                     ELSANO.MapInstance.Instance.m_pig.Direction(1);
                 }
             }
@@ -65,25 +65,25 @@ public class GameGuideView : ELSANO.Form
                 if (m_num != 1)
                 {
                     ELSANO.MapInstance.Instance.m_pig.Direction(-1);
-                    bRight = true;
+                    bCorrectPress = true;
                 }
             }
            
         }
         // Once a correct press is seen, the pig starts, the caller's callback runs and the guide
         // closes.
-        if (bRight)
+        if (bCorrectPress)
         {
             ELSANO.MapInstance.Instance.m_pig.SetStart();
             _callBack();
             OnClickClose();
         }
     }
-    bool bRight = false;
+    bool bCorrectPress = false;
     protected override void OnClose()
     {
         base.OnClose();
-        m_boPen = false;
+        m_bOpen = false;
         // Stores the close time on the map instance, which uses it to pace guide prompts.
         ELSANO.MapInstance.Instance.m_lastclickGuideTime = AppGame.Instance.GetCurrentTime();
     }
