@@ -88,13 +88,13 @@ public class QuestPrototype : UIItemData {
 
         // Returns before the type check, so a subtype 45 quest never enters the Richang list or
         // MaxId2, even with type 2.
-        if (data.subType == 45) {
+        if (data.subType == (int)QuestMgr.QUEST_SUB_TYPE.Special) {
             m_specialQuest.Add(data);
             return;
         }
           
 
-        if (data.type == 2) {
+        if (data.type == (int)QuestMgr.QUEST_TYPE.RiChang) {
             // MaxId2 holds the largest id2 among type 2 rows. It is static and only ever raised
             // here.
             if (data.id2 > QuestPrototype.MaxId2)
