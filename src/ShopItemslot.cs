@@ -101,7 +101,7 @@ public class ShopItemslot : UIItemSlot
                         ShopView.Instance.AddFood(m_ShopItem.id, num);
                         RoomManager.Instance.AddBuyFoodNum(m_ShopItem.id,  num);
                         BuyView.Instance.OnClickClose();
-                    }, 42);
+                    }, AppGameStatisticsEvent.EvenValue.games_money);
 
                 }, "UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
             }
