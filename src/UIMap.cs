@@ -221,8 +221,7 @@ public class MapView : Form
     /// </summary>
     protected override void OnMPEventHandler(MPEventArgs args)
     {
-        MPETypes t = args.Type;
-        if (t == MPETypes.Form_Map)
+        if (args.Type == MPETypes.Form_Map)
         {
             Dirty(true);
         }
@@ -280,10 +279,10 @@ public class BaoMiHuaView : ELSANO.Form
             m_time.text = "";
             return;
         }
-        TimeSpan sp = AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastBaoMiHuaTime;
+        TimeSpan sinceLastWatch = AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastBaoMiHuaTime;
         // Once 2 hours have passed since the last watch the timer is cleared and a new watch is
         // allowed.
-        if (sp.TotalHours > 2)
+        if (sinceLastWatch.TotalHours > 2)
         {
             m_time.text = "";
         }
