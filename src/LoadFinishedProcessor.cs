@@ -106,19 +106,19 @@ public class LoadFinishedCreateObject : LoadFinishedProcessor
         // Nothing is created and no callback runs when the prefab or parent is null.
         if (prefabObject != null && parentGameObject != null)
         {
-            Vector3 m_pos = Vector3.zero;
-            Quaternion m_rot = Quaternion.identity;
+            Vector3 pos = Vector3.zero;
+            Quaternion rot = Quaternion.identity;
             if (parentGameObject != null)
             {
-                m_pos = parentGameObject.transform.position;
-                m_rot = parentGameObject.transform.rotation;
+                pos = parentGameObject.transform.position;
+                rot = parentGameObject.transform.rotation;
             }
 
             GameObject go = null;
             if (isCache)
-                go = ObjectPool.Instance.CreateObject(prefabObject as GameObject, m_pos, m_rot);
+                go = ObjectPool.Instance.CreateObject(prefabObject as GameObject, pos, rot);
             else
-                go = UnityEngine.Object.Instantiate(prefabObject, m_pos, m_rot) as GameObject;
+                go = UnityEngine.Object.Instantiate(prefabObject, pos, rot) as GameObject;
 
             if (parentGameObject != null)
                 go.transform.parent = parentGameObject.transform;
