@@ -184,7 +184,6 @@ public class RoomView : Form
             if (sinceTax.TotalHours > graceHours)
             {
                 gbLock.SetActive(true);
-                RectTransform trans = gbLock.GetComponent<RectTransform>();
                 return;
             }
         }
@@ -273,21 +272,21 @@ public class RoomView : Form
 
         if (m_room != null)
         {
-            List<ELSANO.UIItemData> arr = new List<UIItemData>();
+            List<ELSANO.UIItemData> troughItems = new List<UIItemData>();
 
-            List<UIItemData> lst = m_room.GetNowFood();
-            m_gbNofood.SetActive(lst.Count == 0);
-            arr.AddRange(lst);
+            List<UIItemData> nowFood = m_room.GetNowFood();
+            m_gbNofood.SetActive(nowFood.Count == 0);
+            troughItems.AddRange(nowFood);
             // Pads the trough to five slots with foodId 0 entries, which ShiCaoItemSlot draws as
             // empty.
-            for (int i = lst.Count; i < 5; ++i)
+            for (int i = nowFood.Count; i < 5; ++i)
             {
-                FoodEx f = new FoodEx();
-                f.foodId = 0;
-                arr.Add(f);
+                FoodEx emptyFood = new FoodEx();
+                emptyFood.foodId = 0;
+                troughItems.Add(emptyFood);
             }
 
-            gridFood.DataProvider = arr;
+            gridFood.DataProvider = troughItems;
         }
 
         // Total feeding time left: the remaining seconds of food in use, plus the full useTime of
@@ -389,7 +388,7 @@ public class RoomView : Form
         // Catalogue holds pigs allowed in this room: locked kinds appear only once unlocked, and
         // roomId is matched against m_id + 1. Ids 36 and 38 are then added again as fragment
         // entries.
-        List<ELSANO.UIItemData> arr = new List<UIItemData>();
+        List<ELSANO.UIItemData> catalogue = new List<UIItemData>();
         foreach (var item in PigAttribute.mTemplateList)
         {
             if (PigAttribute.NeedUnlock(item.Value.id))
@@ -401,20 +400,20 @@ public class RoomView : Form
             if (!item.Value.roomId.Contains(m_room.m_id + 1))
                 continue;
 
-            arr.Add(new PigData(false, item.Value));
+            catalogue.Add(new PigData(false, item.Value));
         }
 
         foreach (var item in PigAttribute.mTemplateList)
         {
             if (item.Value.id == 36 || item.Value.id == 38)
-                arr.Add(new PigData(true, item.Value));
+                catalogue.Add(new PigData(true, item.Value));
         }
 
 
-        arr.Sort(SortItem);
+        catalogue.Sort(SortItem);
 
 
-        m_gridPig.DataProvider = arr;
+        m_gridPig.DataProvider = catalogue;
 
         iconbb.gameObject.SetActive(true);
         iconbb.sprite = ResourceManager.Instance.GetIcon(m_room.m_bbMachine.m_attri.model);
