@@ -40,33 +40,33 @@ public class GameOrderView : Form
         // this block is skipped.
         if (RoomManager.Instance.m_gameOrder.m_lstdata.Count > 2)
         {
-            Gameorder d = RoomManager.Instance.m_gameOrder.m_lstdata[1] as Gameorder;
+            Gameorder order = RoomManager.Instance.m_gameOrder.m_lstdata[1] as Gameorder;
             // Checks only orders with no requirement filled yet, fertilizer included; a partly
             // filled order is never replaced here.
-            if (!d.m_lstBfinish.Contains(true) && !d.m_bHuafeiFinish)
+            if (!order.m_lstBfinish.Contains(true) && !order.m_bHuafeiFinish)
             {
                 // Stays true only if no room holds a sellable pig of the order's first type, which
                 // triggers the refresh below.
-                bool bHavePig = true;
+                bool bNoSellablePig = true;
                 for(int i=0;i<RoomManager.Instance.m_lstRoom.Count;++i)
                 {
                     for(int j=0; j< RoomManager.Instance.m_lstRoom[i].m_lstPig.Count;++j)
                     {
                         // Only lstType[0] is compared, so other required types do not keep the
                         // order from being refreshed.
-                        if(RoomManager.Instance.m_lstRoom[i].m_lstPig[j].m_attr.id == d.lstType[0]
+                        if(RoomManager.Instance.m_lstRoom[i].m_lstPig[j].m_attr.id == order.lstType[0]
                             && RoomManager.Instance.m_lstRoom[i].m_lstPig[j].CanSell())
                         {
-                            bHavePig = false;
+                            bNoSellablePig = false;
                             break;
                         }
                     }
-                    if(!bHavePig)
+                    if(!bNoSellablePig)
                     {
                         break;
                     }
                 }
-                if(bHavePig)
+                if(bNoSellablePig)
                 {
                     RoomManager.Instance.m_gameOrder.RefreshOrder(1);
                 }
