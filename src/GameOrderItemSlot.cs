@@ -36,21 +36,21 @@ public class GameOrderItemSlot : UIItemSlot
 
         foreach (var m in order.GetNeedData())
         {
-            Gameorder.GameOrderNeedData gData = m as Gameorder.GameOrderNeedData;
-            if (!gData.bfinish)
+            Gameorder.GameOrderNeedData need = m as Gameorder.GameOrderNeedData;
+            if (!need.bfinish)
             {
                 bFinish = false;
-                if (gData._type == Gameorder.NeedType.pig)
+                if (need._type == Gameorder.NeedType.pig)
                 {
                     // Red dot means this need can be filled from current stock now.
-                    if (RoomManager.Instance.GetCanSellPigNum(gData._pigtype, false) >= gData._num)
+                    if (RoomManager.Instance.GetCanSellPigNum(need._pigtype, false) >= need._num)
                     {
                         gb_red.SetActive(true);
                     }
                 }
                 else
                 {
-                    if (RoomManager.Instance.GetHuaFeiNum() >= gData._num)
+                    if (RoomManager.Instance.GetHuaFeiNum() >= need._num)
                     {
                         gb_red.SetActive(true);
                     }
