@@ -116,10 +116,10 @@ public class LoadingView : Form
         AppGame.Instance.ShowWorld();
     }
 
-    void SetLoadingPercentage(int Percentage)
+    void SetLoadingPercentage(int increment)
     {
         // The argument is an increment, not an absolute value; the total is capped at 100.
-        m_percent += Percentage;
+        m_percent += increment;
         if (m_percent > 100)
         {
             m_percent = 100;
