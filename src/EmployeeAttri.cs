@@ -42,26 +42,26 @@ public class EmployeeAttri : ELSANO.UIItemData {
     /// Maps type codes 1 to 5 to display names; any other value returns an empty string.
     /// </summary>
     public string GetTypeName(int type) {
-        string str = "";
+        string typeName = "";
         switch (type) {
             case 1:
-            str = "销售员";
+            typeName = "销售员";
             break;
             case 2:
-            str = "维修工";
+            typeName = "维修工";
             break;
             case 3:
-            str = "饲养员";
+            typeName = "饲养员";
             break;
             case 4:
-            str = "税务助理";
+            typeName = "税务助理";
             break;
             case 5:
-            str = "医生";
+            typeName = "医生";
             break;
 
         }
-        return str;
+        return typeName;
     }
     public static string GetTableName() {
         return "employee";
