@@ -85,12 +85,12 @@ public class MapItemSlot : UIItemSlot
         }
         else
         {
-            string icon = m_room.Attr.model;
+            string model = m_room.Attr.model;
             if (m_room.m_roomLv == 0)
             {
                 // A level 0 pen is unlocked for entry but has no building yet, so it also borrows
                 // the template 1 model.
-                icon = PigRoom.mTemplateList[1].model;
+                model = PigRoom.mTemplateList[1].model;
                 txtlv.text = string.Format("未解锁猪窝");
                 txtlv.gameObject.SetActive(true);
             }
@@ -99,7 +99,7 @@ public class MapItemSlot : UIItemSlot
                 txtlv.text = string.Format("{0}级建筑", m_room.m_roomLv);
                 txtlv.gameObject.SetActive(true);
             }
-            this.icon.sprite = ResourceManager.Instance.GetIcon(icon);
+            this.icon.sprite = ResourceManager.Instance.GetIcon(model);
             this.icon.color = Color.white;
             iconLock.gameObject.SetActive(false);
 
