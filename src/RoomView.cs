@@ -453,29 +453,29 @@ public class RoomView : Form
     /// </summary>
     public int SortItem(UIItemData d1, UIItemData d2)
     {
-        PigData a1 = d1 as PigData;
-        PigData a2 = d2 as PigData;
+        PigData data1 = d1 as PigData;
+        PigData data2 = d2 as PigData;
 
-        PigAttribute m1 = a1.m_pig;
-        PigAttribute m2 = a2.m_pig;
+        PigAttribute pig1 = data1.m_pig;
+        PigAttribute pig2 = data2.m_pig;
         int score1 = 0;
         int score2 = 0;
 
 
-        if (m1.bPrice > m2.bPrice)
+        if (pig1.bPrice > pig2.bPrice)
             score2++;
-        else if (m1.bPrice < m2.bPrice)
+        else if (pig1.bPrice < pig2.bPrice)
             score1++;
 
 
-        if (a1.m_bShuiPian)
+        if (data1.m_bShuiPian)
             score1 -= 1000;
-        if (a2.m_bShuiPian)
+        if (data2.m_bShuiPian)
             score2 -= 1000;
 
-        if (m1.roomLv < m2.roomLv)
+        if (pig1.roomLv < pig2.roomLv)
             score1 += 100;
-        else if (m1.roomLv != m2.roomLv)
+        else if (pig1.roomLv != pig2.roomLv)
             score2 += 100;
 
         if (score1 > score2)
@@ -621,13 +621,13 @@ public class RoomView : Form
             // it.
             m_room.m_chemicalMachine.m_beginUnLockTime = m_room.m_chemicalMachine.m_beginUnLockTime.AddSeconds(-30);
             RoomManager.Instance.m_visitingGroup.LoveNum = -1;
-            JsonData ed = new JsonData();
-            ed["coin_type"] = "爱心值";
-            ed["coin_num"] = -1;
-            ed["method"] = "猪舍解锁";
+            JsonData jsonData = new JsonData();
+            jsonData["coin_type"] = "爱心值";
+            jsonData["coin_num"] = -1;
+            jsonData["method"] = "猪舍解锁";
             // coin_left is read after the spend, so it reports the balance left.
-            ed["coin_left"] = RoomManager.Instance.m_visitingGroup.LoveNum;
-            AppGame.Instance.SendCount("gt_cost_coins", ed.ToJson());
+            jsonData["coin_left"] = RoomManager.Instance.m_visitingGroup.LoveNum;
+            AppGame.Instance.SendCount("gt_cost_coins", jsonData.ToJson());
             m_room.m_chemicalMachine.m_updateTime.gameObject.SetActive(false);
             m_txthuafeiTime.transform.DOScale(1.3f, 0.2f).OnComplete(() =>
             {
@@ -664,12 +664,12 @@ public class RoomView : Form
             m_room.m_bbMachine.m_beginUnLockTime = m_room.m_bbMachine.m_beginUnLockTime.AddSeconds(-30);
             RoomManager.Instance.m_visitingGroup.LoveNum = -1;
 
-            JsonData ed = new JsonData();
-            ed["coin_type"] = "爱心值";
-            ed["coin_num"] = -1;
-            ed["method"] = "便便加速";
-            ed["coin_left"] = RoomManager.Instance.m_visitingGroup.LoveNum;
-            AppGame.Instance.SendCount("gt_cost_coins", ed.ToJson());
+            JsonData jsonData = new JsonData();
+            jsonData["coin_type"] = "爱心值";
+            jsonData["coin_num"] = -1;
+            jsonData["method"] = "便便加速";
+            jsonData["coin_left"] = RoomManager.Instance.m_visitingGroup.LoveNum;
+            AppGame.Instance.SendCount("gt_cost_coins", jsonData.ToJson());
             m_room.m_bbMachine.m_updateTime.gameObject.SetActive(false);
             m_txtbbTime.transform.DOScale(1.3f, 0.2f).OnComplete(() =>
             {
