@@ -20,28 +20,28 @@ public class IconItemSlot : UIItemSlot
         base.OnReset();
         // SIcon takes priority; only when it is absent is the slot read as a SellPigDate, which
         // then must be present and have txtNum and txtprice wired.
-        SIcon d = GetItemData<SIcon>();
-        if (d != null)
+        SIcon pigIcon = GetItemData<SIcon>();
+        if (pigIcon != null)
         {
             // _type is used as a key into PigAttribute.mTemplateList, so it must be a pig type id
             // present in that table.
-            PigAttribute p = PigAttribute.mTemplateList[d._type];
-            this.icon.sprite = ResourceManager.Instance.GetIcon(p.icon);
+            PigAttribute pig = PigAttribute.mTemplateList[pigIcon._type];
+            this.icon.sprite = ResourceManager.Instance.GetIcon(pig.icon);
             if (txtNum != null)
             {
-                txtNum.text = d._num.ToString();
+                txtNum.text = pigIcon._num.ToString();
             }
             if (txtname != null)
             {
-                txtname.text = p.name;
+                txtname.text = pig.name;
             }
         }
         else
         {
-            SellPigDate sp = GetItemData<SellPigDate>();
-            this.icon.sprite = ResourceManager.Instance.GetIcon(sp.p.m_attr.icon);
-            txtNum.text = string.Format("数量:{0}", sp.num);
-            txtprice.text = string.Format("单价:{0}", sp.p.m_attr.ePrice);
+            SellPigDate sale = GetItemData<SellPigDate>();
+            this.icon.sprite = ResourceManager.Instance.GetIcon(sale.p.m_attr.icon);
+            txtNum.text = string.Format("数量:{0}", sale.num);
+            txtprice.text = string.Format("单价:{0}", sale.p.m_attr.ePrice);
         }
     }
 }
