@@ -84,7 +84,7 @@ public class RoomView : Form
 
 
     bool isUp = false;
-    int time;
+    int foodSecondsLeft;
     /// <summary>
     /// Press handler shared by the three heart buttons; it restarts the repeat loop so only one
     /// hold is ever active.
@@ -175,16 +175,15 @@ public class RoomView : Form
         base.OnOpen();
 
         // Tax grace window in hours: one hour plus taxTimeDiff seconds. With taxTimeDiff = 1800,
-        // num = 1.5, so the pen locks once more than 1.5 h have passed since the last tax.
-        float num = 1 + m_room.Attr.taxTimeDiff / 3600.0f;
+        // graceHours = 1.5, so the pen locks once more than 1.5 h have passed since the last tax.
+        float graceHours = 1 + m_room.Attr.taxTimeDiff / 3600.0f;
         // Room id 0 never locks, and the early return leaves gbLock shown for overdue rooms.
         if (m_room.m_id > 0)
         {
-            TimeSpan stamp = AppGame.Instance.GetCurrentTime() - m_room.m_lastTaxTime;
-            if (stamp.TotalHours > num)
+            TimeSpan sinceTax = AppGame.Instance.GetCurrentTime() - m_room.m_lastTaxTime;
+            if (sinceTax.TotalHours > graceHours)
             {
                 gbLock.SetActive(true);
-                RectTransform trans = gbLock.GetComponent<RectTransform>();
                 return;
             }
         }
@@ -273,59 +272,59 @@ public class RoomView : Form
 
         if (m_room != null)
         {
-            List<ELSANO.UIItemData> arr = new List<UIItemData>();
+            List<ELSANO.UIItemData> troughItems = new List<UIItemData>();
 
-            List<UIItemData> lst = m_room.GetNowFood();
-            m_gbNofood.SetActive(lst.Count == 0);
-            arr.AddRange(lst);
+            List<UIItemData> nowFood = m_room.GetNowFood();
+            m_gbNofood.SetActive(nowFood.Count == 0);
+            troughItems.AddRange(nowFood);
             // Pads the trough to five slots with foodId 0 entries, which ShiCaoItemSlot draws as
             // empty.
-            for (int i = lst.Count; i < 5; ++i)
+            for (int i = nowFood.Count; i < 5; ++i)
             {
-                FoodEx f = new FoodEx();
-                f.foodId = 0;
-                arr.Add(f);
+                FoodEx emptyFood = new FoodEx();
+                emptyFood.foodId = 0;
+                troughItems.Add(emptyFood);
             }
 
-            gridFood.DataProvider = arr;
+            gridFood.DataProvider = troughItems;
         }
 
         // Total feeding time left: the remaining seconds of food in use, plus the full useTime of
         // food not yet started. Example: 120 s left on one, plus two unused items of 600 s each,
         // gives 1320 s.
-        time = 0;
+        foodSecondsLeft = 0;
         DateTime now = AppGame.Instance.GetCurrentTime();
         for (int i = 0; i < m_room.m_lstFood.Count; ++i)
         {
-            FoodEx One = m_room.m_lstFood[i] as FoodEx;
+            FoodEx food = m_room.m_lstFood[i] as FoodEx;
             // Food in use whose end time has passed adds nothing.
-            if (One.bUse && One.endTime > now)
+            if (food.bUse && food.endTime > now)
             {
-                int delta = (int)(One.endTime - now).TotalSeconds;
+                int delta = (int)(food.endTime - now).TotalSeconds;
                 // A remainder longer than the food's useTime is treated as corrupt. The entry is
                 // marked unused and the sum stops early for this frame.
-                if (delta > Food.mTemplateList[One.foodId].useTime)
+                if (delta > Food.mTemplateList[food.foodId].useTime)
                 {
                     Debug.LogError("食物出错 " + delta.ToString());
-                    One.bUse = false;
+                    food.bUse = false;
                     break;
                 }
 
-                time += delta;
+                foodSecondsLeft += delta;
             }
-            else if (!One.bUse)
+            else if (!food.bUse)
             {
-                time += Food.mTemplateList[One.foodId].useTime;
+                foodSecondsLeft += Food.mTemplateList[food.foodId].useTime;
             }
         }
 
-        if (time == 0)
+        if (foodSecondsLeft == 0)
         {
             m_txtFoodTime.text = "";
         }
         else
         {
-            TimeSpan tp = TimeSpan.FromSeconds(time);
+            TimeSpan tp = TimeSpan.FromSeconds(foodSecondsLeft);
             m_txtFoodTime.text = string.Format("<color=#FFFFFF><size=30>{0}</size></color>", tp.ToString("hh\\:mm\\:ss"));
         }
 
@@ -389,7 +388,7 @@ public class RoomView : Form
         // Catalogue holds pigs allowed in this room: locked kinds appear only once unlocked, and
         // roomId is matched against m_id + 1. Ids 36 and 38 are then added again as fragment
         // entries.
-        List<ELSANO.UIItemData> arr = new List<UIItemData>();
+        List<ELSANO.UIItemData> catalogue = new List<UIItemData>();
         foreach (var item in PigAttribute.mTemplateList)
         {
             if (PigAttribute.NeedUnlock(item.Value.id))
@@ -401,20 +400,20 @@ public class RoomView : Form
             if (!item.Value.roomId.Contains(m_room.m_id + 1))
                 continue;
 
-            arr.Add(new PigData(false, item.Value));
+            catalogue.Add(new PigData(false, item.Value));
         }
 
         foreach (var item in PigAttribute.mTemplateList)
         {
             if (item.Value.id == 36 || item.Value.id == 38)
-                arr.Add(new PigData(true, item.Value));
+                catalogue.Add(new PigData(true, item.Value));
         }
 
 
-        arr.Sort(SortItem);
+        catalogue.Sort(SortItem);
 
 
-        m_gridPig.DataProvider = arr;
+        m_gridPig.DataProvider = catalogue;
 
         iconbb.gameObject.SetActive(true);
         iconbb.sprite = ResourceManager.Instance.GetIcon(m_room.m_bbMachine.m_attri.model);
@@ -454,34 +453,34 @@ public class RoomView : Form
     /// </summary>
     public int SortItem(UIItemData d1, UIItemData d2)
     {
-        PigData a1 = d1 as PigData;
-        PigData a2 = d2 as PigData;
+        PigData data1 = d1 as PigData;
+        PigData data2 = d2 as PigData;
 
-        PigAttribute m1 = a1.m_pig;
-        PigAttribute m2 = a2.m_pig;
-        int n1 = 0;
-        int n2 = 0;
-
-
-        if (m1.bPrice > m2.bPrice)
-            n2++;
-        else if (m1.bPrice < m2.bPrice)
-            n1++;
+        PigAttribute pig1 = data1.m_pig;
+        PigAttribute pig2 = data2.m_pig;
+        int score1 = 0;
+        int score2 = 0;
 
 
-        if (a1.m_bShuiPian)
-            n1 -= 1000;
-        if (a2.m_bShuiPian)
-            n2 -= 1000;
+        if (pig1.bPrice > pig2.bPrice)
+            score2++;
+        else if (pig1.bPrice < pig2.bPrice)
+            score1++;
 
-        if (m1.roomLv < m2.roomLv)
-            n1 += 100;
-        else if (m1.roomLv != m2.roomLv)
-            n2 += 100;
 
-        if (n1 > n2)
+        if (data1.m_bShuiPian)
+            score1 -= 1000;
+        if (data2.m_bShuiPian)
+            score2 -= 1000;
+
+        if (pig1.roomLv < pig2.roomLv)
+            score1 += 100;
+        else if (pig1.roomLv != pig2.roomLv)
+            score2 += 100;
+
+        if (score1 > score2)
             return -1;
-        else if (n1 < n2)
+        else if (score1 < score2)
             return 1;
         else
             return 0;
@@ -622,13 +621,13 @@ public class RoomView : Form
             // it.
             m_room.m_chemicalMachine.m_beginUnLockTime = m_room.m_chemicalMachine.m_beginUnLockTime.AddSeconds(-30);
             RoomManager.Instance.m_visitingGroup.LoveNum = -1;
-            JsonData ed = new JsonData();
-            ed["coin_type"] = "爱心值";
-            ed["coin_num"] = -1;
-            ed["method"] = "猪舍解锁";
+            JsonData jsonData = new JsonData();
+            jsonData["coin_type"] = "爱心值";
+            jsonData["coin_num"] = -1;
+            jsonData["method"] = "猪舍解锁";
             // coin_left is read after the spend, so it reports the balance left.
-            ed["coin_left"] = RoomManager.Instance.m_visitingGroup.LoveNum;
-            AppGame.Instance.SendCount("gt_cost_coins", ed.ToJson());
+            jsonData["coin_left"] = RoomManager.Instance.m_visitingGroup.LoveNum;
+            AppGame.Instance.SendCount("gt_cost_coins", jsonData.ToJson());
             m_room.m_chemicalMachine.m_updateTime.gameObject.SetActive(false);
             m_txthuafeiTime.transform.DOScale(1.3f, 0.2f).OnComplete(() =>
             {
@@ -665,12 +664,12 @@ public class RoomView : Form
             m_room.m_bbMachine.m_beginUnLockTime = m_room.m_bbMachine.m_beginUnLockTime.AddSeconds(-30);
             RoomManager.Instance.m_visitingGroup.LoveNum = -1;
 
-            JsonData ed = new JsonData();
-            ed["coin_type"] = "爱心值";
-            ed["coin_num"] = -1;
-            ed["method"] = "便便加速";
-            ed["coin_left"] = RoomManager.Instance.m_visitingGroup.LoveNum;
-            AppGame.Instance.SendCount("gt_cost_coins", ed.ToJson());
+            JsonData jsonData = new JsonData();
+            jsonData["coin_type"] = "爱心值";
+            jsonData["coin_num"] = -1;
+            jsonData["method"] = "便便加速";
+            jsonData["coin_left"] = RoomManager.Instance.m_visitingGroup.LoveNum;
+            AppGame.Instance.SendCount("gt_cost_coins", jsonData.ToJson());
             m_room.m_bbMachine.m_updateTime.gameObject.SetActive(false);
             m_txtbbTime.transform.DOScale(1.3f, 0.2f).OnComplete(() =>
             {

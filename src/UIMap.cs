@@ -20,28 +20,28 @@ public class IconItemSlot : UIItemSlot
         base.OnReset();
         // SIcon takes priority; only when it is absent is the slot read as a SellPigDate, which
         // then must be present and have txtNum and txtprice wired.
-        SIcon d = GetItemData<SIcon>();
-        if (d != null)
+        SIcon pigIcon = GetItemData<SIcon>();
+        if (pigIcon != null)
         {
             // _type is used as a key into PigAttribute.mTemplateList, so it must be a pig type id
             // present in that table.
-            PigAttribute p = PigAttribute.mTemplateList[d._type];
-            this.icon.sprite = ResourceManager.Instance.GetIcon(p.icon);
+            PigAttribute pig = PigAttribute.mTemplateList[pigIcon._type];
+            this.icon.sprite = ResourceManager.Instance.GetIcon(pig.icon);
             if (txtNum != null)
             {
-                txtNum.text = d._num.ToString();
+                txtNum.text = pigIcon._num.ToString();
             }
             if (txtname != null)
             {
-                txtname.text = p.name;
+                txtname.text = pig.name;
             }
         }
         else
         {
-            SellPigDate sp = GetItemData<SellPigDate>();
-            this.icon.sprite = ResourceManager.Instance.GetIcon(sp.p.m_attr.icon);
-            txtNum.text = string.Format("数量:{0}", sp.num);
-            txtprice.text = string.Format("单价:{0}", sp.p.m_attr.ePrice);
+            SellPigDate sale = GetItemData<SellPigDate>();
+            this.icon.sprite = ResourceManager.Instance.GetIcon(sale.p.m_attr.icon);
+            txtNum.text = string.Format("数量:{0}", sale.num);
+            txtprice.text = string.Format("单价:{0}", sale.p.m_attr.ePrice);
         }
     }
 }
@@ -85,12 +85,12 @@ public class MapItemSlot : UIItemSlot
         }
         else
         {
-            string icon = m_room.Attr.model;
+            string model = m_room.Attr.model;
             if (m_room.m_roomLv == 0)
             {
                 // A level 0 pen is unlocked for entry but has no building yet, so it also borrows
                 // the template 1 model.
-                icon = PigRoom.mTemplateList[1].model;
+                model = PigRoom.mTemplateList[1].model;
                 txtlv.text = string.Format("未解锁猪窝");
                 txtlv.gameObject.SetActive(true);
             }
@@ -99,7 +99,7 @@ public class MapItemSlot : UIItemSlot
                 txtlv.text = string.Format("{0}级建筑", m_room.m_roomLv);
                 txtlv.gameObject.SetActive(true);
             }
-            this.icon.sprite = ResourceManager.Instance.GetIcon(icon);
+            this.icon.sprite = ResourceManager.Instance.GetIcon(model);
             this.icon.color = Color.white;
             iconLock.gameObject.SetActive(false);
 
@@ -221,8 +221,7 @@ public class MapView : Form
     /// </summary>
     protected override void OnMPEventHandler(MPEventArgs args)
     {
-        MPETypes t = args.Type;
-        if (t == MPETypes.Form_Map)
+        if (args.Type == MPETypes.Form_Map)
         {
             Dirty(true);
         }
@@ -280,10 +279,10 @@ public class BaoMiHuaView : ELSANO.Form
             m_time.text = "";
             return;
         }
-        TimeSpan sp = AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastBaoMiHuaTime;
+        TimeSpan sinceLastWatch = AppGame.Instance.GetCurrentTime() - RoomManager.Instance.m_lastBaoMiHuaTime;
         // Once 2 hours have passed since the last watch the timer is cleared and a new watch is
         // allowed.
-        if (sp.TotalHours > 2)
+        if (sinceLastWatch.TotalHours > 2)
         {
             m_time.text = "";
         }
