@@ -321,11 +321,11 @@ public class AppGame : MonoBehaviour//单件模式
                                     // Expects a name of the form "prefix_index"; the index selects
                                     // a VisitorPic template and the marker is hidden once the sell
                                     // view opens.
-                                    string[] s = transform.name.Split('_');
-                                    if (s.Length == 2)
+                                    string[] parts = transform.name.Split('_');
+                                    if (parts.Length == 2)
                                     {
                                         List<ELSANO.UIItemData> lst = new List<ELSANO.UIItemData>();
-                                        lst.Add(VisitorPic.mTemplateList[int.Parse(s[1])]);
+                                        lst.Add(VisitorPic.mTemplateList[int.Parse(parts[1])]);
                                         (ELSANO.MainUILayer.Instance.PushForm("VisitorSellPigView") as VisitorSellPigView).ShowInfo(lst);
                                         transform.gameObject.SetActive(false);
                                     }
@@ -401,13 +401,13 @@ public class AppGame : MonoBehaviour//单件模式
     /// The fly animation only plays while MainView is active, but the coin is always granted,
     /// reported and destroyed.
     /// </summary>
-    public void DeleteJinbi(GameObject gb)
+    public void DeleteJinbi(GameObject coin)
     {
-        Vector3 v = ELSANO.Tools.WorldToUICameraScreenPos(gb.transform.position);
+        Vector3 screenPos = ELSANO.Tools.WorldToUICameraScreenPos(coin.transform.position);
 
         if (MainView.Instance.isActiveAndEnabled)
         {
-            StartCoroutine(OnClickJinBi(v, 1));
+            StartCoroutine(OnClickJinBi(screenPos, 1));
         }
         RoomManager.Instance.ModifyMoney(1, true, false);
 
@@ -421,8 +421,8 @@ public class AppGame : MonoBehaviour//单件模式
         AppGame.Instance.SendCount("gt_get_coins", jd.ToJson());
         // Detached from its parent before Destroy so the parent no longer lists it during the rest
         // of this frame.
-        gb.transform.parent = null;
-        Destroy(gb);
+        coin.transform.parent = null;
+        Destroy(coin);
 
     }
     //清空金币
@@ -545,27 +545,27 @@ public class AppGame : MonoBehaviour//单件模式
         // The db text is a sequence of blocks: a header "tableName|rowCount" followed by exactly
         // rowCount rows whose fields are split on '#'. A header line that does not split into two
         // parts ends loading, so a blank or trailing line stops the loop.
-        string[] s = ELSANO.Tools.Filter((Resources.Load("DB/db", typeof(TextAsset)) as TextAsset).text).Split('\n');
+        string[] lines = ELSANO.Tools.Filter((Resources.Load("DB/db", typeof(TextAsset)) as TextAsset).text).Split('\n');
         CSVHelper.CsvLoader.CsvCreateFunc func;
-        for (int i = 0; i < s.Length; i++)
+        for (int i = 0; i < lines.Length; i++)
         {
-            string[] ss = s[i].Split('|');
-            if (ss.Length != 2)
+            string[] header = lines[i].Split('|');
+            if (header.Length != 2)
                 break;
 
             // The row count is parsed on every pass of the inner loop; a non-numeric count throws
             // here and aborts the whole of Awake.
-            for (int j = 0; j < int.Parse(ss[1]); j++)
+            for (int j = 0; j < int.Parse(header[1]); j++)
             {
                 // i is advanced inside the inner loop so the outer loop resumes at the next
-                // header; if a block claims more rows than remain, s[i] goes out of range.
+                // header; if a block claims more rows than remain, lines[i] goes out of range.
                 i++;
-                string[] s2 = s[i].Split('#');
+                string[] fields = lines[i].Split('#');
                 // Rows of a table with no registered creator are still consumed, just skipped, so
                 // the block structure stays aligned.
-                if (m_dic_csv.TryGetValue(ss[0], out func))
+                if (m_dic_csv.TryGetValue(header[0], out func))
                 {
-                    func(s2);
+                    func(fields);
                 }
             }
         }
@@ -598,7 +598,7 @@ public class AppGame : MonoBehaviour//单件模式
         if (!AudioController.DoesInstanceExist())
         {
             AudioController.m_IsInGameMode = true;
-            AudioController controller = Instantiate(((GameObject)Resources.Load("Prefab/Audio/AudioController")).GetComponent<AudioController>()) as AudioController;
+            AudioController controller = Instantiate(((GameObject)Resources.Load("Prefab/Audio/AudioController")).GetComponent<AudioController>());
             AudioController.SetCategoryVolume("Immediate Music ", 1f);
             AudioController.SetCategoryVolume("Sfx", 1f);
         }
@@ -619,7 +619,7 @@ public class AppGame : MonoBehaviour//单件模式
         if (AppGame.Instance.bUseServerTime)
         {
             ClientSocket ce = new ClientSocket();
-            ce.StartClient(1, null, m_txt);
+            ce.StartClient(1, null, m_adModel);
         }
 
     }
@@ -637,8 +637,8 @@ public class AppGame : MonoBehaviour//单件模式
             AdAttri ad = AdAttri.mTemplateList[id];
             // The model text is the table's model followed by the caller's suffix, and is sent
             // later by SeeAdCallBack.
-            m_txt = ad.model + model;
-            Debug.Log(id + " " + m_txt);
+            m_adModel = ad.model + model;
+            Debug.Log(id + " " + m_adModel);
             m_ADcallBack = call;
             PlayAd(ad.idnum);
         }
@@ -647,7 +647,7 @@ public class AppGame : MonoBehaviour//单件模式
             Debug.LogError(ex);
         }
     }
-    string m_txt = "";
+    string m_adModel = "";
     /// <summary>
     /// 只要时间
     /// </summary>
@@ -663,17 +663,17 @@ public class AppGame : MonoBehaviour//单件模式
         // Calls into the Android activity through JNI; this works only on an Android device, where
         // "0" is passed as the second argument.
         AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.velredor.yzc.UnityPlayerActivity");
-        AndroidJavaObject Instance = cls_UnityPlayer.GetStatic<AndroidJavaObject>("m_instance");
-        Instance.Call("PlayAd", new object[] { id, "0" });
+        AndroidJavaObject activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("m_instance");
+        activity.Call("PlayAd", new object[] { id, "0" });
     }
     public void QQ()
     {
         string id = "";
         print("QQ被执行到了");
         AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.velredor.yzc.UnityPlayerActivity");
-        AndroidJavaObject Instance = cls_UnityPlayer.GetStatic<AndroidJavaObject>("m_instance");
+        AndroidJavaObject activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("m_instance");
         // Same bridge as PlayAd, but with an empty id and "2" as the second argument.
-        Instance.Call("PlayAd", new object[] { id, "2" });
+        activity.Call("PlayAd", new object[] { id, "2" });
     }
     /// <summary>
     /// Forwards an event name and a JSON string to the Android activity's SendCount; it goes
@@ -684,8 +684,8 @@ public class AppGame : MonoBehaviour//单件模式
         Debug.Log("eventName = " + eventName + " data =" + data);
         print("PlayAd被执行到了");
         AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.velredor.yzc.UnityPlayerActivity");
-        AndroidJavaObject Instance = cls_UnityPlayer.GetStatic<AndroidJavaObject>("m_instance");
-        Instance.Call("SendCount", new object[] { eventName, data });
+        AndroidJavaObject activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("m_instance");
+        activity.Call("SendCount", new object[] { eventName, data });
     }
     public void GetUrl(string url)
     {
