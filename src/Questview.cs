@@ -142,7 +142,7 @@ public class QuestItemslot : UIItemSlot
                             }
                             log.GetReward (true, true);
                             Dirty ();
-                        }, (int)AD_TYPE.TASK, log.m_pQuestPrototype.name);
+                        }, AD_TYPE.TASK, log.m_pQuestPrototype.name);
                     }, " 领 取", () => {
                         if (log.m_pQuestPrototype.type == (int)QuestMgr.QUEST_TYPE.YuYue) {
                             RoomManager.Instance.Sell (log.m_pQuestPrototype.needNum [0], log.m_pQuestPrototype.needNumType [0], true, true, false);
@@ -296,17 +296,17 @@ public class Questview : Form
     int Compare (UIItemData d1, UIItemData d2)
     {
 
-        QuestLog Ette1 = d1 as QuestLog;
-        QuestLog Ette2 = d2 as QuestLog;
+        QuestLog log1 = d1 as QuestLog;
+        QuestLog log2 = d2 as QuestLog;
 
 
 
-        int n1 = (int)(Ette1.m_questState);
-        int n2 = (int)(Ette2.m_questState);
-        if (Ette1.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.Money) {
+        int n1 = (int)(log1.m_questState);
+        int n2 = (int)(log2.m_questState);
+        if (log1.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.Money) {
             n1 += 100;
         }
-        if (Ette2.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.Money) {
+        if (log2.m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.Money) {
             n2 += 100;
         }
         if (n1 < n2)
