@@ -217,14 +217,14 @@ public class PigUnlockItemSlot : MonoBehaviour
         AudioManager.Instance.PlaySound("button");
         // A null result means no shard entry exists for this breed, so the exchange view is never
         // opened with nothing to show.
-        var ss = RoomManager.Instance.GetBagItem(ShopItemType.ShuiPian, item.id);
-        if (ss == null)
+        var shards = RoomManager.Instance.GetBagItem(ShopItemType.ShuiPian, item.id);
+        if (shards == null)
         {
             HintUILayer.Instance.PopMsgBox("没有碎片");
             return;
         }
         var form = MainUILayer.Instance.PushForm("ExchangeView") as ExchangeView;
-        form.Show(ss);
+        form.Show(shards);
     }
 
     public void OnClicklock()
