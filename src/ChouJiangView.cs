@@ -84,8 +84,7 @@ public class ChouJiangView : Form
                 // C# % keeps the sign, so m_rota is in (-360, 0]; dividing by 45 gives 0..-7 and 8
                 // + that gives 1..8, e.g. -100 degrees gives 8 + (-2) = 6.
                 m_rota = m_rota % 360;
-                float f = 45;
-                int nId = 8 + (int)(m_rota / f);
+                int nId = 8 + (int)(m_rota / 45);
                 if (nId >= 8 || nId < 0)
                 {
                     Debug.Log("");
@@ -94,9 +93,9 @@ public class ChouJiangView : Form
                 nId = nId % 8;
                 // Assumes the grid holds exactly 8 slots in wheel order and that each is a
                 // ChouJiangItemSlot.
-                ChouJiangItemSlot s = grid.GetComponentsInChildren<UIItemSlot>()[nId] as ChouJiangItemSlot;
-                s.OnClickItem();
-                s.GetReward();
+                ChouJiangItemSlot slot = grid.GetComponentsInChildren<UIItemSlot>()[nId] as ChouJiangItemSlot;
+                slot.OnClickItem();
+                slot.GetReward();
             }
         }
 
