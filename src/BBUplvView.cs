@@ -113,9 +113,9 @@ public class BBUplvView : Form
         ShowInfo(m_room);
 
         // Range with int bounds gives 30 to 59 love points; the setter takes the change.
-        int lovetime = UnityEngine.Random.Range(30, 60);
-        RoomManager.Instance.m_visitingGroup.LoveNum = lovetime;
-        HintUILayer.Instance.PopMsgBox(string.Format("获取{0}爱心值", lovetime));
+        int loveNum = UnityEngine.Random.Range(30, 60);
+        RoomManager.Instance.m_visitingGroup.LoveNum = loveNum;
+        HintUILayer.Instance.PopMsgBox(string.Format("获取{0}爱心值", loveNum));
     }
 
     protected override void OnClose()
