@@ -40,8 +40,8 @@ public class HintUILayer : UILayerStack
 		{
 			return;
 		}
-		BubblingBox obj = this.lstRefBox.Dequeue();
-		this._ObjectBubblingBox.FreeObj(obj);
+		BubblingBox box = this.lstRefBox.Dequeue();
+		this._ObjectBubblingBox.FreeObj(box);
 	}
 
 	private Queue<BubblingBox> lstRefBox = new Queue<BubblingBox>();
@@ -96,12 +96,12 @@ public class HintUILayer : UILayerStack
 
 	public void PopMsgBox1(string text, bool bquest = false, bool isPop = false)
 	{
-		BubblingBox obj = this._ObjectBubblingBox.CreateObj();
-		this.lstRefBox.Enqueue(obj);
-		obj.transform.parent = base.gameObject.transform;
-		obj.Open();
-		obj.ShowBox(text, bquest);
-		obj.gameObject.GetComponent<Canvas>().sortingOrder = 1000;
+		BubblingBox box = this._ObjectBubblingBox.CreateObj();
+		this.lstRefBox.Enqueue(box);
+		box.transform.parent = base.gameObject.transform;
+		box.Open();
+		box.ShowBox(text, bquest);
+		box.gameObject.GetComponent<Canvas>().sortingOrder = 1000;
 	}
 
 	/// <summary>
