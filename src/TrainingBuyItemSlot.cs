@@ -62,9 +62,9 @@ public class TrainingBuyItemSlot : UIItemSlot
         if (m_state == TraniState.Buy)
         {
             BuyView buyview = MainUILayer.Instance.PushForm("BuyView") as BuyView;
-            int type = 8;
+            int adId = 8;
             buyview.Invoke(ExeFun, m_item.needMoney, m_item.name, m_item.icon,
-              false, type, des.text, ShopView.maxNum, (num) =>
+              false, adId, des.text, ShopView.maxNum, (num) =>
               {
                   int needMoney = m_item.needMoney * num;
                   if (RoomManager.Instance.Money < needMoney)
@@ -109,7 +109,7 @@ public class TrainingBuyItemSlot : UIItemSlot
         RoomManager.Instance.ModifyMoney(-needMoney, true, true);
         HintUILayer.Instance.PopMsgBox("购买成功");
         // Type 1 counts toward Run quests, and any other type counts toward Swim.
-        if (m_item.type == 1)
+        if (m_item.type == (int)TrainingType.Run)
         {
             QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.Run, m_item.id, 1);
         }
