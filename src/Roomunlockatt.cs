@@ -35,13 +35,13 @@ public class Roomunlockatt : ELSANO.UIItemData {
         int.TryParse( array[index++], out obj.needSellPigNum );
         // Stops at the first empty entry or 0, so "3|5|0|7" yields [3,5]. A non-numeric entry
         // makes int.Parse throw.
-        string[] type = array[index++].Split( '|' );
+        string[] parts = array[index++].Split( '|' );
 
-        for (int i = 0; i < type.Length; i++) {
-            if ( string.IsNullOrEmpty( type[i] ) ) {
+        for (int i = 0; i < parts.Length; i++) {
+            if ( string.IsNullOrEmpty( parts[i] ) ) {
                 break;
             }
-            int key = int.Parse( type[i] );
+            int key = int.Parse( parts[i] );
             if ( key == 0 ) {
                 break;
             }
@@ -49,12 +49,12 @@ public class Roomunlockatt : ELSANO.UIItemData {
         }
         // Parsed the same way as the type list; the two lists are matched by index, so their
         // lengths should agree.
-        type = array[index++].Split( '|' );
-        for (int i = 0; i < type.Length; i++) {
-            if ( string.IsNullOrEmpty( type[i] ) ) {
+        parts = array[index++].Split( '|' );
+        for (int i = 0; i < parts.Length; i++) {
+            if ( string.IsNullOrEmpty( parts[i] ) ) {
                 break;
             }
-            int key = int.Parse( type[i] );
+            int key = int.Parse( parts[i] );
             if ( key == 0 ) {
                 break;
             }
