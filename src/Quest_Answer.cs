@@ -43,13 +43,13 @@ public class Quest_Answer : ELSANO.UIItemData {
     /// may fail and return null. With an empty table it always returns null.
     /// </summary>
     public static Quest_Answer GetContent() {
-        Quest_Answer tips;
-        int l = UnityEngine.Random.Range(0, Quest_Answer.mTemplateList.Count);
-        Quest_Answer.mTemplateList.TryGetValue(l, out tips);
+        Quest_Answer question;
+        int key = UnityEngine.Random.Range(0, Quest_Answer.mTemplateList.Count);
+        Quest_Answer.mTemplateList.TryGetValue(key, out question);
         for (int i = 0; i < 50; i++) {
-            l = UnityEngine.Random.Range( 0, mTemplateList.Count );
-            if (mTemplateList.TryGetValue( l, out tips)) {
-                return tips;
+            key = UnityEngine.Random.Range( 0, mTemplateList.Count );
+            if (mTemplateList.TryGetValue( key, out question)) {
+                return question;
             }
         }
         return null;
