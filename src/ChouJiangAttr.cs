@@ -38,10 +38,10 @@ public class ChouJiangAttr : ELSANO.UIItemData {
         int.TryParse( array[index++], out obj.id );
         int.TryParse( array[index++], out obj.rewardId );
         int.TryParse( array[index++], out obj.num );
-        int num;
-        int.TryParse( array[index++], out num );
+        int type;
+        int.TryParse( array[index++], out type );
         // Casting does not check the range, so a value outside 0 to 8 gives an unnamed RewardType.
-        obj.type = (RewardType)num;
+        obj.type = (RewardType)type;
 
         mTemplateList.Add( obj );
 
