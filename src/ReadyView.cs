@@ -52,25 +52,25 @@ public class ReadyView : Form
     protected override void Update()
     {
         base.Update();
-        int num = 0;
+        int digit = 0;
         if (binit)
         {
-            double second = (m_closetime - AppGame.Instance.GetCurrentTime()).TotalSeconds;
+            double secondsLeft = (m_closetime - AppGame.Instance.GetCurrentTime()).TotalSeconds;
             // Truncation gives a digit from ReadyTime down to 0. The final digit 0 hides the
             // background, and the view closes once the remaining time drops below zero.
-            num = (int)second;
-            if (second < 0)
+            digit = (int)secondsLeft;
+            if (secondsLeft < 0)
             {
                 OnClickClose();
                 return;
             }
 
 
-            if (num == 0)
+            if (digit == 0)
             {
                 iconBk.SetActive(false);
             }
-            string icon_value = "UI_tubiao_zhujiemian_daojishi" + num;
+            string icon_value = "UI_tubiao_zhujiemian_daojishi" + digit;
             icon.sprite = ResourceManager.Instance.GetIcon(icon_value);
 
             icon.SetNativeSize();
