@@ -52,8 +52,7 @@ public class CurePigView : Form
             }
             else if (m_pig.m_state == Pig.State.Health)
             {
-                string s = string.Format("猪猪长大<color=#FFFFFF>{0}</color>\n", m_pig.GetShengyuTime());
-                des.text = s + m_pig.m_attr.des;
+                des.text = string.Format("猪猪长大<color=#FFFFFF>{0}</color>\n", m_pig.GetShengyuTime()) + m_pig.m_attr.des;
             }
         }
     }
@@ -73,8 +72,7 @@ public class CurePigView : Form
         m_pig = p;
         icon.sprite = ResourceManager.Instance.GetIcon(attri.icon);
 
-        string s = string.Format("猪猪长大<color=#FFFFFF>{0}</color>\n", m_pig.GetShengyuTime());
-        des.text = s + m_pig.m_attr.des;
+        des.text = string.Format("猪猪长大<color=#FFFFFF>{0}</color>\n", m_pig.GetShengyuTime()) + m_pig.m_attr.des;
     }
     
     protected override void OnClose()
