@@ -13,9 +13,9 @@ public class EmployeeTipsItemSlot : UIItemSlot
     protected override void OnReset()
     {
         base.OnReset();
-        EmployeeData d = GetItemData<EmployeeData>();
-        txtName.text = d._e.m_attri.name;
-        txtDes.text = d._txt;
-        icon.sprite = ResourceManager.Instance.GetIcon(d._e.m_attri.icon);
+        EmployeeData data = GetItemData<EmployeeData>();
+        txtName.text = data._e.m_attri.name;
+        txtDes.text = data._txt;
+        icon.sprite = ResourceManager.Instance.GetIcon(data._e.m_attri.icon);
     }
 }
