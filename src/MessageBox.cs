@@ -20,7 +20,7 @@ public class MessageBox : Form
     public Text txtInfo;
     public Text txtItem;
     public GameObject m_gbsfxSuc;
-    GameObject go;
+    GameObject m_gbConfetti;
     public delegate void ExeFun();
 
     ExeFun m_f1;
@@ -44,7 +44,7 @@ public class MessageBox : Form
         {
             // A confetti effect and sound play on open only when the success effect anchor is
             // wired.
-            go = UnityHelper.AddModelByAssetBundle(m_gbsfxSuc, "sufunconfettiburstrl", ResourcePath.SfxDir);
+            m_gbConfetti = UnityHelper.AddModelByAssetBundle(m_gbsfxSuc, "sufunconfettiburstrl", ResourcePath.SfxDir);
             AudioManager.Instance.PlaySound("heicai");
         }
         base.OnOpen();
@@ -85,9 +85,9 @@ public class MessageBox : Form
     {
         base.OnClose();
         // The effect object is hidden, not destroyed, on close.
-        if (go != null)
+        if (m_gbConfetti != null)
         {
-            go.SetActive(false);
+            m_gbConfetti.SetActive(false);
         }
     }
 
