@@ -266,15 +266,15 @@ public class AppGame : MonoBehaviour//单件模式
                             }
                             else if (transform != null && transform.name.Equals("EmployeeHome"))
                             {
-                                EmployeeHome eh = transform.GetComponentInParent<EmployeeHome>();
+                                EmployeeHome home = transform.GetComponentInParent<EmployeeHome>();
                                 // The home stays closed while locked until pig type 3 is in the
                                 // unlocked list.
-                                if (eh.bLock && !RoomManager.Instance.m_lstunlockPig.Contains(3))
+                                if (home.bLock && !RoomManager.Instance.m_lstunlockPig.Contains(3))
                                 {
                                     HintUILayer.Instance.PopMsgBox("请先解锁红皮猪");
                                     return;
                                 }
-                                eh.ShowForm();
+                                home.ShowForm();
                             }
                             else if (transform != null && transform.name.Contains("fangzi"))
                             {
@@ -618,8 +618,8 @@ public class AppGame : MonoBehaviour//单件模式
         MPEventManager.Instance.AddNewEvent(MPETypes.Save);
         if (AppGame.Instance.bUseServerTime)
         {
-            ClientSocket ce = new ClientSocket();
-            ce.StartClient(1, null, m_adModel);
+            ClientSocket socket = new ClientSocket();
+            socket.StartClient(1, null, m_adModel);
         }
 
     }
@@ -653,8 +653,8 @@ public class AppGame : MonoBehaviour//单件模式
     /// </summary>
     public void GetServerTime(ELSANO.ClientSocket._callBack _fun)
     {
-        ELSANO.ClientSocket ce = new ELSANO.ClientSocket();
-        ce.StartClient(0, _fun);
+        ELSANO.ClientSocket socket = new ELSANO.ClientSocket();
+        socket.StartClient(0, _fun);
     }
     public string m_url;
     void PlayAd(string id)
