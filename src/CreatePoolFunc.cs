@@ -11,14 +11,14 @@ public static class CreatePoolFunc
         return FormManager.Instance.Create("BubblingBox", HintUILayer.Instance.gameObject) as BubblingBox;
     }
 
-    public static void EnterFunc(BubblingBox b)
+    public static void EnterFunc(BubblingBox box)
     {
-        b.Close();
+        box.Close();
     }
 
-    public static void DeleteForm(BubblingBox b)
+    public static void DeleteForm(BubblingBox box)
     {
-        if (b != null)
-            Object.Destroy(b.gameObject);
+        if (box != null)
+            Object.Destroy(box.gameObject);
     }
 }
