@@ -53,10 +53,10 @@ public class VisitorPic : ELSANO.UIItemData {
             obj.m_pigtype.Add( key );
         }
         obj.model = array[index++];
-        int state;
-        int.TryParse( array[index++], out state );
+        int priceType;
+        int.TryParse( array[index++], out priceType );
         // The int is cast to AddPriceType without a range check; 0 to 2 map to One to Three.
-        obj.m_addPriceType = (AddPriceType)state;
+        obj.m_addPriceType = (AddPriceType)priceType;
         mTemplateList[obj.id] = obj;
 
     }
