@@ -55,7 +55,7 @@ public class MainView : Form
     public Image m_imageLockxiaoyouxi;
     public Image m_imageLockrenwu;
     public GameObject m_iconNofood;
-    int m_num;
+    int m_infoFrame;
 
     public string m_vistormodel = "";
     public float m_diffH = 0.63f;
@@ -294,8 +294,8 @@ public class MainView : Form
         // after pig type 7 is unlocked.
         if (!m_btnVisitorBuyPig.isActiveAndEnabled)
         {
-            TimeSpan ti = (AppGame.Instance.GetCurrentTime() - m_lastshowVistorBuyPigBtn);
-            if (ti.TotalSeconds > 30 && RoomManager.Instance.m_lstunlockPig.Contains(7))
+            TimeSpan sinceLastCheck = (AppGame.Instance.GetCurrentTime() - m_lastshowVistorBuyPigBtn);
+            if (sinceLastCheck.TotalSeconds > 30 && RoomManager.Instance.m_lstunlockPig.Contains(7))
             {
                 m_lastshowVistorBuyPigBtn = AppGame.Instance.GetCurrentTime();
                 List<UIItemData> canlst = RoomManager.Instance.GetCanSellPig();
@@ -311,11 +311,11 @@ public class MainView : Form
         }
 
 
-        // m_num cycles from 0 to 199. Frames 0–99 show the growth-boost countdown, and frames
+        // m_infoFrame cycles from 0 to 199. Frames 0–99 show the growth-boost countdown, and frames
         // 100–199 show the remaining 3x tour-reward count.
         m_txtinfo = "";
-        m_num++;
-        if (m_num < 100)
+        m_infoFrame++;
+        if (m_infoFrame < 100)
         {
             if ((AppGame.Instance.GetCurrentTime() - RoomManager.Instance.GetCurrentRoom().m_lastJiashuTime).TotalMinutes < 30)
             {
@@ -335,7 +335,7 @@ public class MainView : Form
                 return;
             }
         }
-        else if (m_num < 200)
+        else if (m_infoFrame < 200)
         {
             if (RoomManager.Instance.m_CJVisitingGroupNum > 0)
             {
@@ -344,9 +344,9 @@ public class MainView : Form
 
             // The counter resets at 199, so the next frame increments it to 1 and the cycle starts
             // again.
-            if (m_num == 199)
+            if (m_infoFrame == 199)
             {
-                m_num = 0;
+                m_infoFrame = 0;
             }
 
             if (string.IsNullOrEmpty(m_txtinfo))
@@ -559,8 +559,8 @@ public class MainView : Form
             VisitorBuyPigView view = MainUILayer.Instance.PushForm("VisitorBuyPigView") as VisitorBuyPigView;
             // The buyer asks for between 1 and the available count of the first sellable pig.
             // Unity's integer Range excludes its upper bound, hence the + 1.
-            int num = UnityEngine.Random.Range(1, pigdate.num + 1);
-            view.ShowInfo(pigdate.p.m_attr.id, num, targetgou);
+            int buyNum = UnityEngine.Random.Range(1, pigdate.num + 1);
+            view.ShowInfo(pigdate.p.m_attr.id, buyNum, targetgou);
         }
     }
     public void OnClickQQ()
