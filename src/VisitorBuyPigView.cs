@@ -123,7 +123,7 @@ public class VisitorBuyPigView : ELSANO.Form
         // Gives a 91 to 100 percent base; for example ePrice 200 and bl 95 give 190 per pig, and
         // num 3 makes the offer 570.
         int bl = UnityEngine.Random.Range(91,101);
-        m_basePrice = (int)m_pig.ePrice * bl/100;
+        m_basePrice = m_pig.ePrice * bl/100;
         m_money = m_basePrice * num;
         m_viIcon = vi.icon;
         m_txtShiChangPrice.text = string.Format("{0}", m_pig.ePrice * m_num);
@@ -281,52 +281,52 @@ public class VisitorBuyPigView : ELSANO.Form
 
         // A draw of 0 to 99 below the percentage refuses; at level 1 the chance is 2 in 100, at
         // level 5 it is 50 in 100.
-        int num = UnityEngine.Random.Range(0, 100);
-        if(num < m_refuseRate[m_indexYuWang])
+        int percent = UnityEngine.Random.Range(0, 100);
+        if(percent < m_refuseRate[m_indexYuWang])
         {
-            UnityEngine.Debug.Log("not buy num =" + num + " m_refuseRate[m_indexYuWang]= "+ m_refuseRate[m_indexYuWang] + "m_indexYuWang =" +m_indexYuWang);
+            UnityEngine.Debug.Log("not buy num =" + percent + " m_refuseRate[m_indexYuWang]= "+ m_refuseRate[m_indexYuWang] + "m_indexYuWang =" +m_indexYuWang);
             NotBuy();
             return;
         }
         // Each rise works on the current total m_money + m_moneyAdd, so changes compound; for
-        // example a total of 1000 and num 3 adds 30.
+        // example a total of 1000 and percent 3 adds 30.
         if (m_VisitorPic.m_addPriceType == VisitorPic.AddPriceType.One)
         {
             if (m_addPriceTimes == 0)
             {
-                num = UnityEngine.Random.Range(0, 100);
+                percent = UnityEngine.Random.Range(0, 100);
                 // Type One mostly lowers the offer: 41 of 100 draws raise it by 1 to 4 percent on
                 // the first rise, and later rises only cut it.
-                if (num <= 40)
+                if (percent <= 40)
                 {
-                    num = UnityEngine.Random.Range(1, 5);
-                    m_moneyAdd += (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(1, 5);
+                    m_moneyAdd += (m_money + m_moneyAdd) * percent / 100;
                 }
                 else
                 {
-                    num = UnityEngine.Random.Range(2, 6);
-                    m_moneyAdd -= (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(2, 6);
+                    m_moneyAdd -= (m_money + m_moneyAdd) * percent / 100;
                 }
 
             }
             else if(m_addPriceTimes == 1)
             {
-                num = UnityEngine.Random.Range(0, 100);
-                if (num <= 20)
+                percent = UnityEngine.Random.Range(0, 100);
+                if (percent <= 20)
                 {
-                    num = UnityEngine.Random.Range(1, 4);
-                    m_moneyAdd += (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(1, 4);
+                    m_moneyAdd += (m_money + m_moneyAdd) * percent / 100;
                 }
                 else
                 {
-                    num = UnityEngine.Random.Range(2, 5);
-                    m_moneyAdd -= (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(2, 5);
+                    m_moneyAdd -= (m_money + m_moneyAdd) * percent / 100;
                 }
             }
             else
             {
-                num = UnityEngine.Random.Range(2, 4);
-                m_moneyAdd -= ( m_money + m_moneyAdd) * num / 100;
+                percent = UnityEngine.Random.Range(2, 4);
+                m_moneyAdd -= ( m_money + m_moneyAdd) * percent / 100;
             }
         }
         else if (m_VisitorPic.m_addPriceType == VisitorPic.AddPriceType.Two)
@@ -335,52 +335,52 @@ public class VisitorBuyPigView : ELSANO.Form
             {
                 // Type Two usually raises, with 91 of 100 draws going up on the first two rises;
                 // from the third rise on both branches raise.
-                num = UnityEngine.Random.Range(0, 100);
-                if (num <= 90)
+                percent = UnityEngine.Random.Range(0, 100);
+                if (percent <= 90)
                 {
-                    num = UnityEngine.Random.Range(4, 10);
-                    m_moneyAdd += (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(4, 10);
+                    m_moneyAdd += (m_money + m_moneyAdd) * percent / 100;
                 }
                 else
                 {
-                    num = UnityEngine.Random.Range(3, 9);
-                    m_moneyAdd -= (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(3, 9);
+                    m_moneyAdd -= (m_money + m_moneyAdd) * percent / 100;
                 }
             }
             else if (m_addPriceTimes == 1)
             {
-                num = UnityEngine.Random.Range(0, 100);
-                if (num <= 90)
+                percent = UnityEngine.Random.Range(0, 100);
+                if (percent <= 90)
                 {
-                    num = UnityEngine.Random.Range(3, 8);
-                    m_moneyAdd += (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(3, 8);
+                    m_moneyAdd += (m_money + m_moneyAdd) * percent / 100;
                 }
                 else
                 {
-                    num = UnityEngine.Random.Range(3, 7);
-                    m_moneyAdd -= (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(3, 7);
+                    m_moneyAdd -= (m_money + m_moneyAdd) * percent / 100;
                 }
             }
             else
             {
-                num = UnityEngine.Random.Range(0, 100);
-                if (num <= 70)
+                percent = UnityEngine.Random.Range(0, 100);
+                if (percent <= 70)
                 {
-                    num = UnityEngine.Random.Range(2, 6);
-                    m_moneyAdd += (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(2, 6);
+                    m_moneyAdd += (m_money + m_moneyAdd) * percent / 100;
                 }
                 else
                 {
-                    num = UnityEngine.Random.Range(2, 7);
-                    m_moneyAdd += (m_money + m_moneyAdd) * num / 100;
+                    percent = UnityEngine.Random.Range(2, 7);
+                    m_moneyAdd += (m_money + m_moneyAdd) * percent / 100;
                 }
             }
         }
         else
         {
             // Any other type always raises by 10 to 29 percent.
-            num = UnityEngine.Random.Range(10, 30);
-            m_moneyAdd += (m_money + m_moneyAdd) * num / 100;
+            percent = UnityEngine.Random.Range(10, 30);
+            m_moneyAdd += (m_money + m_moneyAdd) * percent / 100;
         }
 
 
