@@ -15,7 +15,7 @@ public class GuideView : MonoBehaviour
     public GuideAttr m_attr;
     public GameObject m_shouZhi;
     bool m_bChoose;
-    ELSANO.Room r;
+    ELSANO.Room m_room;
     GameObject m_btn;
 
     void Awake()
@@ -33,15 +33,15 @@ public class GuideView : MonoBehaviour
             {
                 // Step 9 keeps the first pig of room 0 pinned at a fixed spot with bInit cleared,
                 // so the finger can point at it until it is tapped.
-                r = RoomManager.Instance.GetRoom(0);
-                if(r.m_lstPig.Count > 0)
+                m_room = RoomManager.Instance.GetRoom(0);
+                if(m_room.m_lstPig.Count > 0)
                 {
-                    r.m_lstPig[0].bInit = false;
-                    r.m_lstPig[0].SetPos(new Vector3(14, 0.7f, 27));
+                    m_room.m_lstPig[0].bInit = false;
+                    m_room.m_lstPig[0].SetPos(new Vector3(14, 0.7f, 27));
 
                     if (GameObject.Find(m_attr.model) != null)
                     {
-                        Vector3 pos = Tools.WorldToUICameraScreenPos(r.m_lstPig[0].transform.position);
+                        Vector3 pos = Tools.WorldToUICameraScreenPos(m_room.m_lstPig[0].transform.position);
                         m_shouZhi.transform.position = pos;
                         m_shouZhi.transform.localPosition += new Vector3(0, 70, 0);
                         m_shouZhi.gameObject.SetActive(true);
@@ -55,8 +55,8 @@ public class GuideView : MonoBehaviour
                 Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(ray, out hit))
                 {
-                    Transform obj = hit.collider.transform;
-                    if (obj != null && obj.name.Contains("pig"))
+                    Transform hitTransform = hit.collider.transform;
+                    if (hitTransform != null && hitTransform.name.Contains("pig"))
                     {
                         // A pig tap only counts during step 9; on other steps the frame returns
                         // early and skips the finger update below.
@@ -65,7 +65,7 @@ public class GuideView : MonoBehaviour
                             return;
                         }
 
-                        ELSANO.Pig pig = obj.GetComponentInParent<ELSANO.Pig>();
+                        ELSANO.Pig pig = hitTransform.GetComponentInParent<ELSANO.Pig>();
                         if (pig != null)
                         {
                             AccelerateView av = MainUILayer.Instance.PushForm("AccelerateView") as AccelerateView;
@@ -74,15 +74,15 @@ public class GuideView : MonoBehaviour
                             // m_bChoose must be set before HideMask, which ignores steps 9, 20 and
                             // 61 until a scene object was chosen.
                             HideMask(m_btn,m_attr);
-                            if(r.m_lstPig.Count > 0)
+                            if(m_room.m_lstPig.Count > 0)
                             {
                                 // Hands the pig back to its normal behaviour once the step is
                                 // done.
-                                r.m_lstPig[0].bInit = true;
+                                m_room.m_lstPig[0].bInit = true;
                             }
                         }
                     }
-                    else if (obj != null && obj.name.Contains("zhubb"))
+                    else if (hitTransform != null && hitTransform.name.Contains("zhubb"))
                     {
                         // Dung taps only complete step 20.
                         if(m_attr.id != 20)
@@ -90,10 +90,10 @@ public class GuideView : MonoBehaviour
                             return;
                         }
                         m_bChoose = true;
-                        ELSANO.Room room = obj.GetComponentInParent<ELSANO.Room>();
+                        ELSANO.Room room = hitTransform.GetComponentInParent<ELSANO.Room>();
                         if(room != null)
                         {
-                            room.RemoveBB(obj.gameObject);
+                            room.RemoveBB(hitTransform.gameObject);
                         }
                         RoomManager.Instance.m_CGuide.m_bShowGuid = false;
 
@@ -111,7 +111,7 @@ public class GuideView : MonoBehaviour
                         MPEventManager.Instance.AddNewEvent(MPETypes.Save);
                         gameObject.SetActive(false);
                     }
-                    else if (obj != null && obj.name.Contains("ordergold"))
+                    else if (hitTransform != null && hitTransform.name.Contains("ordergold"))
                     {
                         // Order coin taps only complete step 61.
                         if (m_attr.id != 61)
@@ -119,7 +119,7 @@ public class GuideView : MonoBehaviour
                             return;
                         }
                         m_bChoose = true;
-                        RoomManager.Instance.m_gameOrder.FinishOrder(obj.gameObject);
+                        RoomManager.Instance.m_gameOrder.FinishOrder(hitTransform.gameObject);
                         RoomManager.Instance.m_CGuide.m_bShowGuid = false;
 
                         if (!m_attr.m_bFinish)
