@@ -28,7 +28,7 @@ public class QuestLog : UIItemData
     public bool m_isRiCheng;
     public DateTime m_acceptTime;
 
-    int m_num;
+    int m_count;
     // Distinct ids counted by the "type" sub types (pig types, employee ids, food ids, levels).
     List<int> m_lstDate = new List<int>();
 
@@ -40,7 +40,7 @@ public class QuestLog : UIItemData
     {
         m_pQuestPrototype = p;
         m_questState = QuestState.Accept;
-        m_num = 0;
+        m_count = 0;
         m_lstDate.Clear();
         m_acceptTime = AppGame.Instance.GetCurrentTime();
     }
@@ -49,7 +49,7 @@ public class QuestLog : UIItemData
     public void ReInit()
     {
         m_questState = QuestState.Accept;
-        m_num = 0;
+        m_count = 0;
         m_lstDate.Clear();
         m_acceptTime = AppGame.Instance.GetCurrentTime();
     }
@@ -62,7 +62,7 @@ public class QuestLog : UIItemData
     {
         m_pQuestPrototype = QuestPrototype.mTemplateList[reader.ReadInt32()];
         m_questState = (QuestState)reader.ReadInt32();
-        m_num = reader.ReadInt32();
+        m_count = reader.ReadInt32();
         m_lstDate.Clear();
         int count = reader.ReadInt32();
         for (int i = 0; i < count; i++)
@@ -77,7 +77,7 @@ public class QuestLog : UIItemData
     {
         writer.Write(m_pQuestPrototype.id);
         writer.Write((int)m_questState);
-        writer.Write(m_num);
+        writer.Write(m_count);
         writer.Write(m_lstDate.Count);
         for (int i = 0; i < m_lstDate.Count; i++)
         {
@@ -108,12 +108,12 @@ public class QuestLog : UIItemData
         {
             return RoomManager.Instance.GetCanSellPigNum(m_pQuestPrototype.needNumType[0], true);
         }
-        return m_num;
+        return m_count;
     }
 
     public void AddMobCount(int n)
     {
-        SetMobCount(m_num + n);
+        SetMobCount(m_count + n);
     }
 
     /// <summary>
@@ -122,14 +122,14 @@ public class QuestLog : UIItemData
     /// </summary>
     public void SetMobCount(int n)
     {
-        int old = m_num;
+        int old = m_count;
         QuestState oldState = m_questState;
-        m_num = n < 0 ? 0 : n;
-        if (m_questState == QuestState.Accept && m_num >= m_pQuestPrototype.needNum[0])
+        m_count = n < 0 ? 0 : n;
+        if (m_questState == QuestState.Accept && m_count >= m_pQuestPrototype.needNum[0])
         {
             m_questState = QuestState.Finish;
         }
-        if (m_num != old || m_questState != oldState)
+        if (m_count != old || m_questState != oldState)
         {
             MPEventManager.Instance.AddNewEvent(MPETypes.Form_Quest);
         }
@@ -145,7 +145,7 @@ public class QuestLog : UIItemData
     {
         if (m_pQuestPrototype.subType == (int)QuestMgr.QUEST_SUB_TYPE.PigRoom)
         {
-            if (v - 1 > m_num)
+            if (v - 1 > m_count)
             {
                 SetMobCount(v - 1);
             }
@@ -221,29 +221,29 @@ public class QuestLog : UIItemData
             return;
         m_questState = QuestState.GetReward;
 
-        int num = CanGetMoney();
+        int reward = CanGetMoney();
         if (bDouble)
-            num *= 2;
+            reward *= 2;
 
         JsonData jd = new JsonData();
         if (m_pQuestPrototype.rewardType == (int)ChouJiangAttr.RewardType.love)
         {
             // LoveNum's setter adds the value it is given.
-            RoomManager.Instance.m_visitingGroup.LoveNum = num;
+            RoomManager.Instance.m_visitingGroup.LoveNum = reward;
             jd["coin_type"] = "爱心值";
             jd["coin_left"] = RoomManager.Instance.m_visitingGroup.LoveNum;
             if (bShow)
-                HintUILayer.Instance.PopMsgBox(string.Format("获取{0}爱心值", num));
+                HintUILayer.Instance.PopMsgBox(string.Format("获取{0}爱心值", reward));
         }
         else
         {
-            RoomManager.Instance.ModifyMoney(num, true, true);
+            RoomManager.Instance.ModifyMoney(reward, true, true);
             jd["coin_type"] = "金币";
             jd["coin_left"] = RoomManager.Instance.Money;
             if (bShow)
-                HintUILayer.Instance.PopMsgBox(string.Format("获取{0}金币", num));
+                HintUILayer.Instance.PopMsgBox(string.Format("获取{0}金币", reward));
         }
-        jd["coin_num"] = num;
+        jd["coin_num"] = reward;
         jd["method"] = m_pQuestPrototype.name;
         AppGame.Instance.SendCount("gt_get_coins", jd.ToJson());
 
