@@ -80,11 +80,11 @@ public class ChoosePigView : Form
         grid._OnSelect += new UIItemGrid.OnSelect(ChangeSelect);
 
         m_lstDate.Clear();
-        List<int> lst = RoomManager.Instance.GetAllCanBuyPigType();
+        List<int> pigTypes = RoomManager.Instance.GetAllCanBuyPigType();
 
-        for (int i = 0; i < lst.Count; i++)
+        for (int i = 0; i < pigTypes.Count; i++)
         {
-            m_lstDate.Add(new ChoosePigDate(lst[i]));
+            m_lstDate.Add(new ChoosePigDate(pigTypes[i]));
         }
 
         // Costs apply only for map types above 2 and grow with each run. For example, after 3 runs
