@@ -75,11 +75,11 @@ public class PigItemslot : MonoBehaviour
 		if (currentRoom.GetCanBuyPigNum() <= 0)
 		{
 			HintUILayer.Instance.PopMsgBox("猪舍满了，升级猪舍可以养更多猪", false, false);
-			Animator component = RoomView.Instance.m_btnUproom.GetComponent<Animator>();
-			if (component != null)
+			Animator animator = RoomView.Instance.m_btnUproom.GetComponent<Animator>();
+			if (animator != null)
 			{
-				component.enabled = true;
-				component.PlayInFixedTime("shengjitiaodong", -1, 0f);
+				animator.enabled = true;
+				animator.PlayInFixedTime("shengjitiaodong", -1, 0f);
 				RoomView.Instance.ShowShouZhi();
 			}
 			return;
@@ -89,10 +89,10 @@ public class PigItemslot : MonoBehaviour
 			HintUILayer.Instance.PopMsgBox(string.Format("{0}号猪窝才能购买！", this.item.strroomId), false, false);
 			return;
 		}
-		int num = this.item.bPrice;
+		int price = this.item.bPrice;
 		// A shortfall under 6000 offers an ad. Price 8000 with 3000 coins (short 5000) gets the
 		// offer; with 1000 coins (short 7000) only the needed-amount hint appears.
-		if (RoomManager.Instance.Money < num && num - RoomManager.Instance.Money < 6000)
+		if (RoomManager.Instance.Money < price && price - RoomManager.Instance.Money < 6000)
 		{
 			HintUILayer.Instance.PopMsgBox("金币不够", false, false);
 			((MessageBox)MainUILayer.Instance.PushForm("MessageBox4")).Show("广告获取", "", "", "广告", delegate
@@ -118,19 +118,19 @@ public class PigItemslot : MonoBehaviour
 						currentRoom.CreatePig(this.item.id, false);
 						HintUILayer.Instance.PopMsgBox("欢迎新的小家伙加入了猪猪大家庭", false, false);
 					}
-				}, 42, "");
+				}, AppGameStatisticsEvent.EvenValue.games_money, "");
 			}, "UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
 		}
-		else if (RoomManager.Instance.Money < num)
+		else if (RoomManager.Instance.Money < price)
 		{
-			HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", num), false, false);
+			HintUILayer.Instance.PopMsgBox(string.Format("需要{0}金币", price), false, false);
 		}
 		else
 		{
-			RoomManager.Instance.ModifyMoney(-num, true, true);
+			RoomManager.Instance.ModifyMoney(-price, true, true);
 			JsonData jsonData = new JsonData();
 			jsonData["coin_type"] = "金币";
-			jsonData["coin_num"] = -num;
+			jsonData["coin_num"] = -price;
 			jsonData["method"] = "购买猪";
 			jsonData["coin_left"] = RoomManager.Instance.Money;
 			AppGame.Instance.SendCount("gt_cost_coins", jsonData.ToJson());
