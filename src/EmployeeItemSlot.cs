@@ -82,23 +82,23 @@ public class EmployeeItemSlot : UIItemSlot
         }
     }
 
-    System.TimeSpan sp;
+    System.TimeSpan timeLeft;
     protected override void Update()
     {
         base.Update();
         if (em != null && em.BHave && em.m_emUplv != null)
         {
-            sp = em.m_workEndTime - AppGame.Instance.GetCurrentTime();
+            timeLeft = em.m_workEndTime - AppGame.Instance.GetCurrentTime();
             // Past the work end time the staff rests until work end plus resttime seconds.
-            if (sp.TotalMinutes < 0)
+            if (timeLeft.TotalMinutes < 0)
             {
-                sp = em.m_workEndTime.AddSeconds(em.m_emUplv.resttime) - AppGame.Instance.GetCurrentTime();
+                timeLeft = em.m_workEndTime.AddSeconds(em.m_emUplv.resttime) - AppGame.Instance.GetCurrentTime();
                 // hh only shows hours 0..23 of the span.
-                txtTime.text = "<color=#FF8100><size=26>正在休息</size></color>" + sp.ToString(@"hh\:mm\:ss");
+                txtTime.text = "<color=#FF8100><size=26>正在休息</size></color>" + timeLeft.ToString(@"hh\:mm\:ss");
             }
             else
             {
-                txtTime.text = "<color=#AFF300><size=26>正在工作 </size></color>" + sp.ToString(@"hh\:mm\:ss");
+                txtTime.text = "<color=#AFF300><size=26>正在工作 </size></color>" + timeLeft.ToString(@"hh\:mm\:ss");
             }
         }
         else
