@@ -100,12 +100,12 @@ public class ChemicalMachineUplvView : Form
             // capacity. Otherwise the bar reads 0.
             if (m_room.m_bbMachine.NUM >= 2 && m_room.m_chemicalMachine.NUM < m_room.m_chemicalMachine.GetCapacity())
             {
-                // sp is the fraction of the cycle still left. For example, with frequency 60 and
-                // 15 s remaining, sp = 0.25, so the slider shows 0.75.
-                double sp = (m_room.m_chemicalMachine.m_lastMakeTime.AddSeconds(m_room.m_chemicalMachine.m_attri.frequency) - AppGame.Instance.GetCurrentTime()).TotalSeconds / m_room.m_chemicalMachine.m_attri.frequency;
-                // Once the cycle is overdue, sp is negative and the value goes above 1, where the
-                // slider clamps it.
-                m_slider.value = (float)(1 - sp);
+                // leftFraction is the part of the cycle still left. For example, with frequency 60
+                // and 15 s remaining, leftFraction = 0.25, so the slider shows 0.75.
+                double leftFraction = (m_room.m_chemicalMachine.m_lastMakeTime.AddSeconds(m_room.m_chemicalMachine.m_attri.frequency) - AppGame.Instance.GetCurrentTime()).TotalSeconds / m_room.m_chemicalMachine.m_attri.frequency;
+                // Once the cycle is overdue, leftFraction is negative and the value goes above 1,
+                // where the slider clamps it.
+                m_slider.value = (float)(1 - leftFraction);
 
             }
             else
@@ -133,10 +133,7 @@ public class ChemicalMachineUplvView : Form
     }
     protected override void OnMPEventHandler(MPEventArgs args)
     {
-        MPETypes type = args.Type;
-
-
-        if (type == MPETypes.Form_RoomBBHF)
+        if (args.Type == MPETypes.Form_RoomBBHF)
         {
             Dirty(true);
         }
