@@ -68,14 +68,14 @@ public class ResultView : Form
             Animation anim = pig.GetComponent<Animation>();
             anim.Play(); 
             var skins = pig.GetComponentsInChildren<SkinnedMeshRenderer>();
-            foreach (var item in skins)
+            foreach (var skin in skins)
             {
-                if (item == null)
+                if (skin == null)
                 {
                     continue;
                 }
 
-                item.material.shader = Shader.Find("Unlit/Texture");
+                skin.material.shader = Shader.Find("Unlit/Texture");
             }
         }
     }
@@ -149,24 +149,24 @@ public class RewardItemslot : UIItemSlot
         base.OnReset();
         gbMoney.SetActive(false);
         gbsuipian.SetActive(false);
-        RewardDate m_date = GetItemData<RewardDate>();
+        RewardDate reward = GetItemData<RewardDate>();
 
-        if (m_date._type == CDaoJu.DaoJuType.pigImage)
+        if (reward._type == CDaoJu.DaoJuType.pigImage)
         {
             PigAttribute p;
             // If the pig id is unknown, the previous icon stays, but the shard badge is still
             // shown.
-            if (PigAttribute.mTemplateList.TryGetValue(m_date.typeId, out p))
+            if (PigAttribute.mTemplateList.TryGetValue(reward.typeId, out p))
             {
                 icon.sprite = ResourceManager.Instance.GetIcon(p.icon);
             }
             gbsuipian.SetActive(true);
         }
-        else if (m_date._type == CDaoJu.DaoJuType.jinBi)
+        else if (reward._type == CDaoJu.DaoJuType.jinBi)
         {
             icon.sprite = ResourceManager.Instance.GetIcon("UI_tubiao_zhujiemian_daliangjinbi");
             gbMoney.SetActive(true);
         }
-        txtNum.text = m_date.num.ToString();
+        txtNum.text = reward.num.ToString();
     }
 }
