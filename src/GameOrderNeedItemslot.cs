@@ -10,36 +10,36 @@ public class GameOrderNeedItemslot : UIItemSlot
     public Image icon;
     public Text num;
     public Button btnfinish;
-    Gameorder.GameOrderNeedData go;
+    Gameorder.GameOrderNeedData need;
     protected override void OnReset()
     {
         base.OnReset();
-        go = GetItemData<Gameorder.GameOrderNeedData>();
-        if (go == null)
+        need = GetItemData<Gameorder.GameOrderNeedData>();
+        if (need == null)
             return;
         btnfinish.gameObject.SetActive(false);
 
-        if (go.bfinish)
+        if (need.bfinish)
         {
             // A filled need always shows full count, e.g. 3/3, with the button as a disabled
             // label.
-            num.text = string.Format("{0}/{1}", go._num, go._num);
+            num.text = string.Format("{0}/{1}", need._num, need._num);
             btnfinish.gameObject.SetActive(true);
             btnfinish.GetComponentInChildren<Text>().text = "已装车";
             btnfinish.GetComponentInChildren<Image>().enabled = false;
-            if (go._type == Gameorder.NeedType.huafei)
+            if (need._type == Gameorder.NeedType.huafei)
             {
                 icon.sprite = ResourceManager.Instance.GetIcon("UI_tubiao_zhujiemian_huafei");
             }
             else
             {
-                if (PigAttribute.mTemplateList.TryGetValue(go._pigtype, out var attri))
+                if (PigAttribute.mTemplateList.TryGetValue(need._pigtype, out var attri))
                 {
                     icon.sprite = ResourceManager.Instance.GetIcon(attri.icon);
                 }
                 else
                 {
-                    Debug.LogError(go._pigtype);
+                    Debug.LogError(need._pigtype);
                 }
 
             }
@@ -47,20 +47,20 @@ public class GameOrderNeedItemslot : UIItemSlot
         else
         {
             int curNum = 0;
-            if (go._type == Gameorder.NeedType.huafei)
+            if (need._type == Gameorder.NeedType.huafei)
             {
                 curNum = RoomManager.Instance.GetHuaFeiNum();
                 icon.sprite = ResourceManager.Instance.GetIcon("UI_tubiao_zhujiemian_huafei");
             }
             else
             {
-                curNum = RoomManager.Instance.GetCanSellPigNum(go._pigtype, false);
-                icon.sprite = ResourceManager.Instance.GetIcon(PigAttribute.mTemplateList[go._pigtype].icon);
+                curNum = RoomManager.Instance.GetCanSellPigNum(need._pigtype, false);
+                icon.sprite = ResourceManager.Instance.GetIcon(PigAttribute.mTemplateList[need._pigtype].icon);
             }
-            num.text = string.Format("{0}/{1}", curNum, go._num);
+            num.text = string.Format("{0}/{1}", curNum, need._num);
 
             // Load button appears only when stock covers the full count.
-            if (curNum >= go._num)
+            if (curNum >= need._num)
             {
                 btnfinish.gameObject.SetActive(true);
                 btnfinish.GetComponentInChildren<Text>().text = "装车";
@@ -73,13 +73,13 @@ public class GameOrderNeedItemslot : UIItemSlot
     {
         base.OnClickItem();
         MessageBox mb = MainUILayer.Instance.PushForm("MessageBox3") as MessageBox;
-        if (go._type == Gameorder.NeedType.huafei)
+        if (need._type == Gameorder.NeedType.huafei)
         {
             mb.Show("化肥", "", "", "知道了", null, "UI_tubiao_zhujiemian_huafei", false, "", "化肥");
         }
         else
         {
-            mb.Show(PigAttribute.mTemplateList[go._pigtype].name, "", "", "知道了", null, PigAttribute.mTemplateList[go._pigtype].icon, false, "", PigAttribute.mTemplateList[go._pigtype].des);
+            mb.Show(PigAttribute.mTemplateList[need._pigtype].name, "", "", "知道了", null, PigAttribute.mTemplateList[need._pigtype].icon, false, "", PigAttribute.mTemplateList[need._pigtype].des);
         }
     }
 
@@ -93,21 +93,21 @@ public class GameOrderNeedItemslot : UIItemSlot
             return;
         }
         // A filled need is ignored so stock is never taken twice.
-        if (!go.bfinish)
+        if (!need.bfinish)
         {
-            if (go._type == Gameorder.NeedType.huafei)
+            if (need._type == Gameorder.NeedType.huafei)
             {
                 gamgorder.m_bHuafeiFinish = true;
                 // Fertilizer pays a fixed price per unit.
-                gamgorder.m_sellMoney += go._num * ChemicalMachine.HuaFeiPrice;
-                RoomManager.Instance.DelHuaFeiNum(go._num);
+                gamgorder.m_sellMoney += need._num * ChemicalMachine.HuaFeiPrice;
+                RoomManager.Instance.DelHuaFeiNum(need._num);
             }
             else
             {
-                gamgorder.m_sellMoney += RoomManager.Instance.Sell(go._num, go._pigtype, false, false, false);
+                gamgorder.m_sellMoney += RoomManager.Instance.Sell(need._num, need._pigtype, false, false, false);
                 for (int i = 0; i < gamgorder.lstType.Count; i++)
                 {
-                    if (gamgorder.lstType[i] == go._pigtype)
+                    if (gamgorder.lstType[i] == need._pigtype)
                     {
                         // Pads m_lstBfinish with false up to lstType's length so index i is in
                         // range.
@@ -125,7 +125,7 @@ public class GameOrderNeedItemslot : UIItemSlot
                     }
                 }
             }
-            go.bfinish = true;
+            need.bfinish = true;
             // Saved before the grids refresh so the loaded stock is persisted.
             MPEventManager.Instance.AddNewEvent(MPETypes.Save);
             GameOrderView.mInstance.m_gridOrder.Dirty();
