@@ -4,25 +4,25 @@ using System.Collections.Generic;
 
 public class VisitorPicItemSlot : UIItemSlot
 {
-    private VisitorPic go;
+    private VisitorPic visitor;
     protected override void OnReset()
     {
         base.OnReset();
-        go = GetItemData<VisitorPic>();
-        if(go == null)
+        visitor = GetItemData<VisitorPic>();
+        if(visitor == null)
         {
             this.gameObject.SetActive(false);
             return;
         }
-        icon.sprite = ELSANO.ResourceManager.Instance.GetIcon(go.icon);
+        icon.sprite = ELSANO.ResourceManager.Instance.GetIcon(visitor.icon);
         if (txtdes != null)
         {
-            txtdes.text = go.des;
-            var nowt = TitleAttri.GetTitle();
-            txtCondition.text = string.Format("需要成就{0}级",go.condition);
+            txtdes.text = visitor.des;
+            var title = TitleAttri.GetTitle();
+            txtCondition.text = string.Format("需要成就{0}级",visitor.condition);
             // The locked label shows while the player's title id is below the visitor's required
             // level.
-            txtCondition.transform.parent.gameObject.SetActive(nowt.id < go.condition);
+            txtCondition.transform.parent.gameObject.SetActive(title.id < visitor.condition);
         }
     }
     public UnityEngine.UI.Text txtdes;
@@ -32,9 +32,9 @@ public class VisitorPicItemSlot : UIItemSlot
     public void OnCickIcon()
     {
         List<UIItemData> dataProvider = new List<UIItemData>();
-        dataProvider.Add(go);
-        VisitorSellPigView cb = ELSANO.MainUILayer.Instance.PushForm("VisitorSellPigView") as VisitorSellPigView;
-        cb.ShowInfo(dataProvider);
+        dataProvider.Add(visitor);
+        VisitorSellPigView view = ELSANO.MainUILayer.Instance.PushForm("VisitorSellPigView") as VisitorSellPigView;
+        view.ShowInfo(dataProvider);
     }
     public UnityEngine.UI.Text m_txtvgTime;
     public void Update()
