@@ -110,10 +110,10 @@ public class RoomItemSlot : UIItemSlot
             float hourDiff = 1f;
 
             System.DateTime nextTime = r.m_lastTaxTime.AddHours (hourDiff);
-            string sss = "下次纳税时间:" + (nextTime - AppGame.Instance.GetCurrentTime ()).ToString (@"dd\.hh\:mm\:ss");
+            string msg = "下次纳税时间:" + (nextTime - AppGame.Instance.GetCurrentTime ()).ToString (@"dd\.hh\:mm\:ss");
 
 
-            HintUILayer.Instance.PopMsgBox (sss, false, false);
+            HintUILayer.Instance.PopMsgBox (msg, false, false);
         } else {
             r.GiveTax (false);
         }
