@@ -14,12 +14,13 @@ public class OpenDoorView : MonoBehaviour
     public Button btnWait;
     public void show()
     {
-        // The ticket price 20 is fixed here and must match the multiplier in the income line.
+        // The ticket price 20 is written into the text here and must match
+        // VisitingGroup.TicketPrice, the multiplier in the income line.
         m_txt[0].text = string.Format("<color=#FFFFFF><size=28>门票 </size></color>20 <color=#FFFFFF><size=28>参观团</size></color> {0}人",
             RoomManager.Instance.m_visitingGroup.GetVisitNum());
-        // Income equals visitors times 20; for 12 visitors this shows 240.
+        // Income equals visitors times TicketPrice (20); for 12 visitors this shows 240.
         m_txt[1].text = string.Format("<color=#FFFFFF><size=28>总收入：</size></color>      {0}           {1}",
-            RoomManager.Instance.m_visitingGroup.GetVisitNum() * 20, RoomManager.Instance.m_visitingGroup.GetVisitNum());
+            RoomManager.Instance.m_visitingGroup.GetVisitNum() * VisitingGroup.TicketPrice, RoomManager.Instance.m_visitingGroup.GetVisitNum());
         m_txt[2].text = string.Format("", RoomManager.Instance.m_visitingGroup.GetVisitNum());
 
 
@@ -40,14 +41,14 @@ public class OpenDoorView : MonoBehaviour
                 }
             }
         }
-        List<UIItemData> g = new List<UIItemData>();
+        List<UIItemData> pigIcons = new List<UIItemData>();
         foreach (var pig in lstShowPig)
         {
-            g.Add(new SIcon(pig, 0));
+            pigIcons.Add(new SIcon(pig, 0));
         }
-        m_grid.DataProvider = g;
+        m_grid.DataProvider = pigIcons;
         // The grid's parent is hidden when no pig qualifies.
-        if (g.Count > 0)
+        if (pigIcons.Count > 0)
         {
             m_grid.transform.parent.gameObject.SetActive(true);
         }
@@ -77,8 +78,8 @@ public class OpenDoorView : MonoBehaviour
         if (RoomManager.Instance.m_visitingGroup.m_bsetWait)
         {
             btnWait.gameObject.SetActive(false);
-            // The group leaves 15 seconds after the wait began; this count matches the 15 passed
-            // to the ad call below.
+            // The group leaves 15 seconds after the wait began, the limit VisitingGroup checks.
+            // (The 15 passed to the ad call above is an ad id, not this count.)
             m_showTime.text = "参观团即将离开:" + (RoomManager.Instance.m_visitingGroup.m_waitBeginTime.AddSeconds(15) - AppGame.Instance.GetCurrentTime()).ToString(@"hh\:mm\:ss");
         }
         else
