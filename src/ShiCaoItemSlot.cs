@@ -11,7 +11,7 @@ public class ShiCaoItemSlot : UIItemSlot
     public Image icon;
     public GameObject gblock;
     public FoodEx m_Item;
-    int num = 0;
+    int heldNum = 0;
     /// <summary>
     /// Slots at or beyond the trough's attr.num are locked; foodId 0 is an empty padding slot.
     /// </summary>
@@ -28,7 +28,7 @@ public class ShiCaoItemSlot : UIItemSlot
                 text1.text = "";
                 text2.text = "";
                 icon.gameObject.SetActive(false);
-                num = 0;
+                heldNum = 0;
 
             }
             else
@@ -39,8 +39,8 @@ public class ShiCaoItemSlot : UIItemSlot
                 text2.text = m_Item.num.ToString();
                 icon.gameObject.SetActive(true);
                 icon.sprite = ResourceManager.Instance.GetIcon(attr.icon);
-                // num remembers the food held here, so a click can work out the free capacity.
-                num = m_Item.num;
+                // heldNum remembers the food held here, so a click can work out the free capacity.
+                heldNum = m_Item.num;
             }
         }
         else
@@ -65,7 +65,7 @@ public class ShiCaoItemSlot : UIItemSlot
         {
             // Free space is GetMaxNum() minus what the slot holds. Example: max 20 with 15 held
             // leaves 5, which becomes the shop's purchase limit.
-            int maxNum = RoomManager.Instance.GetCurrentRoom().m_SiChao.GetMaxNum() - num;
+            int maxNum = RoomManager.Instance.GetCurrentRoom().m_SiChao.GetMaxNum() - heldNum;
             if (maxNum > 0)
             {
                 // maxNum is set after PushForm, so the shop must read it later rather than while
