@@ -44,10 +44,10 @@ public class GuideAttr : ELSANO.UIItemData {
         // m_haveShouZhi column, which tests for "1".
         bool.TryParse( array[index++], out obj.bforce );
         obj.btnName = array[index++];
-        int num;
-        int.TryParse( array[index++], out num );
+        int rawType;
+        int.TryParse( array[index++], out rawType );
         // The raw int is cast to CGuide.Type without a range check.
-        obj.conditiontype = (CGuide.Type)num;
+        obj.conditiontype = (CGuide.Type)rawType;
         obj.model = array[index++];
         float.TryParse( array[index++], out obj.x );
         float.TryParse( array[index++], out obj.y );
