@@ -37,12 +37,12 @@ public class Tips : ELSANO.UIItemData {
     public static string GetContent() {
         // Picks a key from 0 to Count-1, so this works only if ids run from 0 with no gaps.
         // Otherwise a miss is logged and an empty string is returned.
-        int l = UnityEngine.Random.Range( 0, mTemplateList.Count );
+        int id = UnityEngine.Random.Range( 0, mTemplateList.Count );
         Tips tips;
-        if (mTemplateList.TryGetValue( l, out tips )) {
+        if (mTemplateList.TryGetValue( id, out tips )) {
             return tips.des;
         }
-        Debug.LogError( l );
+        Debug.LogError( id );
         return "";
     }
 }
