@@ -9,7 +9,7 @@ public class lookatCamera : MonoBehaviour {
     public bool reverFace = false;
 
     void Awake() {
-        if (!(bool)Camera) {
+        if (!Camera) {
             Camera = Camera.main;
         }
         thisRoot = transform;
