@@ -24,16 +24,16 @@ public class EmployeeUpLv : UIItemData
     {
         if (array.Length != 0)
         {
-            EmployeeUpLv a = new EmployeeUpLv();
+            EmployeeUpLv row = new EmployeeUpLv();
             int iIndex = 0;
-            int.TryParse(array[iIndex++], out a.id);
-            int.TryParse(array[iIndex++], out a.employeeid);
-            int.TryParse(array[iIndex++], out a.lv);
-            int.TryParse(array[iIndex++], out a.needmoney);
-            int.TryParse(array[iIndex++], out a.needlovenum);
-            int.TryParse(array[iIndex++], out a.worktime);
-            int.TryParse(array[iIndex++], out a.resttime);
-            mTemplateList[a.id] = a;
+            int.TryParse(array[iIndex++], out row.id);
+            int.TryParse(array[iIndex++], out row.employeeid);
+            int.TryParse(array[iIndex++], out row.lv);
+            int.TryParse(array[iIndex++], out row.needmoney);
+            int.TryParse(array[iIndex++], out row.needlovenum);
+            int.TryParse(array[iIndex++], out row.worktime);
+            int.TryParse(array[iIndex++], out row.resttime);
+            mTemplateList[row.id] = row;
         }
     }
 
