@@ -115,8 +115,8 @@ public class CGuide
                     else if (item.Value.conditiontype == CGuide.Type.AddFood)
                     {
                         Room r = RoomManager.Instance.GetRoom(0);
-                        BagItem item1 = RoomManager.Instance.GetBagItem(ShopItemType.Food);
-                        if (r.m_lstPig.Count > 0 && !r.m_haveFood && item1 != null && ShowGuide(item.Value))
+                        BagItem foodItem = RoomManager.Instance.GetBagItem(ShopItemType.Food);
+                        if (r.m_lstPig.Count > 0 && !r.m_haveFood && foodItem != null && ShowGuide(item.Value))
                         {
                             return;
                         }
@@ -382,33 +382,33 @@ public class CGuide
     {
 
 
-        string[] closeName = temp.btnName.Split('|');
+        string[] names = temp.btnName.Split('|');
         Form topForm = MainUILayer.Instance.TopForm();
         //最上面的窗体和当前获取名称窗体不一样则不显示引导
-        if (topForm != null && string.Compare(topForm.gameObject.name, closeName[0]) != 0)
+        if (topForm != null && string.Compare(topForm.gameObject.name, names[0]) != 0)
             return false;
-        GameObject forMgb = UnityHelper.Find(AppGame.Instance._FormRoot, closeName[0], false);
-        if (forMgb == null)
+        GameObject formObj = UnityHelper.Find(AppGame.Instance._FormRoot, names[0], false);
+        if (formObj == null)
             return false;
 
-        if (closeName.Length > 1)
+        if (names.Length > 1)
         {
-            GameObject closeBtnObj = UnityHelper.Find(forMgb, closeName[1], false);
-            if (closeBtnObj != null && closeBtnObj.transform.GetComponent<Button>() != null)
+            GameObject btnObj = UnityHelper.Find(formObj, names[1], false);
+            if (btnObj != null && btnObj.transform.GetComponent<Button>() != null)
             {
-                ShowGuideNext(forMgb, closeBtnObj, temp);
+                ShowGuideNext(formObj, btnObj, temp);
             }
         }
         else
         {
-            ShowGuideNext(forMgb, null, temp);
+            ShowGuideNext(formObj, null, temp);
         }
         return true;
     }
     /// <summary>
     /// Sets m_bShowGuid so UpdateEx stays idle until it is cleared elsewhere.
     /// </summary>
-    private void ShowGuideNext(GameObject gb1, GameObject gb, GuideAttr temp)
+    private void ShowGuideNext(GameObject formObj, GameObject btnObj, GuideAttr temp)
     {
         m_bShowGuid = true;
         if (MainView.Instance.m_openDoor.gameObject.activeSelf)
@@ -421,37 +421,37 @@ public class CGuide
         {
             // Under the order red point the guide is parented to it and scaled by 3.3 to offset
             // the point's small size.
-            if (gb != null && gb.name == "redPointGameOrder")
+            if (btnObj != null && btnObj.name == "redPointGameOrder")
             {
-                objUi.transform.parent = gb.transform;
+                objUi.transform.parent = btnObj.transform;
                 objUi.transform.localScale = new Vector3(3.3f, 3.3f, 3.3f);
             }
             else
             {
-                objUi.transform.parent = gb1.transform;
+                objUi.transform.parent = formObj.transform;
                 objUi.transform.localScale = Vector3.one;
             }
             // Without a button the guide sits at the form origin; otherwise it takes the button's
             // world position.
-            if (gb == null)
+            if (btnObj == null)
                 objUi.transform.localPosition = Vector3.zero;
             else
-                objUi.transform.position = gb.transform.position;
+                objUi.transform.position = btnObj.transform.position;
             objUi.transform.localRotation = Quaternion.identity;
             // Flattens local z to 0 so the guide stays on the canvas plane.
             objUi.transform.localPosition = new Vector3(objUi.transform.localPosition.x, objUi.transform.localPosition.y, 0);
             objUi.name = "Guide";
             GuideView guideView = objUi.GetComponent<GuideView>();
-            if (gb == null)
+            if (btnObj == null)
             {
                 // With no target button a Button is added to the guide itself, giving GuideView
                 // something to click.
-                GameObject abc = objUi.AddComponent<Button>().gameObject;
-                guideView.Show(abc, temp);
+                GameObject guideObj = objUi.AddComponent<Button>().gameObject;
+                guideView.Show(guideObj, temp);
             }
             else
             {
-                guideView.Show(gb, temp);
+                guideView.Show(btnObj, temp);
             }
         }
 
