@@ -14,7 +14,7 @@ public class Test : MonoBehaviour
 
     public Camera m_camera;
     public static Test Instance;
-    ELSANO.Form f;
+    ELSANO.Form topForm;
 
     Vector3 prevMousePos = Vector3.zero;
     public Vector3 Speed = Vector3.zero;
@@ -64,8 +64,8 @@ public class Test : MonoBehaviour
             return;
         }
 
-        f = ELSANO.MainUILayer.Instance.TopForm();
-        if (f != null && f.GetFormType() != ELSANO.FormType.FORM_TYPE_MAINVIEW)
+        topForm = ELSANO.MainUILayer.Instance.TopForm();
+        if (topForm != null && topForm.GetFormType() != ELSANO.FormType.FORM_TYPE_MAINVIEW)
         {
             // While another form covers the main view, the start point keeps following the finger
             // so the camera does not jump when input resumes.
@@ -179,7 +179,7 @@ public class Test : MonoBehaviour
     bool BOutPoint(Vector3 pos)
     {
         var selPosList = UnityHelper.GetCameraFovPositionByDistanceBypos(Camera.main, Camera.main.transform.position.y, pos);
-        bool b = false;
+        bool isOut = false;
         m_viewRect.center = new Vector2(m_viewCenterpos.x, m_viewCenterpos.z);
         m_viewRect.width = m_viewWidth;
         m_viewRect.height = m_viewHeight;
@@ -188,10 +188,10 @@ public class Test : MonoBehaviour
         {
             if (!m_viewRect.Contains(new Vector2(selPosList[i].x, selPosList[i].z)))
             {
-                b = true;
+                isOut = true;
             }
         }
-        return b;
+        return isOut;
     }
     void SetCamePos(Vector3 pos)
     {
@@ -238,7 +238,7 @@ public class Test : MonoBehaviour
     {
         Speed = Vector3.zero;
         var selPosList = UnityHelper.GetCameraFovPositionByDistance(Camera.main, Camera.main.transform.position.y);
-        bool b = false;
+        bool isOut = false;
         m_viewRect.center = new Vector2(m_viewCenterpos.x, m_viewCenterpos.z);
         m_viewRect.width = m_viewWidth;
         m_viewRect.height = m_viewHeight;
@@ -246,17 +246,17 @@ public class Test : MonoBehaviour
         {
             if (!m_viewRect.Contains(new Vector2(selPosList[i].x, selPosList[i].z)))
             {
-                b = true;
+                isOut = true;
             }
         }
 
-        if (b)
+        if (isOut)
         {
             float speed = 0.01f;
             // The direction includes the height difference, so the camera's y also drifts toward
             // m_viewCenterpos.y.
-            var v3 = (m_viewCenterpos - Camera.main.transform.position).normalized;
-            m_camera.transform.position = m_camera.transform.position + v3 * speed;
+            var dir = (m_viewCenterpos - Camera.main.transform.position).normalized;
+            m_camera.transform.position = m_camera.transform.position + dir * speed;
             for (int j = 0; j < 400; j++)
             {
                 selPosList = UnityHelper.GetCameraFovPositionByDistance(Camera.main, Camera.main.transform.position.y);
@@ -265,18 +265,18 @@ public class Test : MonoBehaviour
                 {
                     if (!m_viewRect.Contains(new Vector2(selPosList[i].x, selPosList[i].z)))
                     {
-                        b = true;
+                        isOut = true;
                         break;
                     }
                 }
 
-                if (!b)
+                if (!isOut)
                     return;
-                if (b)
+                if (isOut)
                 {
-                    m_camera.transform.position = m_camera.transform.position + v3 * speed;
+                    m_camera.transform.position = m_camera.transform.position + dir * speed;
 
-                    b = false;
+                    isOut = false;
                 }
             }
             // The footprint is still outside after 400 steps, and the camera is left where it
