@@ -37,14 +37,14 @@ public class Gameorder : ELSANO.UIItemData {
         int count = reader.ReadInt32( );
         this.lstType.Clear( );
         for (int i = 0; i < count; i++) {
-            int state = reader.ReadInt32( );
-            this.lstType.Add( state );
+            int pigType = reader.ReadInt32( );
+            this.lstType.Add( pigType );
         }
         count = reader.ReadInt32( );
         this.lstNum.Clear( );
         for (int i = 0; i < count; i++) {
-            int state = reader.ReadInt32( );
-            this.lstNum.Add( state );
+            int num = reader.ReadInt32( );
+            this.lstNum.Add( num );
         }
         this.money = reader.ReadInt32( );
         this.love = reader.ReadInt32( );
@@ -86,56 +86,56 @@ public class Gameorder : ELSANO.UIItemData {
                 return;
             }
 
-            Gameorder obj = new Gameorder();
+            Gameorder order = new Gameorder();
 
             int index = 0;
 
-            int.TryParse(array[index++], out obj.id);
+            int.TryParse(array[index++], out order.id);
             // Stops at the first empty or 0 entry, so "2|4" yields [2,4] and "2|0|4" yields [2].
-            string[] type = array[index++].Split('|');
+            string[] parts = array[index++].Split('|');
 
-            for (int i = 0; i < type.Length; i++) {
-                if (string.IsNullOrEmpty(type[i]))
+            for (int i = 0; i < parts.Length; i++) {
+                if (string.IsNullOrEmpty(parts[i]))
                 {
                     break;
                 }
-                int key = int.Parse(type[i]);
+                int key = int.Parse(parts[i]);
                 if (key == 0)
                 {
                     break;
                 }
-                obj.lstType.Add(key);
+                order.lstType.Add(key);
             }
-            type = array[index++].Split('|');
-            for (int i = 0; i < type.Length; i++) {
-                if (string.IsNullOrEmpty(type[i])) {
+            parts = array[index++].Split('|');
+            for (int i = 0; i < parts.Length; i++) {
+                if (string.IsNullOrEmpty(parts[i])) {
                     break;
                 }
-                int key = int.Parse(type[i]);
+                int key = int.Parse(parts[i]);
                 if (key == 0)
                 {
                     break;
                 }
-                obj.lstNum.Add(key);
+                order.lstNum.Add(key);
                 // Each count gets one unfinished flag, so m_lstBfinish lines up with lstNum, not
                 // with lstType.
-                obj.m_lstBfinish.Add( false );
+                order.m_lstBfinish.Add( false );
             }
 
-            int.TryParse(array[index++], out obj.needHuafei);
-            int.TryParse(array[index++], out obj.money);
-            int.TryParse(array[index++], out obj.love);
-            obj.des = array[index++];
-            int.TryParse( array[index++], out obj.type );
+            int.TryParse(array[index++], out order.needHuafei);
+            int.TryParse(array[index++], out order.money);
+            int.TryParse(array[index++], out order.love);
+            order.des = array[index++];
+            int.TryParse( array[index++], out order.type );
             // Step orders are registered before id2 and roomId are read. The same object is added
             // to both dictionaries, so its fields are filled in later.
-            if(obj.type == 1 ) {
-                mTemplateListStepOrder[obj.id] = obj;
+            if(order.type == 1 ) {
+                mTemplateListStepOrder[order.id] = order;
             }
-            int.TryParse( array[index++], out obj.id2 );
-            int.TryParse( array[index++], out obj.roomId );
-            obj.m_NextRefreshdateTime = DateTime.Now;
-            mTemplateList[obj.id] = obj;
+            int.TryParse( array[index++], out order.id2 );
+            int.TryParse( array[index++], out order.roomId );
+            order.m_NextRefreshdateTime = DateTime.Now;
+            mTemplateList[order.id] = order;
         } catch (Exception ee) {
             Debug.LogError( ee );
         }
@@ -192,14 +192,14 @@ public class Gameorder : ELSANO.UIItemData {
         }
         // The next step is the one whose id2 is one greater than the last finished step's id2, so
         // id2 3 leads to 4. If there is none, the last finished step is returned again.
-        int RoomOrderId = RoomManager.Instance.m_gameOrder.m_lstfinishStepOrder[RoomManager.Instance.m_gameOrder.m_lstfinishStepOrder.Count - 1];
-        int nextId = mTemplateListStepOrder[RoomOrderId].id2 + 1;
+        int lastStepId = RoomManager.Instance.m_gameOrder.m_lstfinishStepOrder[RoomManager.Instance.m_gameOrder.m_lstfinishStepOrder.Count - 1];
+        int nextId = mTemplateListStepOrder[lastStepId].id2 + 1;
         foreach (KeyValuePair<int, Gameorder> vv in mTemplateListStepOrder) {
             if (vv.Value.id2 == nextId) {
                 return vv.Value;
             }
         }
-        return mTemplateListStepOrder[RoomOrderId];
+        return mTemplateListStepOrder[lastStepId];
     }
     /// <summary>
     /// A story order is included only once it has been finished. A room-bound order is included
