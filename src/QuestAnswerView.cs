@@ -105,9 +105,9 @@ public class QuestAnswerView : Form
         m_haveFinish = true;
     }
 
-    void Right(bool bright, int id)
+    void Right(bool isRight, int id)
     {
-        if (bright)
+        if (isRight)
         {
             QuestMgr.Instance.AddQuestNum(QuestMgr.QUEST_SUB_TYPE.AnswerQuest, 0, 1);
             HintUILayer.Instance.PopMsgBox("回答正确", false, false);
@@ -167,9 +167,8 @@ public class QuestAnswerView : Form
                 }
                 // Opens the MessageBox9 form as a MessageBox in the info layout to show the new
                 // pig's name, icon and description.
-                MessageBox Ins = MainUILayer.Instance.PushForm("MessageBox9") as MessageBox;
-                PigAttribute pp = pa;
-                Ins.Show("恭喜获得" + pp.name ,  "", "" ,"知道了", null, pp.icon, false, "" ,pp.des);
+                MessageBox messageBox = MainUILayer.Instance.PushForm("MessageBox9") as MessageBox;
+                messageBox.Show("恭喜获得" + pa.name ,  "", "" ,"知道了", null, pa.icon, false, "" ,pa.des);
             }
             else if (sj == 4)
             {
@@ -193,12 +192,12 @@ public class QuestAnswerView : Form
                 int foodid = UnityEngine.Random.Range(1, 11);
                 if (m_pig.m_room.m_currentFood != null)
                     foodid = m_pig.m_room.m_currentFood.foodId;
-                Food ff = Food.mTemplateList[foodid];
+                Food food = Food.mTemplateList[foodid];
                 for (int i = 0; i < num; i++)
                 {
                     m_pig.m_room.AddFood(foodid);
                 }
-                HintUILayer.Instance.PopMsgBox(string.Format("获取{0}袋{1}", num,ff.name), false, false);
+                HintUILayer.Instance.PopMsgBox(string.Format("获取{0}袋{1}", num,food.name), false, false);
             }
             else if (sj == 6)
             {
