@@ -22,21 +22,21 @@ namespace UnityEngine.UI
         protected ToggleExGroup()
         { }
 
-        private void ValidateToggleExIsInGroup(ToggleEx ToggleEx)
+        private void ValidateToggleExIsInGroup(ToggleEx toggleEx)
         {
             // Throws for null or for a member that is not registered, such as an inactive toggle.
-            if (ToggleEx == null || !m_ToggleExs.Contains(ToggleEx))
-                throw new ArgumentException(String.Format("ToggleEx {0} is not part of ToggleExGroup {1}", new object[] { ToggleEx, this }));
+            if (toggleEx == null || !m_ToggleExs.Contains(toggleEx))
+                throw new ArgumentException(String.Format("ToggleEx {0} is not part of ToggleExGroup {1}", new object[] { toggleEx, this }));
         }
 
-        public void NotifyToggleExOn(ToggleEx ToggleEx)
+        public void NotifyToggleExOn(ToggleEx toggleEx)
         {
-            ValidateToggleExIsInGroup(ToggleEx);
+            ValidateToggleExIsInGroup(toggleEx);
 
             // disable all current ToggleExs in the group
             for (var i = 0; i < m_ToggleExs.Count; ++i)
             {
-                if (m_ToggleExs[i] == ToggleEx)
+                if (m_ToggleExs[i] == toggleEx)
                     continue;
 
                 // This works because the caller is already on, so the others' Set does not force
@@ -45,16 +45,16 @@ namespace UnityEngine.UI
             }
         }
 
-        public void UnregisterToggleEx(ToggleEx ToggleEx)
+        public void UnregisterToggleEx(ToggleEx toggleEx)
         {
-            if (m_ToggleExs.Contains(ToggleEx))
-                m_ToggleExs.Remove(ToggleEx);
+            if (m_ToggleExs.Contains(toggleEx))
+                m_ToggleExs.Remove(toggleEx);
         }
 
-        public void RegisterToggleEx(ToggleEx ToggleEx)
+        public void RegisterToggleEx(ToggleEx toggleEx)
         {
-            if (!m_ToggleExs.Contains(ToggleEx))
-                m_ToggleExs.Add(ToggleEx);
+            if (!m_ToggleExs.Contains(toggleEx))
+                m_ToggleExs.Add(toggleEx);
         }
 
         public bool AnyToggleExsOn()
