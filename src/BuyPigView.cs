@@ -63,13 +63,13 @@ public class BuyPigView : Form
 	{
 		base.Update();
 		this.m_gbRedPoint.SetActive(false);
-		foreach (KeyValuePair<int, PigAttribute> current in PigAttribute.mTemplateList)
+		foreach (KeyValuePair<int, PigAttribute> pair in PigAttribute.mTemplateList)
 		{
-			if (PigAttribute.NeedUnlock(current.Value.id))
+			if (PigAttribute.NeedUnlock(pair.Value.id))
 			{
-				if (!RoomManager.Instance.m_lstunlockPig.Contains(current.Value.id))
+				if (!RoomManager.Instance.m_lstunlockPig.Contains(pair.Value.id))
 				{
-					if (RoomManager.Instance.Money >= current.Value.unlockNeedJinbi * 0.7 && RoomManager.Instance.GetBagItemNum(ShopItemType.ShuiPian, current.Value.id) >= current.Value.unlockNeedShuiPianNum)
+					if (RoomManager.Instance.Money >= pair.Value.unlockNeedJinbi * 0.7 && RoomManager.Instance.GetBagItemNum(ShopItemType.ShuiPian, pair.Value.id) >= pair.Value.unlockNeedShuiPianNum)
 					{
 						this.m_gbRedPoint.SetActive(true);
 						return;
@@ -97,18 +97,18 @@ public class BuyPigView : Form
 			}
 			// The buy tab lists breeds that need no unlock plus those already unlocked. The unlock
 			// tab lists every breed that needs unlocking, unlocked or not.
-			foreach (KeyValuePair<int, PigAttribute> current in PigAttribute.mTemplateList)
+			foreach (KeyValuePair<int, PigAttribute> pair in PigAttribute.mTemplateList)
 			{
-				if (PigAttribute.NeedUnlock(current.Value.id))
+				if (PigAttribute.NeedUnlock(pair.Value.id))
 				{
-					if (RoomManager.Instance.m_lstunlockPig.Contains(current.Value.id))
+					if (RoomManager.Instance.m_lstunlockPig.Contains(pair.Value.id))
 					{
-						this.m_lstDate.Add(current.Value);
+						this.m_lstDate.Add(pair.Value);
 					}
 				}
 				else
 				{
-					this.m_lstDate.Add(current.Value);
+					this.m_lstDate.Add(pair.Value);
 				}
 			}
 			this.m_lstDate.Sort(new Comparison<UIItemData>(this.SortItem));
@@ -118,11 +118,11 @@ public class BuyPigView : Form
 		{
 			this.gbbuyPig.SetActive(false);
 			this.gbUnlockPig.SetActive(true);
-			foreach (KeyValuePair<int, PigAttribute> current2 in PigAttribute.mTemplateList)
+			foreach (KeyValuePair<int, PigAttribute> pair in PigAttribute.mTemplateList)
 			{
-				if (PigAttribute.NeedUnlock(current2.Value.id))
+				if (PigAttribute.NeedUnlock(pair.Value.id))
 				{
-					this.m_lstDate.Add(current2.Value);
+					this.m_lstDate.Add(pair.Value);
 				}
 			}
 			this.gridunlockPig.DataProvider = this.m_lstDate;
@@ -136,23 +136,23 @@ public class BuyPigView : Form
 	/// </summary>
 	public int SortItem(UIItemData d1, UIItemData d2)
 	{
-		PigAttribute pigAttribute = d1 as PigAttribute;
-		PigAttribute pigAttribute2 = d2 as PigAttribute;
-		int num = pigAttribute.id;
-		int num2 = pigAttribute2.id;
-		if (pigAttribute.roomLv < pigAttribute2.roomLv)
+		PigAttribute attr1 = d1 as PigAttribute;
+		PigAttribute attr2 = d2 as PigAttribute;
+		int rank1 = attr1.id;
+		int rank2 = attr2.id;
+		if (attr1.roomLv < attr2.roomLv)
 		{
-			num += 100;
+			rank1 += 100;
 		}
-		else if (pigAttribute.roomLv != pigAttribute2.roomLv)
+		else if (attr1.roomLv != attr2.roomLv)
 		{
-			num2 += 100;
+			rank2 += 100;
 		}
-		if (num > num2)
+		if (rank1 > rank2)
 		{
 			return -1;
 		}
-		if (num < num2)
+		if (rank1 < rank2)
 		{
 			return 1;
 		}
@@ -193,8 +193,7 @@ public class BuyPigView : Form
 	/// </summary>
 	protected override void OnMPEventHandler(MPEventArgs args)
 	{
-		MPETypes type = args.Type;
-		if (type == MPETypes.Form_BuyPig)
+		if (args.Type == MPETypes.Form_BuyPig)
 		{
 			this.Dirty(true);
 		}
