@@ -51,20 +51,19 @@ public class ChengJiuQuestView : Form
         {
             m_money.text = RoomManager.Instance.m_money.ToString();
         }
-        TitleAttri t = TitleAttri.GetTitle();
-        this.txtChenghao.text = t.name;
-        string str = t.id.ToString();
-        txtlv.text = "LV" + str;
+        TitleAttri title = TitleAttri.GetTitle();
+        this.txtChenghao.text = title.name;
+        txtlv.text = "LV" + title.id.ToString();
         // Title 50 is treated as the top, so no next level is looked up; any higher id would need
         // an entry at id + 1.
-        if (t.id == 50)
+        if (title.id == 50)
         {
             m_slider.gameObject.SetActive(false);
         }
         else
         {
             int now = RoomManager.Instance.m_expNum;
-            int need = TitleAttri.mTemplateList[t.id + 1].needJinYanNum;
+            int need = TitleAttri.mTemplateList[title.id + 1].needJinYanNum;
             txtrate.text = string.Format("{0}/{1}",now,need);
             // Progress ratio, e.g. 300 of 500 experience gives 0.6.
             m_slider.value = (float)now / (float)need;
@@ -72,11 +71,11 @@ public class ChengJiuQuestView : Form
 
         List<UIItemData> lst = new List<UIItemData>();
 
-        foreach (QuestLog p in QuestMgr.Instance.m_lstQuest)
+        foreach (QuestLog quest in QuestMgr.Instance.m_lstQuest)
         {
-            if (p.m_pQuestPrototype.type == (int)m_ChooseType)
+            if (quest.m_pQuestPrototype.type == (int)m_ChooseType)
             {
-                lst.Add(p);
+                lst.Add(quest);
             }
         }
         // List.Sort is not stable, so quests with the same state may come out in any order.
@@ -85,17 +84,16 @@ public class ChengJiuQuestView : Form
         grid.DataProvider = lst;
 
         List<UIItemData> lstTuijian = new List<UIItemData>();
-        foreach (var p in VisitorPic.mTemplateList)
+        foreach (var pair in VisitorPic.mTemplateList)
         {
-            lstTuijian.Add(p.Value);
+            lstTuijian.Add(pair.Value);
         }
         gridTuiJian.DataProvider = lstTuijian;
     }
 
     protected override void OnMPEventHandler(MPEventArgs args)
     {
-        MPETypes t = args.Type;
-        if (t == MPETypes.Form_Quest)
+        if (args.Type == MPETypes.Form_Quest)
         {
             Dirty(true);
         }
