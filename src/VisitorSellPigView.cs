@@ -71,7 +71,7 @@ public class VisitorSellPigView : ELSANO.Form
                     }
                     if (slots.Length > 0)
                     {
-                        ELSANO.RoomManager.Instance.m_visitingGroup.RemoveSellPigVisitorInfo(slots[0].go);
+                        ELSANO.RoomManager.Instance.m_visitingGroup.RemoveSellPigVisitorInfo(slots[0].visitor);
                     }
 
                     HintUILayer.Instance.PopMsgBox("欢迎新的小家伙加入了猪猪大家庭", false, false);
@@ -118,7 +118,7 @@ public class VisitorSellPigView : ELSANO.Form
         AppGame.Instance.SendCount("gt_cost_coins", data.ToJson());
         HintUILayer.Instance.PopMsgBox("欢迎新的小家伙加入了猪猪大家庭", false, false);
         // slots1[0] is read unguarded, so this path expects the grid to hold at least one slot.
-        ELSANO.RoomManager.Instance.m_visitingGroup.RemoveSellPigVisitorInfo(slots1[0].go);
+        ELSANO.RoomManager.Instance.m_visitingGroup.RemoveSellPigVisitorInfo(slots1[0].visitor);
         OnClickClose();
     }
 
