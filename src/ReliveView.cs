@@ -59,11 +59,9 @@ public class ReliveView : Form
                 if (diseaseTime2 != null) {
                     Disease_Attribute disease;
                     if (Disease_Attribute.mTemplateList.TryGetValue (diseaseTime2.diseaIdEx, out disease)) {
-                        string sizeStr = "";
+                        string growText = string.Format ("<color=#B0FF00><size=30>我长大还有</size></color>\n<color=#FFFFFF><size=36>{0}</size></color>\n", m_pig.GetShengyuTime ());
 
-                        sizeStr = string.Format ("<color=#B0FF00><size=30>我长大还有</size></color>\n<color=#FFFFFF><size=36>{0}</size></color>\n", m_pig.GetShengyuTime ());
-
-                        m_info.text = sizeStr + disease.deadDes;
+                        m_info.text = growText + disease.deadDes;
                     }
 
                 }
