@@ -49,17 +49,17 @@ public class ShiCaoView : Form
         if (m_room != null)
         {
             List<UIItemData> lstFood =  m_room.GetNowFood();
-            List<UIItemData> lstFood1 = new List<UIItemData>();
-            lstFood1.AddRange(lstFood);
+            List<UIItemData> lstShown = new List<UIItemData>();
+            lstShown.AddRange(lstFood);
             // Pads the list with empty entries (foodId 0) so the grid always shows at least five
             // slots. With 2 feeds held, 3 blanks are added.
             for (int i = lstFood.Count; i < 5; i++)
             {
                 FoodEx foodEx = new FoodEx();
                 foodEx.foodId = 0;
-                lstFood1.Add(foodEx);
+                lstShown.Add(foodEx);
             }
-            grid.DataProvider = lstFood1;
+            grid.DataProvider = lstShown;
 
         }
 
@@ -89,8 +89,8 @@ public class ShiCaoView : Form
         {
             // The "hh" format wraps at 24 hours. 90000 seconds shows as 01:00:00 because the day
             // part is not printed.
-            TimeSpan t = TimeSpan.FromSeconds(time);
-            txtTime.text = string.Format("饲料能吃  <color=#DEFF00><size=42>{0}</size></color>", t.ToString("hh\\:mm\\:ss"));
+            TimeSpan span = TimeSpan.FromSeconds(time);
+            txtTime.text = string.Format("饲料能吃  <color=#DEFF00><size=42>{0}</size></color>", span.ToString("hh\\:mm\\:ss"));
         }
     }
     protected override void OnClose()
@@ -124,8 +124,7 @@ public class ShiCaoView : Form
 
     protected override void OnMPEventHandler(MPEventArgs args)
     {
-        MPETypes type = args.Type;
-        if(type == MPETypes.Form_ShiCao)
+        if(args.Type == MPETypes.Form_ShiCao)
         {
             Dirty(true);
         }

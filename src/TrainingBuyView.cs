@@ -90,8 +90,7 @@ public class TrainingBuyView : Form
     /// </summary>
     protected override void OnMPEventHandler(MPEventArgs args)
     {
-        MPETypes type = args.Type;
-        if(type == MPETypes.Form_Buy)
+        if(args.Type == MPETypes.Form_Buy)
         {
             Dirty(true);
         }
