@@ -378,11 +378,11 @@ public class CGuide
     /// btnName is "FormName" or "FormName|ButtonName". Returns true even when the named button is
     /// missing or has no Button and no guide was shown, which still stops UpdateEx for this call.
     /// </summary>
-    public bool ShowGuide(GuideAttr temp)
+    public bool ShowGuide(GuideAttr guide)
     {
 
 
-        string[] names = temp.btnName.Split('|');
+        string[] names = guide.btnName.Split('|');
         Form topForm = MainUILayer.Instance.TopForm();
         //最上面的窗体和当前获取名称窗体不一样则不显示引导
         if (topForm != null && string.Compare(topForm.gameObject.name, names[0]) != 0)
@@ -396,19 +396,19 @@ public class CGuide
             GameObject btnObj = UnityHelper.Find(formObj, names[1], false);
             if (btnObj != null && btnObj.transform.GetComponent<Button>() != null)
             {
-                ShowGuideNext(formObj, btnObj, temp);
+                ShowGuideNext(formObj, btnObj, guide);
             }
         }
         else
         {
-            ShowGuideNext(formObj, null, temp);
+            ShowGuideNext(formObj, null, guide);
         }
         return true;
     }
     /// <summary>
     /// Sets m_bShowGuid so UpdateEx stays idle until it is cleared elsewhere.
     /// </summary>
-    private void ShowGuideNext(GameObject formObj, GameObject btnObj, GuideAttr temp)
+    private void ShowGuideNext(GameObject formObj, GameObject btnObj, GuideAttr guide)
     {
         m_bShowGuid = true;
         if (MainView.Instance.m_openDoor.gameObject.activeSelf)
@@ -447,11 +447,11 @@ public class CGuide
                 // With no target button a Button is added to the guide itself, giving GuideView
                 // something to click.
                 GameObject guideObj = objUi.AddComponent<Button>().gameObject;
-                guideView.Show(guideObj, temp);
+                guideView.Show(guideObj, guide);
             }
             else
             {
-                guideView.Show(btnObj, temp);
+                guideView.Show(btnObj, guide);
             }
         }
 
