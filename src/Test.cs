@@ -305,31 +305,31 @@ public class Test : MonoBehaviour
             var len1 = Vector2.Distance(oldTouch1.position, oldTouch2.position);
             var len2 = Vector2.Distance(touch1.position, touch2.position);
 
-            offset = len2 - len1;
+            pinchDelta = len2 - len1;
             // Every 10 pixels of spread change is one degree. Fingers moving 40 pixels apart lower
             // the field of view by 4, which zooms in.
-            offset = offset / 10;
+            pinchDelta = pinchDelta / 10;
 
-            if (offset < 0)
+            if (pinchDelta < 0)
             {
                 float lastfov = Camera.main.fieldOfView;
                 // A step that would reach either bound is skipped entirely, so pinching keeps the
                 // field of view strictly inside the range.
-                if (Camera.main.fieldOfView + Mathf.Abs(offset) < m_viewMax)
+                if (Camera.main.fieldOfView + Mathf.Abs(pinchDelta) < m_viewMax)
                 {
-                    Camera.main.fieldOfView += Mathf.Abs(offset);
+                    Camera.main.fieldOfView += Mathf.Abs(pinchDelta);
                     CheckameraPos(lastfov);
                 }
             }
 
            
 
-            if (offset > 0)
+            if (pinchDelta > 0)
             {
                 float lastfov = Camera.main.fieldOfView;
-                if ((Camera.main.fieldOfView - offset) > m_viewMin)
+                if ((Camera.main.fieldOfView - pinchDelta) > m_viewMin)
                 {
-                    Camera.main.fieldOfView = Camera.main.fieldOfView - offset;
+                    Camera.main.fieldOfView = Camera.main.fieldOfView - pinchDelta;
                     CheckameraPos(lastfov);
                 }
             }
@@ -400,7 +400,7 @@ public class Test : MonoBehaviour
     }
     Touch oldTouch1;
     Touch oldTouch2;
-    float offset;
+    float pinchDelta;
     #endregion
 
     /// <summary>
