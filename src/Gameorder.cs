@@ -194,9 +194,9 @@ public class Gameorder : ELSANO.UIItemData {
         // id2 3 leads to 4. If there is none, the last finished step is returned again.
         int lastStepId = RoomManager.Instance.m_gameOrder.m_lstfinishStepOrder[RoomManager.Instance.m_gameOrder.m_lstfinishStepOrder.Count - 1];
         int nextId = mTemplateListStepOrder[lastStepId].id2 + 1;
-        foreach (KeyValuePair<int, Gameorder> vv in mTemplateListStepOrder) {
-            if (vv.Value.id2 == nextId) {
-                return vv.Value;
+        foreach (KeyValuePair<int, Gameorder> pair in mTemplateListStepOrder) {
+            if (pair.Value.id2 == nextId) {
+                return pair.Value;
             }
         }
         return mTemplateListStepOrder[lastStepId];
@@ -207,18 +207,18 @@ public class Gameorder : ELSANO.UIItemData {
     /// </summary>
     public static Dictionary<int, Gameorder> GetRefreshOrder() {
         Dictionary<int, Gameorder> lstReturn = new Dictionary<int, Gameorder>( );
-        foreach (KeyValuePair<int, Gameorder> vv in mTemplateList) {
+        foreach (KeyValuePair<int, Gameorder> pair in mTemplateList) {
 
-            if(vv.Value.type == 1) {
-                if (RoomManager.Instance.m_gameOrder.m_lstfinishStepOrder.Contains( vv.Value.id )) {
-                    lstReturn[vv.Value.id] = vv.Value;
+            if(pair.Value.type == 1) {
+                if (RoomManager.Instance.m_gameOrder.m_lstfinishStepOrder.Contains( pair.Value.id )) {
+                    lstReturn[pair.Value.id] = pair.Value;
                 }
-            }else if (vv.Value.roomId > 0) {
-                if (RoomManager.Instance.GetRoom( vv.Value.roomId ).m_roomLv > 0) {
-                    lstReturn[vv.Value.id] = vv.Value;
+            }else if (pair.Value.roomId > 0) {
+                if (RoomManager.Instance.GetRoom( pair.Value.roomId ).m_roomLv > 0) {
+                    lstReturn[pair.Value.id] = pair.Value;
                 }
             }else {
-                lstReturn[vv.Value.id] = vv.Value;
+                lstReturn[pair.Value.id] = pair.Value;
             }
             
         }

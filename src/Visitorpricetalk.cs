@@ -41,9 +41,9 @@ public class Visitorpricetalk : ELSANO.UIItemData {
     public static string GetContent(int lv) {
         List<Visitorpricetalk> lstLV = new List<Visitorpricetalk>();
         try {
-            foreach (KeyValuePair<int, Visitorpricetalk> vv in mTemplateList) {
-                if (vv.Value.lv == lv) {
-                    lstLV.Add(vv.Value);
+            foreach (KeyValuePair<int, Visitorpricetalk> pair in mTemplateList) {
+                if (pair.Value.lv == lv) {
+                    lstLV.Add(pair.Value);
                 }
 
             }
