@@ -112,13 +112,13 @@ public class PigAttribute : UIItemData {
     /// Linear scan over all pigs; the list is empty when none lists the room.
     /// </summary>
     public static List<PigAttribute> GetPigsByRoom(int rid) {
-        List<PigAttribute> arr = new List<PigAttribute>();
+        List<PigAttribute> pigs = new List<PigAttribute>();
         foreach (var kv in mTemplateList) {
             if (kv.Value.roomId.Contains(rid)) {
-                arr.Add(kv.Value);
+                pigs.Add(kv.Value);
             }
         }
-        return arr;
+        return pigs;
     }
 
     public static Dictionary<int, PigAttribute> mTemplateList = new Dictionary<int, PigAttribute>();

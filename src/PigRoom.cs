@@ -46,20 +46,20 @@ public class PigRoom {
         int.TryParse(array[index++], out data.maxPigType);
         // '|' list of pig types; reading stops at the first empty entry, and int.Parse throws on
         // text.
-        string[] strt =array[index++].Split(new char[] { '|' });
-        for (int i = 0; i < strt.Length; i++) {
-            if (string.IsNullOrEmpty(strt[i]))
+        string[] parts =array[index++].Split(new char[] { '|' });
+        for (int i = 0; i < parts.Length; i++) {
+            if (string.IsNullOrEmpty(parts[i]))
                 break;
-            data.pigType.Add(int.Parse(strt[i]));
+            data.pigType.Add(int.Parse(parts[i]));
         }
         int.TryParse(array[index++], out data.attribute);
         int.TryParse(array[index++], out data.zhulanNum);
         // Parsed the same way as pigType.
-        strt = array[index++].Split(new char[] { '|' });
-        for (int i = 0; i < strt.Length; i++) {
-            if (string.IsNullOrEmpty(strt[i]))
+        parts = array[index++].Split(new char[] { '|' });
+        for (int i = 0; i < parts.Length; i++) {
+            if (string.IsNullOrEmpty(parts[i]))
                 break;
-            data.unlockZhuLanId.Add(int.Parse(strt[i]));
+            data.unlockZhuLanId.Add(int.Parse(parts[i]));
         }
         int.TryParse(array[index++], out data.needMoney);
         data.model = array[index++];
