@@ -93,7 +93,7 @@ public class InUpLvView : Form
 
     }
 
-    TimeSpan sp;
+    TimeSpan timeLeft;
     DateTime m_dateTime;
 
     /// <summary>
@@ -124,14 +124,14 @@ public class InUpLvView : Form
             return;
         }
 
-        sp = m_dateTime - AppGame.Instance.GetCurrentTime();
+        timeLeft = m_dateTime - AppGame.Instance.GetCurrentTime();
         // Closes once the end time has passed, but the text is still written this frame and can
         // show a negative span.
-        if (sp.TotalMinutes < 0)
+        if (timeLeft.TotalMinutes < 0)
         {
             OnClickClose();
         }
-        m_showtxt.text = sp.ToString(@"dd\.hh\:mm\:ss");
+        m_showtxt.text = timeLeft.ToString(@"dd\.hh\:mm\:ss");
     }
 
     public void OnClickClose()

@@ -9,16 +9,16 @@ public class TimeShow : MonoBehaviour
 {
     public Text m_showtxt;
     DateTime m_dateTime;
-    TimeSpan sp;
+    TimeSpan timeLeft;
 
     protected void Update()
     {
-        sp = m_dateTime - AppGame.Instance.GetCurrentTime();
-        if (sp.TotalMinutes < 0)
+        timeLeft = m_dateTime - AppGame.Instance.GetCurrentTime();
+        if (timeLeft.TotalMinutes < 0)
         {
             gameObject.SetActive(false);
         }
-        m_showtxt.text = sp.ToString("hh\\:mm\\:ss");
+        m_showtxt.text = timeLeft.ToString("hh\\:mm\\:ss");
     }
 
     public void Show(DateTime time)
