@@ -415,8 +415,7 @@ public class CGuide
         {
             MainView.Instance.m_openDoor.gameObject.SetActive(false);
         }
-        GameObject objUi = null;
-        objUi = (GameObject.Instantiate(ResourceManager.Instance.GetGui("Guide"))) as GameObject;
+        GameObject objUi = (GameObject.Instantiate(ResourceManager.Instance.GetGui("Guide"))) as GameObject;
         if (objUi != null)
         {
             // Under the order red point the guide is parented to it and scaled by 3.3 to offset

@@ -162,8 +162,7 @@ public class QuestAnswerView : Form
                 HintUILayer.Instance.PopMsgBox(string.Format("获取{0}只{1}", numpig, pa.name), false, false);
                 for (int si = 0; si < numpig; si++)
                 {
-                    Room r = m_pig.m_room;
-                    r.CreatePig(pa.id,false);
+                    m_pig.m_room.CreatePig(pa.id,false);
                 }
                 // Opens the MessageBox9 form as a MessageBox in the info layout to show the new
                 // pig's name, icon and description.
