@@ -219,7 +219,7 @@ public class RoomView : Form
             gbbtnAixin.SetActive(false);
 
             // Level 5 is treated as the cap, so the upgrade panel is hidden from there on.
-            if (m_room.m_roomLv >= 5)
+            if (m_room.m_roomLv >= Room.MaxLv)
             {
                 gbUpinfo.SetActive(false);
             }
@@ -518,7 +518,7 @@ public class RoomView : Form
 
     public void ShowShouZhi()
     {
-        if (m_room.m_roomLv < 5)
+        if (m_room.m_roomLv < Room.MaxLv)
         {
             m_shouzi.gameObject.SetActive(true);
             m_shouzi.PlayInFixedTime("New Animation0001111", -1, 0f);

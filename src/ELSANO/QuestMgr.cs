@@ -384,7 +384,7 @@ namespace ELSANO
             int roomId = 0;
             // Keeps the highest-indexed room among 0 to 3 with a level above 0, and 0 if none is
             // unlocked.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < RoomManager.MaxRoomNum; i++)
             {
                 if (RoomManager.Instance.GetRoom(i).m_roomLv > 0)
                 {

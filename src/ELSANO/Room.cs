@@ -25,7 +25,7 @@ namespace ELSANO
         public bool m_RoomInUnLock;
         public bool m_beginUpLv;
         public DateTime m_beginUplvTime;
-        private const int MaxLv = 5;
+        public const int MaxLv = 5;
         public DateTime m_showCleanBtnTime;
         public int m_uplevelReduceTime;
         public GameObject[] gb_ZhuLanPos = new GameObject[5];

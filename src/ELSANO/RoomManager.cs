@@ -11,7 +11,7 @@ namespace ELSANO
     public class RoomManager : MonoBehaviour
     {
         public const int ModelLayer = 9;
-        private const int MaxRoomNum = 4;
+        public const int MaxRoomNum = 4;
         public static RoomManager Instance;
         public List<Room>   m_lstRoom = new List<Room>();
         public int          m_BaseMoney = 30000;
