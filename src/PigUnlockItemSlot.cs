@@ -126,7 +126,7 @@ public class PigUnlockItemSlot : MonoBehaviour
                                 j1["coin_left"] = RoomManager.Instance.Money;
                                 AppGame.Instance.SendCount("gt_cost_coins", j1.ToJson());
                             }
-                        }, 42);
+                        }, AppGameStatisticsEvent.EvenValue.games_money);
                     }, "UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
             }
             else
@@ -278,7 +278,7 @@ public class PigUnlockItemSlot : MonoBehaviour
                             room.CreatePig(item.id, false);
                             HintUILayer.Instance.PopMsgBox("欢迎新的小家伙加入了猪猪大家庭");
                         }
-                    }, 42);
+                    }, AppGameStatisticsEvent.EvenValue.games_money);
                 }, "UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
         }
         else

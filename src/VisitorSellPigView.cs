@@ -90,7 +90,7 @@ public class VisitorSellPigView : ELSANO.Form
                         data2["coin_left"] = ELSANO.RoomManager.Instance.Money;
                         AppGame.Instance.SendCount("gt_cost_coins", data2.ToJson());
                     }
-                }, 42, "");
+                }, AppGameStatisticsEvent.EvenValue.games_money, "");
 
             }, "UI_tubiao_zhujiemian_daliangjinbi",false,"","金币不足，是否需要广告补足");
             return;

@@ -2221,7 +2221,7 @@ namespace ELSANO
                                  AppGame.Instance.SendCount("gt_cost_coins", jd.ToJson());
                              }
                          }
-                     }, 42, "");
+                     }, AppGameStatisticsEvent.EvenValue.games_money, "");
                  }, "UI_tubiao_zhujiemian_daliangjinbi", false, "", "金币不足，是否需要广告补足");
                 return;
             }
