@@ -74,7 +74,7 @@ public class CGuide
     /// </summary>
     public void UpdateEx()
     {
-        if (Test.Instance.m_bMoveCamera)
+        if (MainCameraController.Instance.m_bMoveCamera)
             return;
         if (m_bShowGuid)
             return;

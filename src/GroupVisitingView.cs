@@ -104,7 +104,7 @@ public class GroupVisitingView : Form
             HintUILayer.Instance.PopMsgBox("参观团正在参观！不用着急宣传更多的游客");
             return;
         }
-        Test.Instance.SetCameraOnXuanchuan();
+        MainCameraController.Instance.SetCameraOnXuanchuan();
         // Decremented with no lower bound check here.
         RoomManager.Instance.m_visitingGroup.XuanChuanNum -= 1;
         Dirty();

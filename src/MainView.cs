@@ -462,7 +462,7 @@ public class MainView : Form
         // the tour state are checked above.
         RoomManager.Instance.m_visitingGroup.XuanChuanNum--;
         
-        Test.Instance.SetCameraOnXuanchuan();
+        MainCameraController.Instance.SetCameraOnXuanchuan();
         Dirty(true);
     }
 

@@ -114,8 +114,8 @@ namespace ELSANO
                 m_light.shadows = LightShadows.None;
                 m_light.cullingMask = 1 << ModelLayer;
 
-                if (Camera.main != null && Camera.main.gameObject.GetComponent<Test>() == null)
-                    Camera.main.gameObject.AddComponent<Test>();
+                if (Camera.main != null && Camera.main.gameObject.GetComponent<MainCameraController>() == null)
+                    Camera.main.gameObject.AddComponent<MainCameraController>();
 
                 m_mainCamera = Camera.main;
 

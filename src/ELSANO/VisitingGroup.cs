@@ -513,7 +513,7 @@ namespace ELSANO
             // check. With a 20 s duration that is 6 to 15.8 s after m_beginTime.
             m_buyPigTime = m_beginTime.AddSeconds(m_director.duration * UnityEngine.Random.Range(30, 80)*0.01);
             
-            Test.Instance.SetCameraToDoor();
+            MainCameraController.Instance.SetCameraToDoor();
 
             m_allVisitingNum += GetVisitNum();
             m_allIncoming += getCoin;

@@ -33,7 +33,7 @@ namespace Player
 			// The world scene "Pig01 _new" has no file: the objects the game looks up in it by name.
 			Host.SceneObjects.UnionWith(new[] { "room1", "room2", "room3", "room4", "navPlane1", "navPlane2", "navPlane3", "navPlane4", "gbroomContent",
 				"_Directional light ", "yuangongshusheweizhi", "xiaofeixiang", "changjing_moxing_renwupai", "OrderCar_TimeLine" });
-			// The world scene's camera, at the camera home that Test names.
+			// The world scene's camera, at the camera home that MainCameraController names.
 			GameObject camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
 			camera.transform.position = new Vector3(22f, 37f, 26f);

@@ -52,7 +52,7 @@ namespace Game.Tests
 				Vector3 start = cam.position;
 				Input.SetTouches(new Touch(TouchPhase.Moved, new Vector2(150, 100)));
 				farm.Do("wait 0.1");
-				Assert.Equal(start.x - 50 * Test.Instance.rate, cam.position.x, 3);
+				Assert.Equal(start.x - 50 * MainCameraController.Instance.rate, cam.position.x, 3);
 
 				Vector3 moved = cam.position;
 				Input.SetTouches(new Touch(TouchPhase.Stationary, new Vector2(150, 100)));

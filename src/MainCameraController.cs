@@ -4,7 +4,7 @@ using UnityEngine;
 /// Pans and zooms the view camera, keeping its ground footprint inside the rectangle built from
 /// m_viewCenterpos, m_viewWidth and m_viewHeight.
 /// </summary>
-public class Test : MonoBehaviour
+public class MainCameraController : MonoBehaviour
 {
     public enum MoveMode
     {
@@ -13,7 +13,7 @@ public class Test : MonoBehaviour
     }
 
     public Camera m_camera;
-    public static Test Instance;
+    public static MainCameraController Instance;
     ELSANO.Form topForm;
 
     Vector3 prevMousePos = Vector3.zero;
